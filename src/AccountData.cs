@@ -2,6 +2,7 @@ using UnityEngine;
 
 using System;
 using System.IO;
+using Shared;
 
 
 public class AccountData : ISerializable

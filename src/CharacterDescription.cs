@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using Debuffs;
-using Holoville.HOTween;
 using UnityEngine;
+using Shared;
 
 public class CharacterDescription : ISerializable
 {

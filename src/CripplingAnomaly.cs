@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Debuffs;
+using Shared;
 
 public class CripplingAnomaly : CachedMonoBehaviour
 {

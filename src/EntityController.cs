@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Shared;
 
 public abstract class EntityController : RespawnableObject, IInteractiveEntity, IUITarget {
 	public enum EntityTypes {

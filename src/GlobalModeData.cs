@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using Shared;
 
 /// <summary>
 /// Per-mode progress: selected character, skill-point container purchases and recipes, saved with a

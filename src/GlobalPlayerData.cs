@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Soomla.Store;
+using Shared;
 
 /// <summary>
 /// Global save for all modes, stored in global.bin through an encoded wrapper.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Anticheat;
 
 /// <summary>
 /// UI class for heads-up display in game screen.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdditionalMaps.DataStructures;
 
 public partial class HUD : CachedMonoBehaviour
 {

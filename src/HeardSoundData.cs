@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using Shared;
 
 /// <summary>
 /// A heard sound kept for enemy memory; only ranges, timing and flags are saved.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using Shared;
 
 /// <summary>
 /// Help pages loaded from updatable data, held as a lazy singleton.

@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using Shared;
 
 /// <summary>
 /// One help page: localization keys for title and text plus a texture name.

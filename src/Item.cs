@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using Shared;
 
 /// <summary>You should add new parameters-members to Save and Load function in child classes...</summary>
 [Serializable]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using Shared;
 
 /// <summary>
 /// 

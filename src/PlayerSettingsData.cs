@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System;
 using UnityEngine.Cloud.Analytics;
+using Shared;
 
 /// <summary>
 /// 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Debuffs;
+using Shared;
 
 
 namespace Anomalies {

@@ -1,0 +1,14 @@
+// Stand-in for NGUI's UIPanel: holds the alpha and depth of the widgets under it; draws nothing.
+using UnityEngine;
+
+public class UIPanel : MonoBehaviour
+{
+	[SerializeField] float mAlpha = 1f;
+	[SerializeField] int mDepth;
+
+	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
+
+	public int depth { get { return mDepth; } set { mDepth = value; } }
+
+	public GameObject cachedGameObject { get { return gameObject; } }
+}
