@@ -3,22 +3,6 @@ using Debuffs;
 
 public partial class HUD : CachedMonoBehaviour
 {
-    public UICheckButton InventoryButton;
-	public UITexture ObserverTexture;
-	public UITexture FishCatchingTexture;
-	public UITexture BlackoutTexture;
-	public UITexture SaveIndicatorTexture;
-	public UITexture SaveIndicatorOverlayTexture;
-
-	private QuestTaskData activeTask;
-	private Locale locale;
-
-	private Player player;
-	private ShopsManager shopManager;
-
-	private string encodedNPCColor;
-	private string encodedPlayerColor;
-
 	private string getDialogPart(int questID, DialogTypes dialogType, int n, int dialogNPC, ref string iconPostfix, bool bVerifyOnly = false)
 	{
 		string localeKey = QuestTaskIdentifiers.S.GetValue(questID) + "/" + dialogType + "/" + n;
