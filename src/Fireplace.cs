@@ -306,7 +306,7 @@ public class Fireplace : Construction, ICampfireConstruction
         PlayerData data = GameClient.player.PlayerData;
 
         // Morale is hidden in STORY2 by a setting, but always applies on the story map.
-        if (Useful.GetCurrentMapType() == CurrentMap.STORY || !GameSettings.S.STORY2IsMoraleHidden)
+        if (Useful.GetCurrentMapType() == MapTypes.PRIMARY || !GameSettings.S.STORY2IsMoraleHidden)
           data.ChangeMorale(MoralePerSecond * Time.deltaTime);
 
         // A negative damage value is used to heal. Healing is skipped when less than 0.5 HP is

@@ -484,7 +484,7 @@ public partial class HUD : CachedMonoBehaviour
         if ( OutburstController.isInstantiated() && OutburstController.S.IsStarted && !OutburstController.S.IsInOutburst &&
             OutburstController.S.SecondsTillOutburst <= timeTillOutburstInSecondsLimit )
             mode = NightMessageModes.OUTBURST;
-        else if ( Useful.GetCurrentMapType() == MapType.STORY )
+        else if ( Useful.GetCurrentMapType() == MapTypes.PRIMARY )
         {
             int currentHour = DayController.S.CurrentHour;
 
