@@ -704,7 +704,7 @@ public abstract class EntityController : RespawnableObject, IInteractiveEntity, 
 
 				GameObject prefab_clon = (GameObject)GameObject.Instantiate(prefab);
 
-				if (currentItem.sourceType == Item.SourceTypeEnum.ARTIFACT)
+				if (currentItem.sourceType == LootGroupVariant.SourceTypes.ARTIFACTS)
 				{
 					ArtifactPickup artifact = prefab_clon.GetComponent<ArtifactPickup>();
 					artifact.ArtId = currentItem.ID;

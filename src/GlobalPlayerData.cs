@@ -388,7 +388,7 @@ public class GlobalPlayerData : ISerializable
 
 			int IAPId = IAPIdentifiers.S.FindIDByValue(good.ItemId);
 			IAPContainer container = IAPData.S[IAPId];
-			if(container == null || container.Type != CraftedResourceType.GENERIC)
+			if(container == null || container.Type != IAPContainer.EntityTypes.ITEM)
 			{
 				continue;
 			}

@@ -107,9 +107,9 @@ public partial class HUD : CachedMonoBehaviour
         // Artifact slots ARTIFACT_1 to ARTIFACT_1+6: the first is always active and each extra
         // slot granted by helmet, vest or backpack unlocks one more. With nArtifacts = 2, indices
         // 0..2 stay active and 3..6 are cleared.
-        for (var i = Item.EquipmentTypes.ARTIFACT_1; i < Item.EquipmentTypes.ARTIFACT_1 + 7; ++i)
+        for (var i = InventorySlots.ItemSlotsEquipmentIndex.ARTIFACT_1; i < InventorySlots.ItemSlotsEquipmentIndex.ARTIFACT_1 + 7; ++i)
         {
-            var isNotActive = (int)i - (int)Item.EquipmentTypes.ARTIFACT_1 >= 1 + nArtifacts;
+            var isNotActive = (int)i - (int)InventorySlots.ItemSlotsEquipmentIndex.ARTIFACT_1 >= 1 + nArtifacts;
 
             if (isNotActive)
             {

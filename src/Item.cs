@@ -610,7 +610,7 @@ public abstract class Item : ISerializable
 		BasePrice = reader.ReadInt64();
 		RealPrice = reader.ReadInt64();
 
-		SlotID = reader.ReadByte();
+		SlotID = (sbyte)reader.ReadByte();
 
 		Amount = reader.ReadInt32();
 
