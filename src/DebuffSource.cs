@@ -1,0 +1,8 @@
+/// <summary>
+/// What a debuff came from.
+/// </summary>
+public enum DebuffSource
+{
+	NONE,
+	GAMEOBJECT,
+}
