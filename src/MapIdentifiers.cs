@@ -1,0 +1,7 @@
+/// <summary>
+/// The names of the maps' IDs.
+/// </summary>
+public class MapIdentifiers : IdentifiersTable<MapIdentifiers>
+{
+	protected override string Folder { get { return StorageNames.MapIDs; } }
+}
