@@ -36,7 +36,7 @@ namespace Host
 		public static void Setup()
 		{
 			Scenes.Register();
-			foreach (Type t in new[] { typeof(UIWidget), typeof(UIPanel) })
+			foreach (Type t in new[] { typeof(UIWidget), typeof(UIPanel), typeof(UIControl) })
 			{
 				if (!Engine.AuthoredTypes.Contains(t))
 					Engine.AuthoredTypes.Add(t);
@@ -139,6 +139,8 @@ namespace Host
 						screen.Append("label ").Append(PathOf(go)).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
 				}
 			}
+			foreach (UIWindow window in UIWindowsManager.GetOpenedWindows())
+				screen.Append("window ").Append(window.GetType().Name).Append(window.CachedGameObject.activeSelf ? "" : " (hidden)").Append('\n');
 			return screen.ToString();
 		}
 	}

@@ -829,7 +829,7 @@ public partial class HUD : CachedMonoBehaviour
 					UICraftShortcutButton button = craftShortcutButtons.buffer[i];
 					// No new shortcut is shown if a normal shortcut for the same resulting item is
 					// already visible.
-					if (button.Visible && button.SpecialType == ShortcutSpecialTypes.UNDEFINED && button.CurrentRecipe.ResultingItemID == recipe.ResultingItemID)
+					if (button.Visible && button.SpecialType == UICraftShortcutButton.SpecialTypes.NONE && button.CurrentRecipe.ResultingItemID == recipe.ResultingItemID)
 					{
 						return false;
 					}

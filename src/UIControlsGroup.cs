@@ -30,10 +30,11 @@ public class UIControlsGroup : UIWidgetContainer
     private BetterList<UIControl> controlsList = new BetterList<UIControl>();
 
 	/// <summary>
-	/// Lays out the visible child UIControls in a grid. Pass true after children are added or
-	/// removed, since the cached list is rebuilt only then.
+	/// Lays out the visible child UIControls in a grid. The cached list is rebuilt only when
+	/// bUpdateControlsList is true (the default), so pass false only when no child was added or
+	/// removed.
 	/// </summary>
-	public void Reposition(bool bUpdateControlsList)
+	public void Reposition(bool bUpdateControlsList = true)
 	{
 		if(bUpdateControlsList)
 		{

@@ -10,5 +10,11 @@ public class UIPanel : MonoBehaviour
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 
+	/// <summary>The clipping rectangle: centre (x, y), size (z, w). Nothing is clipped here; the value is only held.</summary>
+	public Vector4 baseClipRegion;
+
+	/// <summary>How far the clipped edges fade. Only held.</summary>
+	public Vector2 clipSoftness;
+
 	public GameObject cachedGameObject { get { return gameObject; } }
 }
