@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// A fire the player cooks at (campfire, fireplace, stove): crafts started there are handed to it
+/// when they finish.
+/// </summary>
+public interface ICampfireConstruction
+{
+	/// <summary>Seconds of burning left.</summary>
+	float TTL { get; }
+	Transform CachedTransform { get; }
+	void AddCraftData(CraftedItemData craftData);
+}
