@@ -14,6 +14,7 @@ public class Campfire : Construction, ICampfireConstruction
 	public float VisibilityDistance = 10f;
 	public float LabelHeightOffset = 1.5f;
 	public float LootLabelHeightOffset = 1.2f;
+	public float LifeRegenMod = 0.4f;
 
 	[System.NonSerialized]
 	[HideInInspector]
@@ -101,12 +102,24 @@ public class Campfire : Construction, ICampfireConstruction
 
 	Transform ICampfireConstruction.CachedTransform { get { return CachedTransform; } }
 
+	public float Efficiency { get { return LifeRegenMod; } }
+
+	/// <summary>
+	/// Fuel scaled by LifeRegenMod adds burning time; a burnt-out campfire is lit again.
+	/// </summary>
+	public void Feed(float amount)
+	{
+		endTime = Mathf.Max(endTime, Time.time) + amount * LifeRegenMod;
+		IsActive = true;
+	}
+
 	public override void Initialize(Item item)
 	{
 		CampfireItem campfire = (CampfireItem)item;
 		endTime = Time.time + campfire.MaxLifetime * GameClient.player.PlayerData.Boosts.CraftMasteryFactor;
 		hpPerSecond = campfire.HPPerSecond;
 		moralePerSecond = campfire.MoralePerSecond;
+		LifeRegenMod = campfire.LifeRegenMod;
 		PrefabName = campfire.PrefabName;
 		ItemID = campfire.ID;
 	}
@@ -136,7 +149,6 @@ public class Campfire : Construction, ICampfireConstruction
 		if (bCanBeInteractedWith != bInteractPossible)
 		{
 			bCanBeInteractedWith = bInteractPossible;
-			GameClient.player.PlayerData.IsAroundCamp = bCanBeInteractedWith;
 			if (bCanBeInteractedWith)
 				GameClient.player.PlayerData.AddCamp(this);
 			else
@@ -167,7 +179,7 @@ public class Campfire : Construction, ICampfireConstruction
 			else if (HasPlayerInside)
 			{
 				PlayerData data = GameClient.player.PlayerData;
-				if (Useful.GetCurrentMapType() == CurrentMap.STORY || !GameSettings.S.STORY2IsMoraleHidden)
+				if (Useful.GetCurrentMapType() == MapTypes.PRIMARY || !GameSettings.S.STORY2IsMoraleHidden)
 					data.ChangeMorale(moralePerSecond * Time.deltaTime);
 				// Negative damage heals.
 				if (data.MaxHP - data.HP > 0.5f)

@@ -222,7 +222,7 @@ public class FarmingController: EntityController
 
         bool isItemsAdded = false;
 
-        ItemsStorage storage = GameClient.player.GenerateChest(HitDropListID);
+        ItemsStorage storage = GameClient.player.GenerateChest(HitDropListID, null);
         if (storage != null)
         {
             UI.StartItemsAggregation();

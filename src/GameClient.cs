@@ -217,7 +217,6 @@ public class GameClient : MonoBehaviour
 		player.PlayerStatistics.Save(writer);
 		player.Inventory.Save(writer);
 		player.Warehouse.Save(writer);
-		player.InventorySlots.Save(writer);
 		player.tasksManager.Save(writer);
 
 		writer.Write(player.CraftedItemsMap.Count);
@@ -248,7 +247,7 @@ public class GameClient : MonoBehaviour
 		player.PlayerStatistics.Load(reader);
 		player.Inventory.Load(reader);
 		player.Warehouse.Load(reader);
-		player.InventorySlots.Load(reader);
+		player.InventorySlots.ReEquipItems();
 		player.tasksManager.Load(reader);
 
 		player.CraftedItemsMap.Clear();

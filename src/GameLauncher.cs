@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Soomla.Store;
 
@@ -13,10 +12,7 @@ public class GameLauncher : MonoBehaviour
 	public const string START_SCENE = "start";
 
 	/// <summary>
-	/// The store's goods: one for each real-money container of the IAP data, sold under the
-	/// container's identifier. Generic resource containers (skill points packs) can be bought
-	/// again and again; the others are bought once and kept. The IAP data holds no market prices,
-	/// so the market items carry none.
+	/// The store's goods: those of the IAP data (IAPData.CreateVirtualGoods).
 	/// </summary>
 	public class StoreAssets : IStoreAssets
 	{
@@ -26,27 +22,7 @@ public class GameLauncher : MonoBehaviour
 		{
 			if (goods == null)
 			{
-				List<VirtualGood> list = new List<VirtualGood>();
-				foreach (KeyValuePair<int, IAPContainer> pair in IAPData.S.ContainersMap)
-				{
-					IAPContainer container = pair.Value;
-					if (container.CurrencyType != IAPContainer.CurrencyTypes.REAL_MONEY)
-					{
-						continue;
-					}
-
-					string itemID = IAPIdentifiers.S.GetValue(pair.Key);
-					PurchaseWithMarket purchase = new PurchaseWithMarket(itemID, 0);
-					if (container.Type == CraftedResourceType.GENERIC)
-					{
-						list.Add(new SingleUseVG(container.Title, string.Empty, itemID, purchase));
-					}
-					else
-					{
-						list.Add(new LifetimeVG(container.Title, string.Empty, itemID, purchase));
-					}
-				}
-				goods = list.ToArray();
+				goods = IAPData.S.CreateVirtualGoods();
 			}
 			return goods;
 		}

@@ -56,7 +56,7 @@ public partial class HUD : CachedMonoBehaviour
 
 				// Special buttons (build, cancel, puddle) are cleared on every arrival and rebuilt
 				// below for the new station.
-				if(button.SpecialType != UICraftShortcutButton.SpecialTypes.DEFAULT)
+				if(button.SpecialType != UICraftShortcutButton.SpecialTypes.NONE)
 				{
 					button.SetData(null, null, 0);
 				}
@@ -95,7 +95,7 @@ public partial class HUD : CachedMonoBehaviour
 			// A shortcut for the nearby station's type or its paired types stays only while it can
 			// still be used or is in progress; when the player walks away, an in-progress shortcut
 			// keeps running but may vanish, and idle ones are cleared.
-			if(button.SpecialType == UICraftShortcutButton.SpecialTypes.DEFAULT
+			if(button.SpecialType == UICraftShortcutButton.SpecialTypes.NONE
 			&& (button.CurrentRecipe.Type == nearbyConstructionType || button.CurrentRecipe.Type == nearbyConstructionType2 || button.CurrentRecipe.Type == nearbyConstructionType3)
 			)
 			{
@@ -134,7 +134,7 @@ public partial class HUD : CachedMonoBehaviour
 
 			// Special buttons, and all remaining buttons when near a station, are checked here; a
 			// puddle shortcut survives only while still near a puddle and still holding the item.
-			if(bPlayerIsNearby || button.SpecialType != UICraftShortcutButton.SpecialTypes.DEFAULT)
+			if(bPlayerIsNearby || button.SpecialType != UICraftShortcutButton.SpecialTypes.NONE)
 			{
 				// player is near construction, analyzing if button is outdated
 				// player is not near construction, analyzing if puddle button is outdated
@@ -400,7 +400,7 @@ public partial class HUD : CachedMonoBehaviour
 				visibleButtonCount += 1;
 				// A visible default shortcut with the same recipe or the same resulting item
 				// counts as already shown.
-				if(button.SpecialType == UICraftShortcutButton.SpecialTypes.DEFAULT
+				if(button.SpecialType == UICraftShortcutButton.SpecialTypes.NONE
 				&& (button.CurrentRecipe.ID == recipe.ID || button.CurrentItem.ID == item.ID))
 				{
 					return true;

@@ -427,7 +427,7 @@ public partial class HUD : CachedMonoBehaviour
 						item = artifactsDescriptions.GetItemByID( ingredientData.ItemID );
 
 					bool bNotEnoughStars;
-					bool bRequiredConstructionIsBuilt = player.HasPlayerBuiltRequiredConstruction( ingredientData.Recipe );
+					bool bRequiredConstructionIsBuilt = player.HasPlayerBuiltRequiredConstruction( ingredientData.Recipe, false );
 					bool bRequiredConstructionIsNearby = bRequiredConstructionIsBuilt && player.IsPlayerNearRequiredConstruction( ingredientData.Recipe );
 					bool bEnoughStars = player.DoesPlayerHaveEnoughCollectiblesForPurchase( item, ingredientData.Recipe, out bNotEnoughStars );
 
@@ -730,7 +730,7 @@ public partial class HUD : CachedMonoBehaviour
 	{
 		if( button.IsChecked == true && bForbidWindowsOpening == false )
 		{
-			ShopWindow.RequestedFilter = player.PlayerData.FavouriteRecipeIDs.Count > 0 ? ShopWindow.Filters.FAVOURITES : ShopWindow.Filters.ITEMS_STORE;
+			ShopWindow.RequestedFilter = player.PlayerData.FavouriteRecipeIDs.Count > 0 ? ShopWindow.Filters.FAVOURITES : ShopWindow.Filters.WEAPONS;
 			UIWindowsManager.OpenWindow<ShopWindow>( UIWindow.AnimationTypes.TOP );
 		}
 	}
@@ -747,7 +747,7 @@ public partial class HUD : CachedMonoBehaviour
 	{
 		if( button.IsChecked == true && bForbidWindowsOpening == false )
 		{
-			GlobalTasksWindow.RequestedFilter = globalPlayerData.IsSurvivalMode() ? GlobalTasksWindow.Filters.TASKS : GlobalTasksWindow.Filters.QUESTS;
+			GlobalTasksWindow.RequestedFilter = globalPlayerData.IsSurvivalMode() ? GlobalTasksWindow.Filters.GLOBAL_TASKS : GlobalTasksWindow.Filters.QUEST_TASKS;
 			UIWindowsManager.OpenWindow<GlobalTasksWindow>( UIWindow.AnimationTypes.TOP );
 		}
 	}
@@ -785,7 +785,7 @@ public partial class HUD : CachedMonoBehaviour
 					title = questTask.HilightedTitle + "\n\n";
 				// The localized text stores line breaks as a literal backslash-n, which is turned
 				// into real newlines here.
-				showQuestMessage( title + locale.Get( messageKey ).Replace( "\\n", "\n" ) );
+				showQuestMessage( title + locale.Get( messageKey ).Replace( "\\n", "\n" ), false );
 			}
 		}
 		

@@ -179,7 +179,7 @@ public partial class HUD : CachedMonoBehaviour
 		saveIndicatorVanishingTime = Time.time + settings.HUDCheckpointIndicatorShowTime;
 	}
 
-	public void StartCrafting(RecipeData recipe, ConstructionPlaceholder placeholder)
+	public void StartCrafting(RecipeData recipe, ConstructionPlaceholder placeholder = null)
 	{
 		AudioClip clip = FPSPlayer.Instance.GetRandomCraftSound();
 		if (clip != null) {

@@ -93,7 +93,7 @@ public partial class HUD : CachedMonoBehaviour
     // flag.
     InventoryButton.Visible = (globalPlayerData.CurrentGameMode != GameModes.STORY || player.PlayerData.IsInventoryAvailable);
     InventoryWeightLabel.Visible = (globalPlayerData.CurrentGameMode != GameModes.STORY || player.PlayerData.IsInventoryAvailable);
-    this.AllowPlayerJump = globalPlayerData.Settings.AllowPlayerJump;
+    HUD.AllowPlayerJump = globalPlayerData.Settings.AllowPlayerJump;
     Joystick.Visible = false;
     JoystickBackground.Visible = false;
     UItexture = StoreButton.GetTexture(0);
@@ -386,11 +386,11 @@ public partial class HUD : CachedMonoBehaviour
     // The choice phase appears only when more than one quest can be switched between.
     if (globalPlayerData.IsSecondMapMode() && this.getQuestsCount() > 1)
     {
-      phase = HUD.QuestSelectorPhases.CHOICE;
+      phase = HUD.QuestSelectorPhases.WITH_ARROW;
     }
     else
     {
-      phase = HUD.QuestSelectorPhases.ACTIVITY_INDICATOR;
+      phase = HUD.QuestSelectorPhases.DEFAULT;
     }
     ActiveTaskCheckButton.Phase = (int)phase;
     UI.ConfigureTaskButton(ActiveTaskCheckButton, this.activeTask, false);
@@ -635,8 +635,8 @@ public partial class HUD : CachedMonoBehaviour
     if (questTask.IsPrimaryQuest)
     {
       this.selectOptimalQuest(false);
-      this.ProcessActiveTask(this.ForcebShowUnlockedRecipes);
-      this.ForcebShowUnlockedRecipes = false;
+      this.ProcessActiveTask(HUD.ForcebShowUnlockedRecipes);
+      HUD.ForcebShowUnlockedRecipes = false;
     }
   }
 

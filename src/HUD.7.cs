@@ -13,7 +13,7 @@ public partial class HUD : CachedMonoBehaviour
 	{
 		// The craft loop sound starts only on the first frame where a craft controller exists;
 		// while none exists the flag stays set and the check repeats next frame.
-		if (HUD.bFirstUpdate && CraftController.Instance != null)
+		if (bFirstUpdate && CraftController.Instance != null)
 		{
 			AudioClip randomCraftSound = FPSPlayer.Instance.GetRandomCraftSound();
 			if (randomCraftSound != null)
@@ -22,7 +22,7 @@ public partial class HUD : CachedMonoBehaviour
 				this.SpecialSoundsSource.clip = randomCraftSound;
 				this.SpecialSoundsSource.Play();
 			}
-			HUD.bFirstUpdate = false;
+			bFirstUpdate = false;
 		}
 		if (this.messageHideTime > 0f && Time.time >= this.messageHideTime)
 		{

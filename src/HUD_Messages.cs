@@ -198,7 +198,7 @@ public partial class HUD : CachedMonoBehaviour
 
     private bool isDefaultAnimation( PopupMessageAnimationTypes animationType )
     {
-        return animationType == PopupMessageAnimationTypes.DEFAULT ||
+        return animationType == PopupMessageAnimationTypes.FROM_CENTER_TO_TOP ||
                animationType == PopupMessageAnimationTypes.FROM_CENTER_TO_INVENTORY ||
                animationType == PopupMessageAnimationTypes.LEARNED_RECIPE;
     }

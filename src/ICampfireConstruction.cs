@@ -9,5 +9,8 @@ public interface ICampfireConstruction
 	/// <summary>Seconds of burning left.</summary>
 	float TTL { get; }
 	Transform CachedTransform { get; }
+	/// <summary>How much burning time a unit of fuel gives.</summary>
+	float Efficiency { get; }
+	void Feed(float amount);
 	void AddCraftData(CraftedItemData craftData);
 }

@@ -228,7 +228,7 @@ public class ObjectInteractionTrigger : Construction
                 // title is left as it is.
                 string itemTitle = item.Title.Length > 0 ? item.Title.Substring(0, 1).ToLower() + item.Title.Substring(1, item.Title.Length - 1) : item.Title;
 
-                settings.Mode = OfferPurchase ? UIMessageBox.Modes.TWO_BUTTONS : UIMessageBox.Modes.ONE_BUTTON;
+                settings.Mode = OfferPurchase ? UIMessageBox.Modes.YES_NO : UIMessageBox.Modes.OK;
 
                 // Localized strings hold a literal backslash-n, which is turned into a real
                 // newline here.

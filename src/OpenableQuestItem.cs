@@ -69,7 +69,7 @@ public class OpenableQuestItem : Item
 					if (status != ItemsStorage.AdditionStatus.NOT_ENOUGH_SPACE)
 					{
 						UI.RegisterAggregatedItem(item.ID, amount);
-						player.OnItemPickup(item, amount);
+						player.OnItemPickup(item, amount, false);
 						if (item.Type == Types.BOOK)
 						{
 							BookItem timeItem = (BookItem)item;

@@ -1712,7 +1712,7 @@ public class Player
     }
 
     //-----------------------------------------------
-    public bool BuildConstructionPlaceholder(Item item, RecipeData recipe, bool bPlacedManually)
+    public bool BuildConstructionPlaceholder(Item item, RecipeData recipe, bool bPlacedManually = false)
     {
         GameObject prefab = Resources.Load<GameObject>(item.PrefabName + "Placeholder");
         if (prefab == null)

@@ -662,8 +662,19 @@ public class PlayerData : ISerializable
 		get { return isActionUnlocked(QuestTaskDescriptor.UnlockedActionTypes.ALLOW_THROWABLE_WEAPONS); }
 	}
 
+	/// <summary>
+	/// A game function is unlocked from the moment the quest that brings it is taken.
+	/// </summary>
 	private bool isActionUnlocked(QuestTaskDescriptor.UnlockedActionTypes actionType)
 	{
+		foreach (QuestTaskData quest in player.tasksManager.QuestTasks)
+		{
+			QuestTaskDescriptor descriptor = quest.IsTaken ? QuestTasksSettings.S.GetQuestDescriptor(quest.ID) : null;
+			if (descriptor != null && descriptor.UnlockedActionType == actionType)
+			{
+				return true;
+			}
+		}
 		foreach (int questTaskID in CompletedQuestTaskIDs)
 		{
 			QuestTaskDescriptor descriptor = QuestTasksSettings.S.GetQuestDescriptor(questTaskID);

@@ -47,7 +47,7 @@ public class RemedyItem : Item
 			return false;
 
 		MyEffects.ApplyToPlayer();
-		data.SetItemCooldown(ID, CooldownTime);
+		data.RegisterItemCooldown(ID, CooldownTime);
 		return true;
 	}
 

@@ -346,7 +346,7 @@ public class ShopWindow : UIWindow, IShopOwner
 		craftItemsList.UpdateItems( true );
 		playPurchaseAnimation( recipe, item, currencyType, price );
 		if( null != HUD.Instance )
-			HUD.Instance.ShowCraftShortcutButton( recipe, item );
+			HUD.Instance.ShowCraftShortcutButton( recipe, item, 0f );
 
 		// Close all shop window after the construction is bought
 		if( recipe != null && recipe.Type == RecipeData.Types.CONSTRUCTION )

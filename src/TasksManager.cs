@@ -265,14 +265,6 @@ public class TasksManager : ISerializable
 		}
 
 		QuestTaskDescriptor.UnlockedActionTypes action = QuestTasksSettings.S.GetQuestDescriptor(quest.ID).UnlockedActionType;
-		if (action == QuestTaskDescriptor.UnlockedActionTypes.ALLOW_INVENTORY_ACCESS)
-		{
-			player.PlayerData.IsInventoryAvailable = true;
-		}
-		else if (action == QuestTaskDescriptor.UnlockedActionTypes.ALLOW_THROWABLE_WEAPONS)
-		{
-			player.PlayerData.IsWeaponThrowingAvailable = true;
-		}
 		if (action != QuestTaskDescriptor.UnlockedActionTypes.NONE && HUD.Instance != null)
 		{
 			HUD.Instance.OnFunctionalityUnlock(action);

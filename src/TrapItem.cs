@@ -10,6 +10,13 @@ public class TrapItem : Item
 {
 	private byte innerVersion = 0;
 
+	/// <summary>Seconds between two catches of the built trap.</summary>
+	public float CatchPeriod;
+	/// <summary>The drop list a catch is drawn from.</summary>
+	public int DropListID = -1;
+	/// <summary>Durability percent a catch wears off.</summary>
+	public int DurabilityLossPerCatch;
+
 	public TrapItem():base()
 	{
 	}
@@ -21,6 +28,9 @@ public class TrapItem : Item
 	protected override Item cloneItem()
 	{
 		TrapItem newItem = new TrapItem();
+		newItem.CatchPeriod = CatchPeriod;
+		newItem.DropListID = DropListID;
+		newItem.DurabilityLossPerCatch = DurabilityLossPerCatch;
 
 		return newItem;
 	}
@@ -46,6 +56,9 @@ public class TrapItem : Item
 		base.Save(writer);
 
 		writer.Write(innerVersion);
+		writer.Write(CatchPeriod);
+		writer.Write(DropListID);
+		writer.Write(DurabilityLossPerCatch);
 	}
 
 	public override void Load(BinaryReader reader)
@@ -53,5 +66,8 @@ public class TrapItem : Item
 		base.Load(reader);
 
 		byte version = reader.ReadByte();
+		CatchPeriod = reader.ReadSingle();
+		DropListID = reader.ReadInt32();
+		DurabilityLossPerCatch = reader.ReadInt32();
 	}
 }

@@ -32,7 +32,8 @@ public class UIInfoBox : UIWindow
 		RATING,
 		QUEST_COMPLETION,
 		BOOK,
-		WARNING
+		WARNING,
+		QUEST_MESSAGE
 	}
 
 	////////////////////////////////////////////////////////////////////////

@@ -188,7 +188,7 @@ public class UISlotButton : UICheckButton
 	
 	public override void onDrag(GameObject draggedObject, Vector2 delta)
 	{
-		if (CurrentItem == null || currentItem.EquipmentType == Item.EquipmentTypes.NONE || currentItem.EquipmentType == Item.EquipmentTypes.PLASMA_COLLECTOR)
+		if (CurrentItem == null || currentItem.EquipmentType == Item.EquipmentTypes.OTHER || currentItem.EquipmentType == Item.EquipmentTypes.PLASMA_COLLECTOR)
 			return;
 		
 		if (CurrentItem.EquipmentType == Item.EquipmentTypes.BACKPACK)

@@ -38,11 +38,11 @@ public class UIStatusBar : CachedMonoBehaviour
 
 	public void UpdateSoftCurrency()
 	{
-		SoftCurrencyLabel.text = GameClient.player.PlayerData.GetMoney(Item.CurrencyTypes.Ingame).ToString();
+		SoftCurrencyLabel.text = GameClient.player.Account.Gold.ToString();
 	}
 
 	public void UpdateHardCurrency()
 	{
-		HardCurrencyLabel.text = GameClient.player.PlayerData.GetMoney(Item.CurrencyTypes.Real).ToString();
+		HardCurrencyLabel.text = GameClient.player.Account.Crystals.ToString();
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Soomla's virtual goods (VirtualGood, LifetimeVG, SingleUseVG): ids, balance from StoreInventory, a Buy that never completes.
+// Stand-in for Soomla's virtual goods (VirtualGood, LifetimeVG): ids, balance from StoreInventory, a Buy that never completes.
 using UnityEngine;
 
 namespace Soomla.Store
@@ -40,15 +40,6 @@ namespace Soomla.Store
 	public class LifetimeVG : VirtualGood
 	{
 		public LifetimeVG(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
-		{
-		}
-	}
-
-	/// <summary>A good that can be bought again and again (its balance counts the purchases).</summary>
-	public class SingleUseVG : VirtualGood
-	{
-		public SingleUseVG(string name, string description, string itemId, PurchaseType purchaseType)
 			: base(name, description, itemId, purchaseType)
 		{
 		}

@@ -64,7 +64,7 @@ namespace UnityEngine.Cloud.Analytics
 	/// <summary>Stand-in for Unity Cloud Analytics: logs each event and sends nothing.</summary>
 	public static class UnityAnalytics
 	{
-		public static AnalyticsResult SendCustomEvent(string customEventName, IDictionary<string, object> eventData)
+		public static AnalyticsResult SendCustomEvent(string customEventName, IDictionary<string, object> eventData = null)
 		{
 			Debug.Log("Analytics event: " + customEventName + (eventData == null ? "" : " " + string.Join(", ", eventData)));
 			return AnalyticsResult.Ok;
