@@ -13,9 +13,28 @@ namespace Host
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
 		}
 
-		/// <summary>The first scene. It will hold the GameLauncher once that class builds.</summary>
+		/// <summary>
+		/// The interface's root: UIRoot with the camera that delivers the taps (UICamera.list[0]).
+		/// </summary>
+		static GameObject BuildInterface()
+		{
+			GameObject root = new GameObject("UI Root");
+			root.AddComponent<UIRoot>();
+			GameObject camera = new GameObject("Camera");
+			camera.transform.SetParent(root.transform, false);
+			camera.AddComponent<Camera>().orthographic = true;
+			camera.AddComponent<UICamera>();
+			return root;
+		}
+
+		/// <summary>
+		/// The first scene, and the menu's: the interface and the GameLauncher, which starts the
+		/// game once and puts the menu on the interface each time the scene loads.
+		/// </summary>
 		static void BuildStart()
 		{
+			BuildInterface();
+			new GameObject("GameLauncher").AddComponent<GameLauncher>();
 		}
 	}
 }

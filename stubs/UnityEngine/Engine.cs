@@ -15,7 +15,7 @@ namespace UnityEngine
 	{
 		/// <summary>Each frame advances unscaled time by this much, so runs repeat exactly.</summary>
 		public const float FrameTime = 1f / 30f;
-		const int MaxAuthoredDepth = 3;
+		const int MaxAuthoredDepth = 6;
 
 		/// <summary>Field types that the editor's saved layout would have filled (widgets, controls ...).</summary>
 		public static readonly List<Type> AuthoredTypes = new List<Type>
@@ -401,7 +401,7 @@ namespace UnityEngine
 
 		static bool IsSerialized(FieldInfo field)
 		{
-			if (field.IsStatic || field.IsLiteral || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+			if (field.IsStatic || field.IsLiteral || (field.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(field.FieldType))
 				return false;
 			return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
 		}
@@ -535,7 +535,7 @@ namespace UnityEngine
 				bool stubType = t.Assembly == stubsAssembly;
 				foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (field.IsInitOnly || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+					if (field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(field.FieldType))
 						continue;
 					if (!stubType && !IsSerialized(field))
 						continue;
