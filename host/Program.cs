@@ -36,7 +36,8 @@ namespace Host
 		public static void Setup()
 		{
 			Scenes.Register();
-			foreach (Type t in new[] { typeof(UIWidget), typeof(UIPanel), typeof(UIControl) })
+			foreach (Type t in new[] { typeof(UIWidget), typeof(UIPanel), typeof(UIControl), typeof(UIControlsGroup), typeof(UIIndicator),
+				typeof(UIPopupLabel), typeof(UILabelLinkedBackground), typeof(UIMiniMapNote) })
 			{
 				if (!Engine.AuthoredTypes.Contains(t))
 					Engine.AuthoredTypes.Add(t);

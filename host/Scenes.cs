@@ -8,9 +8,33 @@ namespace Host
 	/// </summary>
 	public static class Scenes
 	{
+		/// <summary>The layer of the ground that the game's downward rays look for.</summary>
+		const int GroundLayer = 10;
+		/// <summary>The player's layer, which the game's triggers test.</summary>
+		const int PlayerLayer = 11;
+
 		public static void Register()
 		{
+			Resources.RegisterLayout("UI/Global/HUD", HUDLayout);
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
+			Engine.RegisterScene(GameClient.PURGATORY_SCENE, BuildPurgatory);
+			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
+			{
+				if (map.SceneName.Length > 0)
+					Engine.RegisterScene(map.SceneName, BuildMap);
+			}
+		}
+
+		/// <summary>
+		/// The HUD's buttons that the code reaches by index: the current quest, throwable and
+		/// weapon buttons (index 0) of its selectors.
+		/// </summary>
+		static void HUDLayout(GameObject prefab)
+		{
+			HUD hud = prefab.GetComponent<HUD>();
+			hud.QuestButtons = new[] { (UIQuestButton)Engine.AddLayoutChild(prefab, "QuestButton", typeof(UIQuestButton)) };
+			hud.ThrowableButtons = new[] { (UIThrowableButton)Engine.AddLayoutChild(prefab, "ThrowableButton", typeof(UIThrowableButton)) };
+			hud.WeaponButtons = new[] { (UIWeaponButton)Engine.AddLayoutChild(prefab, "WeaponButton", typeof(UIWeaponButton)) };
 		}
 
 		/// <summary>
@@ -20,11 +44,17 @@ namespace Host
 		{
 			GameObject root = new GameObject("UI Root");
 			root.AddComponent<UIRoot>();
-			GameObject camera = new GameObject("Camera");
-			camera.transform.SetParent(root.transform, false);
-			camera.AddComponent<Camera>().orthographic = true;
-			camera.AddComponent<UICamera>();
+			Camera camera = AddCamera("Camera", root.transform);
+			camera.orthographic = true;
+			camera.gameObject.AddComponent<UICamera>();
 			return root;
+		}
+
+		static Camera AddCamera(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			return go.AddComponent<Camera>();
 		}
 
 		/// <summary>
@@ -35,6 +65,69 @@ namespace Host
 		{
 			BuildInterface();
 			new GameObject("GameLauncher").AddComponent<GameLauncher>();
+		}
+
+		/// <summary>Where the dead spend their skill points: the interface and its screen.</summary>
+		static void BuildPurgatory()
+		{
+			GameObject root = BuildInterface();
+			new GameObject("Purgatory").AddComponent<UIPurgatory>().transform.SetParent(root.transform.GetChild(0), false);
+		}
+
+		/// <summary>
+		/// A map: the interface (the HUD goes on it), the world holder G, the ground, the day and
+		/// outburst clocks, the spawner and the player with its camera and weapons.
+		/// </summary>
+		static void BuildMap()
+		{
+			BuildInterface();
+
+			G world = new GameObject("World").AddComponent<G>();
+			world.ViewPortCamera = AddCamera("ViewPortCamera", world.transform);
+			world.DisplaceCamera = AddCamera("DisplaceCamera", world.transform);
+
+			GameObject ground = new GameObject("Ground");
+			ground.layer = GroundLayer;
+			ground.transform.position = new Vector3(0f, -0.5f, 0f);
+			ground.AddComponent<BoxCollider>().size = new Vector3(4000f, 1f, 4000f);
+
+			new GameObject("DayController").AddComponent<DayController>();
+			new GameObject("OutburstController").AddComponent<OutburstController>();
+			new GameObject("MasterSpawner").AddComponent<MasterSpawner>();
+
+			GameObject player = new GameObject("Player");
+			player.tag = "Player";
+			player.layer = PlayerLayer;
+			player.transform.position = new Vector3(0f, 1f, 0f);
+			player.AddComponent<Rigidbody>().freezeRotation = true;
+			player.AddComponent<CapsuleCollider>();
+			player.AddComponent<AudioSource>();
+			player.AddComponent<FPSRigidBodyWalker>();
+			player.AddComponent<Ironsights>();
+			FPSPlayer fpsPlayer = player.AddComponent<FPSPlayer>();
+
+			GameObject eyes = new GameObject("Eyes");
+			eyes.transform.SetParent(player.transform, false);
+			eyes.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+			eyes.AddComponent<SmoothMouseLook>();
+			eyes.AddComponent<HeadBob>();
+			eyes.AddComponent<HeadBob>();
+
+			Camera mainCamera = AddCamera("Main Camera", player.transform);
+			mainCamera.tag = "MainCamera";
+			mainCamera.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+			mainCamera.gameObject.AddComponent<CameraKick>();
+			fpsPlayer.mainCamera = mainCamera;
+			fpsPlayer.mainCamTransform = mainCamera.transform;
+			fpsPlayer.WeaponCamera = AddCamera("WeaponCamera", mainCamera.transform);
+			fpsPlayer.weaponCameraObj = fpsPlayer.WeaponCamera.gameObject;
+
+			GameObject weapons = new GameObject("Weapons");
+			weapons.transform.SetParent(mainCamera.transform, false);
+			weapons.AddComponent<PlayerWeapons>();
+			GameObject fists = new GameObject("Fists");
+			fists.transform.SetParent(weapons.transform, false);
+			fists.AddComponent<WeaponBehavior>();
 		}
 	}
 }

@@ -22,6 +22,7 @@ public class UICustomButton : UIControl
 	#region Variables
 	public UISprite Background;
 	public UISprite Overlay;
+	public UISprite SecondaryOverlay;
 	public UILabel Label;
 	public UILabel OverlayLabel;
 	public UILabel SecondaryOverlayLabel;
@@ -53,6 +54,7 @@ public class UICustomButton : UIControl
 		{
 			Background.Visible = value;
 			Overlay.Visible = value;
+			SecondaryOverlay.Visible = value;
 			Label.Visible = value;
 			OverlayLabel.Visible = value;
 			SecondaryOverlayLabel.Visible = value;
@@ -73,6 +75,7 @@ public class UICustomButton : UIControl
 			base.Phase = value;
 			Background.Phase = value;
 			Overlay.Phase = value;
+			SecondaryOverlay.Phase = value;
 		}
 	}
 
@@ -192,13 +195,14 @@ public class UICustomButton : UIControl
 		}
 	}
 
-	/// <summary>The sprite of the layer: 0 the background, 1 the overlay.</summary>
+	/// <summary>The sprite of the layer: 0 the background, 1 the overlay, 2 the secondary overlay.</summary>
 	public UISprite GetSprite(int index)
 	{
 		switch (index)
 		{
 			case 0: return Background;
 			case 1: return Overlay;
+			case 2: return SecondaryOverlay;
 			default: return null;
 		}
 	}
@@ -238,7 +242,7 @@ public class UICustomButton : UIControl
 	/// <summary>Scales the sprites, icons and collider (labels keep their font; callers set it).</summary>
 	public void ScaleContents(float widthScale, float heightScale)
 	{
-		foreach (UIWidget widget in new UIWidget[] { Background, Overlay, Icon, SecondaryIcon })
+		foreach (UIWidget widget in new UIWidget[] { Background, Overlay, SecondaryOverlay, Icon, SecondaryIcon })
 		{
 			widget.width = Mathf.RoundToInt(widget.width * widthScale);
 			widget.height = Mathf.RoundToInt(widget.height * heightScale);

@@ -418,13 +418,23 @@ namespace UnityEngine
 			return AuthoredTypes.Any(a => a.IsAssignableFrom(t));
 		}
 
+		/// <summary>
+		/// A blank child carrying a component (or a GameObject, or a Transform), as a saved layout
+		/// holds it: for the start's prefab layouts.
+		/// </summary>
+		public static Object AddLayoutChild(GameObject parent, string name, Type type)
+		{
+			return CreateAuthoredChild(parent, name, type);
+		}
+
 		static Object CreateAuthoredChild(GameObject parent, string name, Type type)
 		{
 			GameObject child = new GameObject(name, parent.isAsset);
 			child.authored = true;
 			child.authoredDepth = parent.authoredDepth + 1;
-			child.placeholder = parent.placeholder;
+			child.placeholder = parent.placeholder || type == typeof(GameObject);
 			child.transform.SetParent(parent.transform, false);
+			// A GameObject reference stands for a prefab or an object of unknown make: a placeholder.
 			if (type == typeof(GameObject))
 				return child;
 			if (type == typeof(Transform))

@@ -13,6 +13,13 @@ namespace UnityEngine
 		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Action<GameObject>> layouts = new Dictionary<string, Action<GameObject>>();
+
+		/// <summary>
+		/// What the editor saved in a prefab beyond its blank placeholder (the elements of arrays the
+		/// code indexes), given by the start. A stand-in member, not Unity's.
+		/// </summary>
+		public static void RegisterLayout(string path, Action<GameObject> layout) { layouts[path] = layout; }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -48,10 +55,14 @@ namespace UnityEngine
 				if (type == typeof(TextAsset))
 					return null;
 			}
-			if (type == typeof(Object) || type == typeof(GameObject))
-				return Engine.CreatePlaceholderAsset(name);
-			if (typeof(Component).IsAssignableFrom(type))
-				return Engine.CreatePlaceholderAsset(name).GetComponent(type);
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject asset = Engine.CreatePlaceholderAsset(name);
+				Action<GameObject> layout;
+				if (layouts.TryGetValue(path, out layout))
+					layout(asset);
+				return typeof(Component).IsAssignableFrom(type) ? (Object)asset.GetComponent(type) : asset;
+			}
 			if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type))
 				return null;
 			Object placeholder = (Object)Activator.CreateInstance(type, true);

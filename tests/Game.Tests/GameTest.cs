@@ -8,25 +8,36 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Each test starts the stand-in afresh, as the start does, with its own save folder.
+	/// Each test starts the stand-in afresh, as the start does, with an empty save folder. The game
+	/// keeps its documents folder for the whole run (NativePlugin caches it), so the run has one.
 	/// </summary>
 	public abstract class GameTest : IDisposable
 	{
-		protected readonly string DataFolder;
+		protected static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 
 		protected GameTest()
 		{
-			DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			if (Directory.Exists(DataFolder))
+				Directory.Delete(DataFolder, true);
 			Application.SetDataFolders(Path.Combine(DataFolder, "data"), Path.Combine(DataFolder, "cache"));
 			Engine.Reset();
 			Host.Program.Setup();
 		}
 
+		protected static string DocumentsFolder { get { return Path.Combine(DataFolder, "data"); } }
+
+		/// <summary>Runs the start's input commands and answers what they print.</summary>
+		protected static string Run(params string[] commands)
+		{
+			string output = "";
+			foreach (string command in commands)
+				output += Host.Program.Execute(command);
+			return output;
+		}
+
 		public void Dispose()
 		{
 			Engine.Reset();
-			if (Directory.Exists(DataFolder))
-				Directory.Delete(DataFolder, true);
 		}
 	}
 }

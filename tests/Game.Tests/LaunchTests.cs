@@ -1,0 +1,59 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LaunchTests : GameTest
+	{
+		static GlobalPlayerData ReadGlobalSave()
+		{
+			GlobalPlayerData loaded = new GlobalPlayerData();
+			DeserializationResults result = Useful.LoadFile("global.bin", reader => { loaded.Load(reader); return true; });
+			Assert.Equal(DeserializationResults.LOADED_DATA, result);
+			return loaded;
+		}
+
+		[Fact]
+		public void GlobalSaveIsWrittenEncodedAndReadBack()
+		{
+			GlobalPlayerData.S.RegisterCompletedAdventure(42);
+			GlobalPlayerData.S.UnlockGameMode(GameModes.SURVIVAL);
+			GlobalPlayerData.S.SaveData();
+
+			GlobalPlayerData loaded = ReadGlobalSave();
+
+			Assert.Contains(42, loaded.CompletedAdventureIDs);
+			Assert.Contains(GameModes.SURVIVAL, loaded.AvailableGameModes);
+		}
+
+		[Fact]
+		public void CorruptedGlobalSaveIsResetAndReported()
+		{
+			GlobalPlayerData.S.RegisterCompletedAdventure(7);
+			GlobalPlayerData.S.SaveData();
+			string path = Path.Combine(DocumentsFolder, "global.bin");
+			byte[] file = File.ReadAllBytes(path);
+			file[file.Length / 2] ^= 0xFF;
+			File.WriteAllBytes(path, file);
+			FPSPlayer.ReportCorruptedGlobalSave = false;
+
+			GlobalPlayerData damaged = new GlobalPlayerData();
+			Useful.LoadFile("global.bin", reader => { damaged.Load(reader); return true; });
+
+			Assert.True(FPSPlayer.ReportCorruptedGlobalSave);
+			Assert.DoesNotContain(7, GlobalPlayerData.S.CompletedAdventureIDs);
+		}
+
+		[Fact]
+		public void MenuListsTheGameModes()
+		{
+			Engine.LoadScene(Host.Program.FirstScene);
+			string screen = Run("wait 1", "show");
+
+			foreach (string mode in new[] { "Story", "Survival", "Adventure", "Store", "Settings" })
+				Assert.Contains(": " + mode + "\n", screen);
+			Assert.Contains("SkillPointsLabel: Skill points: 0", screen);
+		}
+	}
+}
