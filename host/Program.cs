@@ -29,6 +29,7 @@ namespace Host
 				if (line.Trim() == "quit")
 					break;
 			}
+			Engine.Quit();
 			return 0;
 		}
 

@@ -97,6 +97,17 @@ public class GameClient : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Quitting while on a map keeps the game being played, so it can be continued.
+	/// </summary>
+	private void OnApplicationQuit()
+	{
+		if (FPSPlayer.Instance != null)
+		{
+			saveData();
+		}
+	}
+
 	#region Game state
 	/// <summary>
 	/// Replaces the player with the current game's: loaded from its save, else from its checkpoint

@@ -174,6 +174,17 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.Done);
 		}
 
+		/// <summary>The application quits: every live behaviour hears OnApplicationQuit, as Unity sends it.</summary>
+		public static void Quit()
+		{
+			QuitRequested = true;
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.live && !b.destroyed)
+					Call(b, "OnApplicationQuit", null);
+			}
+		}
+
 		/// <summary>Runs frames for that much game time (at least one frame when seconds > 0).</summary>
 		public static void Run(float seconds)
 		{
