@@ -42,8 +42,8 @@ public class BlueprintData : ISerializable
 		writer.Write((int)EntityType);
 		writer.Write(EntityID);
 		writer.Write(IconName);
-		ShopData.SaveMap(writer, RequiredComponentsMap);
-		ShopData.SaveModes(writer, SupportedGameModes);
+		DataLists.SaveMap(writer, RequiredComponentsMap);
+		DataLists.SaveModes(writer, SupportedGameModes);
 	}
 
 	public void Load(BinaryReader reader)
@@ -53,7 +53,7 @@ public class BlueprintData : ISerializable
 		EntityType = (EntityTypes)reader.ReadInt32();
 		EntityID = reader.ReadInt32();
 		IconName = reader.ReadString();
-		ShopData.LoadMap(reader, RequiredComponentsMap);
-		ShopData.LoadModes(reader, SupportedGameModes);
+		DataLists.LoadMap(reader, RequiredComponentsMap);
+		DataLists.LoadModes(reader, SupportedGameModes);
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Writes and reads the lists the task, map and location data hold: a count, then the entries.
+/// Writes and reads the lists and maps the game data hold: a count, then the entries.
 /// </summary>
 public static class DataLists
 {
@@ -65,5 +65,20 @@ public static class DataLists
 			int key = reader.ReadInt32();
 			map[key] = reader.ReadInt32();
 		}
+	}
+
+	public static void SaveModes(BinaryWriter writer, HashSet<GameModes> modes)
+	{
+		writer.Write(modes.Count);
+		foreach (GameModes mode in modes)
+			writer.Write((int)mode);
+	}
+
+	public static void LoadModes(BinaryReader reader, HashSet<GameModes> modes)
+	{
+		modes.Clear();
+		int count = reader.ReadInt32();
+		for (int index = 0; index < count; index++)
+			modes.Add((GameModes)reader.ReadInt32());
 	}
 }

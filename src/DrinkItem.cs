@@ -1,17 +1,11 @@
 using System;
-using System.IO;
-using UnityEngine;
 
 /// <summary>
-/// A drink: drinking it applies its effects to the player.
+/// A drink: drinking it applies its effects to the player, as eating food does.
 /// </summary>
 [Serializable]
-public class DrinkItem : Item
+public class DrinkItem : FoodItem
 {
-	private byte innerVersion = 0;
-
-	public ItemEffects MyEffects = new ItemEffects();
-
 	public DrinkItem():base()
 	{
 	}
@@ -27,41 +21,5 @@ public class DrinkItem : Item
 		newItem.MyEffects = MyEffects.Clone();
 
 		return newItem;
-	}
-
-	public override void GetCharacteristics(ref BetterList<ItemCharacteristic> characteristicsList, Item anotherItem = null)
-	{
-		MyEffects.GetCharacteristics(ref characteristicsList);
-
-		AddWeightCharacterisitc(ref characteristicsList, anotherItem);
-		AddExpirationCharacteristics(ref characteristicsList, anotherItem);
-		AddDescriptionCharacteristic(ref characteristicsList, anotherItem);
-	}
-
-	public override bool Use()
-	{
-		if (FPSPlayer.Instance == null)
-			return false;
-
-		MyEffects.ApplyToPlayer();
-		return true;
-	}
-
-	public override void Save(BinaryWriter writer)
-	{
-		base.Save(writer);
-
-		writer.Write(innerVersion);
-
-		MyEffects.Save(writer);
-	}
-
-	public override void Load(BinaryReader reader)
-	{
-		base.Load(reader);
-
-		byte version = reader.ReadByte();
-
-		MyEffects.Load(reader);
 	}
 }

@@ -70,7 +70,7 @@ public class DropListsManager : ISerializable
 		foreach (KeyValuePair<int, List<int>> pair in DropListsMap)
 		{
 			writer.Write(pair.Key);
-			ShopData.SaveIDs(writer, pair.Value);
+			DataLists.SaveInts(writer, pair.Value);
 		}
 	}
 
@@ -85,7 +85,7 @@ public class DropListsManager : ISerializable
 		{
 			int dropListID = reader.ReadInt32();
 			List<int> lootGroupIDs = new List<int>();
-			ShopData.LoadIDs(reader, lootGroupIDs);
+			DataLists.LoadInts(reader, lootGroupIDs);
 			DropListsMap[dropListID] = lootGroupIDs;
 		}
 	}

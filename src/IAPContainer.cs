@@ -79,7 +79,7 @@ public class IAPContainer : ISerializable
 		writer.Write(SetItems.Count);
 		for (int index = 0; index < SetItems.Count; index++)
 			SetItems[index].Save(writer);
-		ShopData.SaveModes(writer, SupportedGameModes);
+		DataLists.SaveModes(writer, SupportedGameModes);
 	}
 
 	public void Load(BinaryReader reader)
@@ -102,6 +102,6 @@ public class IAPContainer : ISerializable
 			container.Load(reader);
 			SetItems.Add(container);
 		}
-		ShopData.LoadModes(reader, SupportedGameModes);
+		DataLists.LoadModes(reader, SupportedGameModes);
 	}
 }

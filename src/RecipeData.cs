@@ -94,9 +94,9 @@ public class RecipeData : ISerializable
 		writer.Write(IsBonusRecipe);
 		writer.Write(IsResearch);
 		writer.Write(IsQTESupported);
-		ShopData.SaveIDs(writer, LinkedQuestIDs);
-		ShopData.SaveMap(writer, RequiredIngredientsMap);
-		ShopData.SaveModes(writer, SupportedGameModes);
+		DataLists.SaveInts(writer, LinkedQuestIDs);
+		DataLists.SaveMap(writer, RequiredIngredientsMap);
+		DataLists.SaveModes(writer, SupportedGameModes);
 	}
 
 	public void Load(BinaryReader reader)
@@ -113,8 +113,8 @@ public class RecipeData : ISerializable
 		IsBonusRecipe = reader.ReadBoolean();
 		IsResearch = reader.ReadBoolean();
 		IsQTESupported = reader.ReadBoolean();
-		ShopData.LoadIDs(reader, LinkedQuestIDs);
-		ShopData.LoadMap(reader, RequiredIngredientsMap);
-		ShopData.LoadModes(reader, SupportedGameModes);
+		DataLists.LoadInts(reader, LinkedQuestIDs);
+		DataLists.LoadMap(reader, RequiredIngredientsMap);
+		DataLists.LoadModes(reader, SupportedGameModes);
 	}
 }

@@ -25,13 +25,13 @@ public class ShopInfo : ISerializable
 	{
 		writer.Write(version);
 		writer.Write(RequiredLevel);
-		ShopData.SaveMap(writer, RequiredCollectiblesMap);
+		DataLists.SaveMap(writer, RequiredCollectiblesMap);
 	}
 
 	public void Load(BinaryReader reader)
 	{
 		byte loadedVersion = reader.ReadByte();
 		RequiredLevel = reader.ReadInt32();
-		ShopData.LoadMap(reader, RequiredCollectiblesMap);
+		DataLists.LoadMap(reader, RequiredCollectiblesMap);
 	}
 }
