@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+
+namespace DataMaker
+{
+	/// <summary>
+	/// The ID plan: every ID that one data set gives and another refers to, with the name its
+	/// identifiers table holds (the locale keys are built from these names: "Items/BERRIES" ...).
+	/// </summary>
+	public static class Ids
+	{
+		#region Maps (MapIdentifiers) and their locations: one location per map scene, same ID
+		public const int StoryMap = 0, SurvivalMap = 1, AdventureMap = 2;
+		public const string StoryScene = "story_map", SurvivalScene = "survival_map", AdventureScene = "adventure_map";
+		public static readonly Dictionary<int, string> Maps = new Dictionary<int, string>
+		{
+			{ StoryMap, "ISLAND" }, { SurvivalMap, "WASTELAND" }, { AdventureMap, "BUNKER" },
+		};
+		#endregion
+
+		#region Characters (CharactersIdentifiers)
+		public const int Survivor = 0, Soldier = 1;
+		public static readonly Dictionary<int, string> Characters = new Dictionary<int, string>
+		{
+			{ Survivor, "SURVIVOR" }, { Soldier, "SOLDIER" },
+		};
+		#endregion
+
+		#region Items (ItemIdentifiers): weapons 1xx, wear 2xx, consumables 3xx, constructions 4xx, resources 5xx, books and blueprints 6xx, artifacts 7xx, special 9xx
+		public const int Knife = 101, Pistol = 102, PistolAmmo = 103;
+		public const int Jacket = 201, Backpack = 202;
+		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306;
+		public const int Campfire = 401, Firewood = 402;
+		public const int Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504;
+		public const int SurvivalGuide = 601, PistolScheme = 602;
+		public const int MoonStone = 701;
+		public const int SkillPoints = 901;
+		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
+		{
+			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" },
+			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" },
+			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" },
+			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" },
+			{ Branch, "BRANCH" }, { Stone, "STONE" }, { ScrapMetal, "SCRAP_METAL" }, { Cloth, "CLOTH" },
+			{ SurvivalGuide, "SURVIVAL_GUIDE" }, { PistolScheme, "PISTOL_SCHEME" },
+			{ MoonStone, "MOON_STONE" },
+			{ SkillPoints, "SKILL_POINTS" },
+		};
+		#endregion
+
+		#region Shops (ShopIdentifiers): a shop's ID is its ShopData.Categories value
+		public const int EquipmentShop = (int)ShopData.Categories.EQUIPMENT, WeaponsShop = (int)ShopData.Categories.WEAPONS, Bank = (int)ShopData.Categories.BANK;
+		public static readonly Dictionary<int, string> Shops = new Dictionary<int, string>
+		{
+			{ EquipmentShop, "EQUIPMENT" }, { WeaponsShop, "WEAPONS" }, { Bank, "BANK" },
+		};
+		#endregion
+
+		#region Recipes (RecipeIdentifiers), blueprints (BlueprintIdentifiers), item templates
+		public const int FirewoodRecipe = 1, CampfireRecipe = 2, BandageRecipe = 3, CookedMeatRecipe = 4, AmmoRecipe = 5;
+		public static readonly Dictionary<int, string> Recipes = new Dictionary<int, string>
+		{
+			{ FirewoodRecipe, "FIREWOOD" }, { CampfireRecipe, "CAMPFIRE" }, { BandageRecipe, "BANDAGE" }, { CookedMeatRecipe, "COOKED_MEAT" }, { AmmoRecipe, "PISTOL_AMMO" },
+		};
+		public const int PistolBlueprint = 1;
+		public static readonly Dictionary<int, string> Blueprints = new Dictionary<int, string> { { PistolBlueprint, "PISTOL" } };
+		public const int WornJacketTemplate = 1;
+		#endregion
+
+		#region Loot: drop lists (DropListIdentifiers) of loot groups (LootGroupIdentifiers)
+		public const int SupplyChest = 1;
+		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" } };
+		public const int FoodLoot = 1, ResourceLoot = 2, RareLoot = 3;
+		public static readonly Dictionary<int, string> LootGroups = new Dictionary<int, string>
+		{
+			{ FoodLoot, "FOOD" }, { ResourceLoot, "RESOURCES" }, { RareLoot, "RARE" },
+		};
+		#endregion
+
+		#region In-app purchase containers (IAPIdentifiers: the store's good IDs)
+		public const int SkillPointsPack = 1, StarterKit = 2;
+		public static readonly Dictionary<int, string> IAP = new Dictionary<int, string>
+		{
+			{ SkillPointsPack, "skill_points_10" }, { StarterKit, "starter_kit" },
+		};
+		#endregion
+
+		#region Tasks: quests (QuestTaskIdentifiers), global tasks, challenges, helper messages, NPCs
+		public const int GatherFirewood = 1, CookMeat = 2, SurviveDays = 3, SalvageBunker = 11;
+		public static readonly Dictionary<int, string> Quests = new Dictionary<int, string>
+		{
+			{ GatherFirewood, "GATHER_FIREWOOD" }, { CookMeat, "COOK_MEAT" }, { SurviveDays, "SURVIVE_DAYS" }, { SalvageBunker, "SALVAGE_BUNKER" },
+		};
+		public const int CollectBerries = 1, SurviveWeek = 2, CraftBandages = 3;
+		public static readonly Dictionary<int, string> GlobalTasks = new Dictionary<int, string>
+		{
+			{ CollectBerries, "COLLECT_BERRIES" }, { SurviveWeek, "SURVIVE_WEEK" }, { CraftBandages, "CRAFT_BANDAGES" },
+		};
+		public const int Hunter = 1;
+		public static readonly Dictionary<int, string> Challenges = new Dictionary<int, string> { { Hunter, "HUNTER" } };
+		public const int Hermit = 1;
+		public static readonly Dictionary<int, string> NPCs = new Dictionary<int, string> { { Hermit, "HERMIT" } };
+		#endregion
+
+		#region Creatures (MobIdentifiers, MobTypeIdentifiers)
+		public const int Wolf = 1, Boar = 2;
+		public static readonly Dictionary<int, string> Mobs = new Dictionary<int, string> { { Wolf, "WOLF" }, { Boar, "BOAR" } };
+		public const int Animal = 1;
+		public static readonly Dictionary<int, string> MobTypes = new Dictionary<int, string> { { Animal, "ANIMAL" } };
+		#endregion
+
+		#region Player state: day bonuses (DayBonusIdentifiers; DayData looks up "SKILL_POINTS"), debuffs (DebuffIdentifiers)
+		public const int DaySkillPoints = 1;
+		public static readonly Dictionary<int, string> DayBonuses = new Dictionary<int, string> { { DaySkillPoints, "SKILL_POINTS" } };
+		public const int Bleeding = 1, Radiation = 2, Poisoning = 3;
+		public static readonly Dictionary<int, string> Debuffs = new Dictionary<int, string>
+		{
+			{ Bleeding, "BLEEDING" }, { Radiation, "RADIATION" }, { Poisoning, "POISONING" },
+		};
+		#endregion
+	}
+}

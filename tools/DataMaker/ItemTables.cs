@@ -1,0 +1,234 @@
+using System.Collections.Generic;
+using Debuffs;
+using UnityEngine;
+
+namespace DataMaker
+{
+	/// <summary>
+	/// Items, shops, artifacts, recipes, blueprints, loot and in-app purchase containers (issue 4).
+	/// </summary>
+	public static class ItemTables
+	{
+		public static void Write()
+		{
+			Program.WriteIds<ItemIdentifiers>(StorageNames.ItemIDs, Ids.Items);
+			Program.WriteIds<ShopIdentifiers>(StorageNames.ShopIDs, Ids.Shops);
+			Program.WriteIds<RecipeIdentifiers>(StorageNames.RecipeIDs, Ids.Recipes);
+			Program.WriteIds<BlueprintIdentifiers>(StorageNames.BlueprintIDs, Ids.Blueprints);
+			Program.WriteIds<DropListIdentifiers>(StorageNames.DropListIDs, Ids.DropLists);
+			Program.WriteIds<LootGroupIdentifiers>(StorageNames.LootGroupIDs, Ids.LootGroups);
+			Program.WriteIds<IAPIdentifiers>(StorageNames.IAPIDs, Ids.IAP);
+
+			Program.Write(StorageNames.ShopsData, "Data", Shops());
+			Program.Write(StorageNames.Artifacts, "Data", Artifacts());
+			Program.Write(StorageNames.ArtifactStats, "Data", new AllArtifactsStats
+			{
+				MaxValues = { { ArtifactStatName.STAMINA, 20f }, { ArtifactStatName.RESISTRADIATION, 50f } },
+			});
+			Program.Write(StorageNames.RecipesData, "Data", Recipes());
+			Program.Write(StorageNames.BlueprintsData, "Data", new BlueprintsManager
+			{
+				BlueprintsMap =
+				{
+					{ Ids.PistolBlueprint, new BlueprintData { ID = Ids.PistolBlueprint, EntityID = Ids.Pistol, IconName = "pistol",
+						RequiredComponentsMap = { { Ids.PistolScheme, 1 }, { Ids.ScrapMetal, 3 } }, SupportedGameModes = AllModes() } },
+				},
+			});
+			Program.Write(StorageNames.ItemTemplates, "Data", new ItemTemplatesManager
+			{
+				TemplatesMap =
+				{
+					{ Ids.WornJacketTemplate, new ItemTemplate { ID = Ids.WornJacketTemplate, ItemID = Ids.Jacket, Resistances =
+						{
+							new ResistanceTemplate { Type = DamageType.PHYSICAL, PercentRange = new[] { 2, 8 } },
+							new ResistanceTemplate { Type = DamageType.TERMAL, PercentRange = new[] { 5, 15 } },
+						} } },
+				},
+			});
+			Program.Write(StorageNames.ItemLimits, "Data", new ItemLimitDescriptions
+			{
+				LimitsMap = { { Ids.PistolAmmo, new ItemLimitDescription { ID = Ids.PistolAmmo, Source = LootGroupVariant.SourceTypes.SHOPS, DailyLimit = 20 } } },
+			});
+			Program.Write(StorageNames.DropLists, "Data", new DropListsManager
+			{
+				DropListsMap = { { Ids.SupplyChest, new List<int> { Ids.FoodLoot, Ids.ResourceLoot, Ids.RareLoot } } },
+			});
+			Program.Write(StorageNames.LootGroups, "Data", LootGroups());
+			Program.Write(StorageNames.IAP, "Data", Containers());
+		}
+
+		#region Shops and their items
+		static ShopsManager Shops()
+		{
+			return Manager(
+				Shop(Ids.WeaponsShop,
+					new WeaponItem(Item.Types.WEAPON) { ID = Ids.Knife, IconName = "knife", PrefabName = "Weapons/Knife", EquipmentType = Item.EquipmentTypes.KNIFE,
+						Weight = 300, BasePrice = 20, BaseCost = 1, WeaponType = WeaponItem.Types.MELEE, DurabilityPerAttack = 0.002f },
+					new WeaponItem(Item.Types.WEAPON) { ID = Ids.Pistol, IconName = "pistol", PrefabName = "Weapons/Pistol", EquipmentType = Item.EquipmentTypes.LIGHT_WEAPON,
+						Weight = 900, BasePrice = 150, BaseCost = 3, WeaponType = WeaponItem.Types.FIREARM, DurabilityPerAttack = 0.001f },
+					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true }),
+				Shop(Ids.EquipmentShop,
+					new ArmorItem(Item.Types.ARMOR) { ID = Ids.Jacket, IconName = "jacket", EquipmentType = Item.EquipmentTypes.VEST, Weight = 1500, BasePrice = 60, BaseCost = 2,
+						DurabilityPerTakenDamage = 0.01f, Resistances = { new Resistance(DamageType.PHYSICAL, 10), new Resistance(DamageType.TERMAL, 15) } },
+					new BackpackItem(Item.Types.BACKPACK) { ID = Ids.Backpack, IconName = "backpack", EquipmentType = Item.EquipmentTypes.BACKPACK, Weight = 500, BasePrice = 40,
+						WeightLimit = 10000, IsDefault = true },
+					new FoodItem(Item.Types.FOOD) { ID = Ids.Berries, IconName = "berries", PrefabName = "Pickups/Berries", Weight = 100, BasePrice = 2, IsStackable = true,
+						MyEffects = Effects(Effect(DebuffType.SATIATION, -8f, 4f)) },
+					new FoodItem(Item.Types.FOOD) { ID = Ids.RawMeat, IconName = "raw_meat", PrefabName = "Pickups/RawMeat", Weight = 400, BasePrice = 4, IsStackable = true,
+						MyEffects = Effects(Effect(DebuffType.SATIATION, -10f, 5f), Effect(DebuffType.MORALE, 5f, 5f)) },
+					new FoodItem(Item.Types.FOOD) { ID = Ids.CookedMeat, IconName = "cooked_meat", PrefabName = "Pickups/CookedMeat", Weight = 350, BasePrice = 8, IsStackable = true,
+						MyEffects = Effects(Effect(DebuffType.SATIATION, -30f, 5f)) },
+					new DrinkItem(Item.Types.DRINK) { ID = Ids.Water, IconName = "water", PrefabName = "Pickups/Water", Weight = 500, BasePrice = 3, IsStackable = true,
+						MyEffects = Effects(Effect(DebuffType.SATIATION, -5f, 2f), Effect(DebuffType.MORALE, -5f, 2f)) },
+					new HealthKitItem(Item.Types.HEALTH_KIT) { ID = Ids.Bandage, IconName = "bandage", PrefabName = "Pickups/Bandage", EquipmentType = Item.EquipmentTypes.BELT_ITEM,
+						Weight = 50, BasePrice = 10, HealAmount = 25f },
+					new RemedyItem(Item.Types.REMEDY) { ID = Ids.Painkillers, IconName = "painkillers", PrefabName = "Pickups/Painkillers", EquipmentType = Item.EquipmentTypes.BELT_ITEM,
+						Weight = 30, BasePrice = 15, CooldownTime = 30f, MyEffects = Effects(Effect(DebuffType.DOTHEAL, 20f, 10f)) },
+					new CampfireItem(Item.Types.CAMPFIRE) { ID = Ids.Campfire, IconName = "campfire", PrefabName = "Constructions/Campfire", Weight = 2000, BasePrice = 10,
+						MaxLifetime = 300f, LifeLoss = 1f, LifeRegenMod = 0.5f, MoralePerSecond = 0.05f },
+					new FirewoodItem(Item.Types.FIREWOOD) { ID = Ids.Firewood, IconName = "firewood", PrefabName = "Pickups/Firewood", Weight = 500, BasePrice = 2, IsStackable = true,
+						ThermalPower = 60f },
+					new CollectibleItem(Item.Types.COLLECTIBLE) { ID = Ids.Branch, IconName = "branch", PrefabName = "Pickups/Branch", Weight = 200, BasePrice = 1, IsStackable = true },
+					new CollectibleItem(Item.Types.COLLECTIBLE) { ID = Ids.Stone, IconName = "stone", PrefabName = "Pickups/Stone", Weight = 300, BasePrice = 1, IsStackable = true },
+					new CollectibleItem(Item.Types.COLLECTIBLE) { ID = Ids.ScrapMetal, IconName = "scrap_metal", PrefabName = "Pickups/ScrapMetal", Weight = 400, BasePrice = 3, IsStackable = true },
+					new CollectibleItem(Item.Types.COLLECTIBLE) { ID = Ids.Cloth, IconName = "cloth", PrefabName = "Pickups/Cloth", Weight = 100, BasePrice = 2, IsStackable = true },
+					new BookItem(Item.Types.BOOK) { ID = Ids.SurvivalGuide, IconName = "book", PrefabName = "Pickups/Book", Weight = 300, BasePrice = 25,
+						SkillPoints = 1, LinkedRecipeIDs = { Ids.AmmoRecipe } },
+					new BlueprintItem(Item.Types.BLUEPRINT) { ID = Ids.PistolScheme, IconName = "scheme", PrefabName = "Pickups/Scheme", Weight = 10, BasePrice = 30 }),
+				Shop(Ids.Bank,
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false }));
+		}
+
+		static ShopsManager Manager(params ShopData[] shops)
+		{
+			ShopsManager manager = new ShopsManager();
+			foreach (ShopData shop in shops)
+				manager.ShopsMap.Add(shop.ID, shop);
+			return manager;
+		}
+
+		/// <summary>
+		/// A shop's items are units: Amount 1, which a new game's default items and the loot multiply.
+		/// </summary>
+		static ShopData Shop(int id, params Item[] items)
+		{
+			ShopData shop = new ShopData { ID = id };
+			foreach (Item item in items)
+			{
+				item.Amount = 1;
+				shop.ItemsList.Add(item);
+			}
+			return shop;
+		}
+
+		static ArtifactsDescriptions Artifacts()
+		{
+			ArtifactItem moonStone = new ArtifactItem(Item.Types.ARTIFACT) { ID = Ids.MoonStone, IconName = "moon_stone", PrefabName = "MoonStone",
+				EquipmentType = Item.EquipmentTypes.ARTIFACT, Weight = 200, BasePrice = 300, BaseCost = 5, Amount = 1, ActivationPeriod = 600f, ActivationCost = 50,
+				Stats = { { ArtifactStatName.STAMINA, 5f }, { ArtifactStatName.RESISTRADIATION, 10f } } };
+			return new ArtifactsDescriptions { ArtifactsMap = { { moonStone.ID, moonStone } } };
+		}
+		#endregion
+
+		#region Effects of consumables: a debuff's amount is its Damage (a negative SATIATION damage feeds)
+		static ItemEffects Effects(params AllDebuffCurvyParameters[] effects)
+		{
+			ItemEffects result = new ItemEffects();
+			result.Parameters.AddRange(effects);
+			return result;
+		}
+
+		static AllDebuffCurvyParameters Effect(DebuffType type, float amount, float duration)
+		{
+			return new AllDebuffCurvyParameters { Type = type, Damage = Flat(amount), Duration = Flat(duration) };
+		}
+
+		public static AnimationCurve Flat(float value)
+		{
+			return AnimationCurve.Linear(0f, value, 1f, value);
+		}
+		#endregion
+
+		#region Recipes
+		static RecipesManager Recipes()
+		{
+			RecipesManager manager = new RecipesManager();
+			foreach (RecipeData recipe in new[]
+			{
+				new RecipeData { ID = Ids.FirewoodRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.Firewood, BaseCraftTime = 5f,
+					RequiredIngredientsMap = { { Ids.Branch, 3 } } },
+				new RecipeData { ID = Ids.CampfireRecipe, Type = RecipeData.Types.CONSTRUCTION, ResultingItemID = Ids.Campfire, BaseCraftTime = 10f,
+					RequiredIngredientsMap = { { Ids.Firewood, 2 }, { Ids.Stone, 3 } } },
+				new RecipeData { ID = Ids.BandageRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.Bandage, BaseCraftTime = 3f,
+					RequiredIngredientsMap = { { Ids.Cloth, 2 } } },
+				new RecipeData { ID = Ids.CookedMeatRecipe, Type = RecipeData.Types.CAMPFIRE, ResultingItemID = Ids.CookedMeat, BaseCraftTime = 20f,
+					RequiredIngredientsMap = { { Ids.RawMeat, 1 } } },
+				new RecipeData { ID = Ids.AmmoRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.PistolAmmo, Amount = 5, BaseCraftTime = 5f,
+					IsAvailableByDefault = false, IsHidden = true, RequiredIngredientsMap = { { Ids.ScrapMetal, 1 } } },
+			})
+			{
+				recipe.SupportedGameModes = AllModes();
+				manager.RecipesMap.Add(recipe.ID, recipe);
+			}
+			return manager;
+		}
+
+		public static HashSet<GameModes> AllModes()
+		{
+			return new HashSet<GameModes> { GameModes.STORY, GameModes.SURVIVAL, GameModes.ADVENTURE, GameModes.STORY2, GameModes.SURVIVAL2 };
+		}
+		#endregion
+
+		#region Loot: a chest's drop list names loot groups, each drawing DropAmountRange variants by weight
+		static LootGroupsManager LootGroups()
+		{
+			LootGroupsManager manager = new LootGroupsManager();
+			foreach (LootGroup group in new[]
+			{
+				new LootGroup { ID = Ids.FoodLoot, DropAmountRange = new[] { 1, 2 }, Variants =
+				{
+					Variant(Ids.Berries, 2, 4, 3), Variant(Ids.RawMeat, 1, 2, 2), Variant(Ids.Water, 1, 2, 2),
+				} },
+				new LootGroup { ID = Ids.ResourceLoot, DropAmountRange = new[] { 1, 3 }, Variants =
+				{
+					Variant(Ids.Branch, 2, 5, 3), Variant(Ids.Stone, 1, 3, 2), Variant(Ids.ScrapMetal, 1, 2, 1), Variant(Ids.Cloth, 1, 2, 2),
+				} },
+				new LootGroup { ID = Ids.RareLoot, DropAmountRange = new[] { 0, 1 }, Variants =
+				{
+					Variant(Ids.MoonStone, 1, 1, 1, LootGroupVariant.SourceTypes.ARTIFACTS),
+					Variant(Ids.WornJacketTemplate, 1, 1, 1, LootGroupVariant.SourceTypes.TEMPLATES),
+					Variant(Ids.PistolAmmo, 5, 10, 2, LootGroupVariant.SourceTypes.LIMITS),
+					Variant(Ids.PistolScheme, 1, 1, 1), Variant(Ids.SurvivalGuide, 1, 1, 1),
+				} },
+			})
+				manager.LootGroupsMap.Add(group.ID, group);
+			return manager;
+		}
+
+		static LootGroupVariant Variant(int entityID, int min, int max, int weight, LootGroupVariant.SourceTypes source = LootGroupVariant.SourceTypes.SHOPS)
+		{
+			return new LootGroupVariant { SourceType = source, EntityID = entityID, EntityAmountRange = new[] { min, max }, Weight = weight };
+		}
+		#endregion
+
+		#region In-app purchase containers: one for real money (the store lists it), one for skill points
+		static IAPData Containers()
+		{
+			return new IAPData
+			{
+				ContainersMap =
+				{
+					{ Ids.SkillPointsPack, new IAPContainer { ID = Ids.SkillPointsPack, EntityID = Ids.SkillPoints, Amount = 10, CurrencyType = IAPContainer.CurrencyTypes.REAL_MONEY,
+						ProductID = "com.survival.skill_points_10", Price = 0.99, IconName = "skill_points", SupportedGameModes = AllModes() } },
+					{ Ids.StarterKit, new IAPContainer { ID = Ids.StarterKit, Type = IAPContainer.EntityTypes.SET, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
+						CostInSkillPoints = 5, IconName = "starter_kit", SupportedGameModes = AllModes(), SetItems =
+						{
+							new IAPContainer { EntityID = Ids.CookedMeat, Amount = 3 }, new IAPContainer { EntityID = Ids.Bandage, Amount = 2 },
+							new IAPContainer { EntityID = Ids.PistolAmmo, Amount = 20 },
+						} } },
+				},
+			};
+		}
+		#endregion
+	}
+}
