@@ -65,7 +65,7 @@ namespace DataMaker
 					new WeaponItem(Item.Types.WEAPON) { ID = Ids.Knife, IconName = "knife", PrefabName = "Weapons/Knife", EquipmentType = Item.EquipmentTypes.KNIFE,
 						Weight = 300, BasePrice = 20, BaseCost = 1, WeaponType = WeaponItem.Types.MELEE, DurabilityPerAttack = 0.002f },
 					new WeaponItem(Item.Types.WEAPON) { ID = Ids.Pistol, IconName = "pistol", PrefabName = "Weapons/Pistol", EquipmentType = Item.EquipmentTypes.LIGHT_WEAPON,
-						Weight = 900, BasePrice = 150, BaseCost = 3, WeaponType = WeaponItem.Types.FIREARM, DurabilityPerAttack = 0.001f },
+						ShopInfo = new ShopInfo { RequiredLevel = 2 }, Weight = 900, BasePrice = 150, BaseCost = 3, WeaponType = WeaponItem.Types.FIREARM, DurabilityPerAttack = 0.001f },
 					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true }),
 				Shop(Ids.EquipmentShop,
 					new ArmorItem(Item.Types.ARMOR) { ID = Ids.Jacket, IconName = "jacket", EquipmentType = Item.EquipmentTypes.VEST, Weight = 1500, BasePrice = 60, BaseCost = 2,
@@ -86,6 +86,7 @@ namespace DataMaker
 						Weight = 30, BasePrice = 15, CooldownTime = 30f, MyEffects = Effects(Effect(DebuffType.DOTHEAL, 20f, 10f)) },
 					new CampfireItem(Item.Types.CAMPFIRE) { ID = Ids.Campfire, IconName = "campfire", PrefabName = "Constructions/Campfire", Weight = 2000, BasePrice = 10,
 						MaxLifetime = 300f, LifeLoss = 1f, LifeRegenMod = 0.5f, MoralePerSecond = 0.05f },
+					new SanctuaryItem(Item.Types.SANCTUARY) { ID = Ids.Sanctuary, IconName = "sanctuary", PrefabName = "Constructions/Sanctuary", Weight = 5000, BasePrice = 80 },
 					new FirewoodItem(Item.Types.FIREWOOD) { ID = Ids.Firewood, IconName = "firewood", PrefabName = "Pickups/Firewood", Weight = 500, BasePrice = 2, IsStackable = true,
 						ThermalPower = 60f },
 					new CollectibleItem(Item.Types.COLLECTIBLE) { ID = Ids.Branch, IconName = "branch", PrefabName = "Pickups/Branch", Weight = 200, BasePrice = 1, IsStackable = true },
@@ -108,7 +109,8 @@ namespace DataMaker
 		}
 
 		/// <summary>
-		/// A shop's items are units: Amount 1, which a new game's default items and the loot multiply.
+		/// A shop's items are units (Amount 1, which a new game's default items and the loot multiply)
+		/// and carry their shop terms: none (level 0, no collectibles) unless the row gives them.
 		/// </summary>
 		static ShopData Shop(int id, params Item[] items)
 		{
@@ -116,6 +118,7 @@ namespace DataMaker
 			foreach (Item item in items)
 			{
 				item.Amount = 1;
+				item.ShopInfo = item.ShopInfo ?? new ShopInfo();
 				shop.ItemsList.Add(item);
 			}
 			return shop;
@@ -163,6 +166,8 @@ namespace DataMaker
 					RequiredIngredientsMap = { { Ids.Cloth, 2 } } },
 				new RecipeData { ID = Ids.CookedMeatRecipe, Type = RecipeData.Types.CAMPFIRE, ResultingItemID = Ids.CookedMeat, BaseCraftTime = 20f,
 					RequiredIngredientsMap = { { Ids.RawMeat, 1 } } },
+				new RecipeData { ID = Ids.SanctuaryRecipe, Type = RecipeData.Types.CONSTRUCTION, ResultingItemID = Ids.Sanctuary, BaseCraftTime = 30f,
+					RequiredIngredientsMap = { { Ids.Stone, 10 }, { Ids.ScrapMetal, 5 } } },
 				new RecipeData { ID = Ids.AmmoRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.PistolAmmo, Amount = 5, BaseCraftTime = 5f,
 					IsAvailableByDefault = false, IsHidden = true, RequiredIngredientsMap = { { Ids.ScrapMetal, 1 } } },
 			})

@@ -16,6 +16,14 @@ namespace DataMaker
 			Program.WriteIds<ChallengeTaskIdentifiers>(StorageNames.ChallengeTaskIDs, Ids.Challenges);
 			Program.WriteIds<NPCIdentifiers>(StorageNames.NPCIDs, Ids.NPCs);
 
+			// The settings' defaults stand but for the recipes the HUD's night and outburst hints
+			// build, and the story tutorial's craft shortcuts.
+			Program.Write(StorageNames.Settings, "Data", new GameSettings
+			{
+				NightMessageCampfireIdentifier = Ids.CampfireRecipe, OutburstMessageSanctuaryIdentifier = Ids.SanctuaryRecipe,
+				RecipeShortcutAlwaysShownInTutorial = Ids.FirewoodRecipe,
+				TutorialQuestsNeededToUnblockShortcutsMap = { { Ids.CampfireRecipe, Ids.GatherFirewood }, { Ids.CookedMeatRecipe, Ids.CookMeat }, { Ids.BandageRecipe, Ids.CookMeat } },
+			});
 			Program.Write(StorageNames.Maps, "Data", Maps());
 			Program.Write(StorageNames.LocationsData, "Data", Locations());
 			Program.Write(StorageNames.QuestTasks, "Data", Quests());

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using Anomalies;
+using Debuffs;
+using UnityEngine;
 
 namespace DataMaker
 {
 	/// <summary>
-	/// Creatures, spawn zones and anomalies (issue 8).
+	/// Creatures, spawn zones and an anomaly field (issue 8).
 	/// </summary>
 	public static class WorldTables
 	{
@@ -11,6 +14,11 @@ namespace DataMaker
 		{
 			Program.WriteIds<MobIdentifiers>(StorageNames.MobIDs, Ids.Mobs);
 			Program.WriteIds<MobTypeIdentifiers>(StorageNames.MobTypeIDs, Ids.MobTypes);
+			Program.WriteIds<MobGroupIndentifiers>(StorageNames.MobGroupIDs, Ids.MobGroups);
+			Program.WriteIds<SpawnZoneIdentifiers>(StorageNames.SpawnZoneIDs, Ids.SpawnZones);
+			Program.WriteIds<AnomalyIdentifiers>(StorageNames.AnomalyIDs, Ids.Anomalies);
+			Program.WriteIds<AnomalyPropertiesIndentirifers>(StorageNames.AnomalyPropertyIDs, Ids.AnomalyProperties);
+
 			Program.Write(StorageNames.Monsters, "Data", new MonstersDescriptions
 			{
 				Descriptions =
@@ -19,6 +27,71 @@ namespace DataMaker
 					{ Ids.Boar, new MonstersDescriptions.Monster { PrefabName = "Monsters/Boar", TypeID = Ids.Animal } },
 				},
 			});
+			Program.Write(StorageNames.MobGroups, "Data", new MobGroupsDescriptions
+			{
+				Groups =
+				{
+					{ Ids.WolfPack, new List<MobGroupsDescriptions.Member> { new MobGroupsDescriptions.Member { MonsterID = Ids.Wolf, MinAmount = 2, MaxAmount = 3 } } },
+					{ Ids.Boars, new List<MobGroupsDescriptions.Member> { new MobGroupsDescriptions.Member { MonsterID = Ids.Boar, MinAmount = 1, MaxAmount = 2 } } },
+				},
+			});
+			Program.Write(StorageNames.SpawnZones, "Data", new SpawnZonesDescriptions
+			{
+				Descriptions =
+				{
+					{ Ids.ForestLoot, new SpawnZonesDescriptions.Zone { Entries =
+					{
+						Entry(ObjectType.ITEM, Ids.Branch, 100f, 2, 4), Entry(ObjectType.ITEM, Ids.Berries, 80f, 1, 3), Entry(ObjectType.ITEM, Ids.Stone, 60f, 1, 2),
+						Entry(ObjectType.ITEM, Ids.RawMeat, 30f, 1, 1), Entry(ObjectType.DROPLIST, Ids.SupplyChest, 30f, 1, 1),
+					} } },
+					{ Ids.WolfDen, new SpawnZonesDescriptions.Zone { Entries = { Entry(ObjectType.MOBGROUP, Ids.WolfPack, 100f, 1, 1), Entry(ObjectType.MOBGROUP, Ids.Boars, 50f, 1, 1) } } },
+					{ Ids.AnomalyField, new SpawnZonesDescriptions.Zone { IsStatic = true, Entries =
+					{
+						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 25f, 1, 1),
+					} } },
+				},
+			});
+
+			Program.Write(StorageNames.Anomalies, "Data", new AnomaliesDescriptions
+			{
+				Descriptions =
+				{
+					{ Ids.RadiationField, new RandomAnomalyGeneratorServer { Type = AnomalyTypes.RADIATION, GraphID = 0, StartPoints = { 0 }, MinAnomalies = 1, MaxAnomalies = 3 } },
+				},
+			});
+			Program.Write(StorageNames.AnomalyProperties, "Data", new PossibleAnomalyProperties
+			{
+				Properties =
+				{
+					{ Ids.RadiationCore, new UniversalAnomalyProperty { PropertyID = Ids.RadiationCore, Label = "Radiation core", Type = AnomalyPropertyType.EFFECTS,
+						ArtifactsReaction = { Ids.MoonStone }, Effects =
+						{
+							// Strongest at the centre (curve position 0), gone at the edge.
+							new AllDebuffCurvyParameters { Type = DebuffType.RADIATION, DamageType = DamageType.RADIATION,
+								Damage = AnimationCurve.Linear(0f, 5f, 1f, 0f), Duration = ItemTables.Flat(5f), Period = ItemTables.Flat(1f) },
+						} } },
+					{ Ids.PulsingGrowth, new UniversalAnomalyProperty { PropertyID = Ids.PulsingGrowth, Label = "Pulsing growth", Type = AnomalyPropertyType.GROWCURVE,
+						GrowCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), GrowCurveTimeMod = 2f } },
+				},
+			});
+			// A walk of graph 0 takes the core, then the growth.
+			Program.Write(StorageNames.AnomalyGraphs, "Data", new AnomalyGraphsList
+			{
+				Graphs =
+				{
+					new AnomalyGraphsList.Graph { Nodes =
+					{
+						new AnomalyGraphsList.Node { PropertyID = Ids.RadiationCore, Links = { 1 } },
+						new AnomalyGraphsList.Node { PropertyID = Ids.PulsingGrowth },
+					} },
+				},
+			});
+		}
+
+		static SpawnZonesDescriptions.Entry Entry(ObjectType type, int id, float probability, int min, int max)
+		{
+			return new SpawnZonesDescriptions.Entry { type = type, id = id, Probability = probability, MinAmount = min, MaxAmount = max,
+				sourceType = type == ObjectType.ARTIFACT ? LootGroupVariant.SourceTypes.ARTIFACTS : LootGroupVariant.SourceTypes.SHOPS };
 		}
 	}
 }
