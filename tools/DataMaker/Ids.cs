@@ -8,7 +8,7 @@ namespace DataMaker
 	/// </summary>
 	public static class Ids
 	{
-		#region Maps (MapIdentifiers) and their locations: one location per map scene, same ID
+		#region Maps (MapIdentifiers) and their locations: one location per map scene, same ID; the story map is 0, the menu's default
 		public const int StoryMap = 0, SurvivalMap = 1, AdventureMap = 2;
 		public const string StoryScene = "story_map", SurvivalScene = "survival_map", AdventureScene = "adventure_map";
 		public static readonly Dictionary<int, string> Maps = new Dictionary<int, string>
@@ -17,7 +17,7 @@ namespace DataMaker
 		};
 		#endregion
 
-		#region Characters (CharactersIdentifiers)
+		#region Characters (CharactersIdentifiers): a new game and every adventure play character 0
 		public const int Survivor = 0, Soldier = 1;
 		public static readonly Dictionary<int, string> Characters = new Dictionary<int, string>
 		{

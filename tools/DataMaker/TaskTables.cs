@@ -50,6 +50,15 @@ namespace DataMaker
 					new Helper { ID = 4, LocalizationKey = "Helper/Death", MessageType = Helper.MessageTypes.LIGHTBULB, IsBlocking = true, MinDeathsCount = 1 },
 				},
 			});
+			Program.Write(StorageNames.HelpData, "Data", new HelpManager
+			{
+				HelpSections =
+				{
+					new HelpSectionData { TitleLocalizationKey = "Help/Survival/Title", DescriptionLocalizationKey = "Help/Survival/Text", TextureName = "help_survival" },
+					new HelpSectionData { TitleLocalizationKey = "Help/Crafting/Title", DescriptionLocalizationKey = "Help/Crafting/Text", TextureName = "help_crafting" },
+					new HelpSectionData { TitleLocalizationKey = "Help/Night/Title", DescriptionLocalizationKey = "Help/Night/Text", TextureName = "help_night" },
+				},
+			});
 			Program.Write(StorageNames.NPCs, "Data", new NPCsManager
 			{
 				NPCsMap = { { Ids.Hermit, new NPCData { ID = Ids.Hermit, IconName = "hermit" } } },
