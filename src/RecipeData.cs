@@ -26,10 +26,13 @@ public class RecipeData : ISerializable
 	public Dictionary<int, int> RequiredIngredientsMap = new Dictionary<int, int>();
 	public HashSet<GameModes> SupportedGameModes = new HashSet<GameModes>();
 
+	/// <summary>
+	/// DEFAULT comes first: ShopWindow takes a Types field left unset as DEFAULT (nothing to report).
+	/// </summary>
 	public enum Types
 	{
-		NONE,
 		DEFAULT,
+		NONE,
 		CAMPFIRE,
 		FIREPLACE,
 		STOVE,
