@@ -20,6 +20,8 @@ namespace Host
 		{
 			Setup();
 			Engine.LoadScene(FirstScene);
+			// The first frame draws the first screen before any input comes.
+			Engine.Frame();
 			string line;
 			while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
 			{
@@ -37,6 +39,9 @@ namespace Host
 		public static void Setup()
 		{
 			Scenes.Register();
+			// An object has one input listener (UICamera keeps one per object).
+			if (!Engine.ExclusiveTypes.Contains(typeof(IEventsListener)))
+				Engine.ExclusiveTypes.Add(typeof(IEventsListener));
 			foreach (Type t in new[] { typeof(UIWidget), typeof(UIPanel), typeof(UIControl), typeof(UIControlsGroup), typeof(UIIndicator),
 				typeof(UIPopupLabel), typeof(UILabelLinkedBackground), typeof(UIMiniMapNote) })
 			{
@@ -116,14 +121,29 @@ namespace Host
 			if (exact != null)
 				return exact;
 			GameObject[] trailing = all.Where(g => PathOf(g).EndsWith("/" + path) || g.name == path).ToArray();
+			GameObject[] shown = trailing.Where(IsShown).ToArray();
 			GameObject[] active = trailing.Where(g => g.activeInHierarchy).ToArray();
-			GameObject[] candidates = active.Length > 0 ? active : trailing;
+			GameObject[] candidates = shown.Length > 0 ? shown : active.Length > 0 ? active : trailing;
 			if (candidates.Length == 1)
 				return candidates[0];
 			error = candidates.Length == 0
 				? "no object at " + path
 				: "ambiguous: " + path + " could be " + string.Join(", ", candidates.Take(5).Select(PathOf));
 			return null;
+		}
+
+		/// <summary>Active, and not inside a control that is hidden.</summary>
+		static bool IsShown(GameObject go)
+		{
+			if (!go.activeInHierarchy)
+				return false;
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				UIControl control = t.GetComponent<UIControl>();
+				if (control != null && !control.Visible)
+					return false;
+			}
+			return true;
 		}
 
 		/// <summary>The screen: the scene, each shown label's path and text, and the open windows.</summary>
@@ -139,6 +159,11 @@ namespace Host
 				{
 					if (label.enabled && !string.IsNullOrEmpty(label.text))
 						screen.Append("label ").Append(PathOf(go)).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+				}
+				foreach (UITexture texture in go.GetComponents<UITexture>())
+				{
+					if (texture.enabled && texture.mainTexture != null)
+						screen.Append("picture ").Append(PathOf(go)).Append(": ").Append(texture.mainTexture.name).Append('\n');
 				}
 			}
 			foreach (UIWindow window in UIWindowsManager.GetOpenedWindows())

@@ -24,9 +24,18 @@ public class UIList<TControl, TConfigurator>
 	private bool bLocked;
 	private bool bVisible = true;
 
+	/// <summary>
+	/// The view's rows of controls are made at once, hidden until bound, so that callers can hook
+	/// their callbacks on ControlsList right after making the list.
+	/// </summary>
 	public UIList(UIListView view)
 	{
 		View = view;
+		addControls(Mathf.Max(1, View.Rows));
+		for (int i = 0; i < ControlsList.size; i++)
+		{
+			ControlsList.buffer[i].Visible = false;
+		}
 	}
 
 	#region Properties
@@ -151,6 +160,17 @@ public class UIList<TControl, TConfigurator>
 		}
 	}
 
+	private void addControls(int count)
+	{
+		while (ControlsList.size < count)
+		{
+			GameObject go = Object.Instantiate(View.ItemPrefab);
+			go.name = View.ItemPrefab.name + ControlsList.size;
+			go.transform.SetParent(View.CachedTransform, false);
+			ControlsList.Add(go.GetComponent<TControl>());
+		}
+	}
+
 	/// <summary>Binds the items in view to controls and places them; nothing while locked.</summary>
 	private void refresh(bool bForced)
 	{
@@ -164,13 +184,7 @@ public class UIList<TControl, TConfigurator>
 		int first = ItemHeight > 0f ? Mathf.FloorToInt(scrollPosition / ItemHeight) : 0;
 		int count = bVisible ? Mathf.Min(rows, items.size - first) : 0;
 
-		while (ControlsList.size < count)
-		{
-			GameObject go = Object.Instantiate(View.ItemPrefab);
-			go.name = View.ItemPrefab.name + ControlsList.size;
-			go.transform.SetParent(View.CachedTransform, false);
-			ControlsList.Add(go.GetComponent<TControl>());
-		}
+		addControls(count);
 
 		for (int i = 0; i < VisibleItemsList.size; i++)
 		{

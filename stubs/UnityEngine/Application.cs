@@ -77,10 +77,10 @@ namespace UnityEngine
 			return path;
 		}
 
-		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index)); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(Engine.SceneName(index)); }
+		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
+		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index), false); }
+		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, true); }
+		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(Engine.SceneName(index), true); }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 

@@ -24,6 +24,8 @@ namespace UnityEngine
 		};
 		/// <summary>Types never filled as authored references (controllers, windows, singletons).</summary>
 		public static readonly List<Type> NotAuthoredTypes = new List<Type>();
+		/// <summary>Kinds of component an object carries one of at most: a placeholder adds no second.</summary>
+		public static readonly List<Type> ExclusiveTypes = new List<Type>();
 
 		public static bool BuildingScene { get; private set; }
 		public static bool QuitRequested { get; internal set; }
@@ -40,6 +42,7 @@ namespace UnityEngine
 		static int creationCounter;
 		static string pendingScene;
 		static AsyncOperation pendingLoad;
+		static int loadFramesLeft;
 		static double fixedAccumulator;
 
 		internal static double GameTime;
@@ -76,7 +79,11 @@ namespace UnityEngine
 			DoPendingLoad();
 		}
 
-		internal static AsyncOperation RequestLoad(string name)
+		/// <summary>
+		/// A load happens at the end of the frame; an asynchronous one takes one frame more, with its
+		/// progress half way meanwhile.
+		/// </summary>
+		internal static AsyncOperation RequestLoad(string name, bool asynchronous)
 		{
 			if (SceneIndex(name) < 0)
 			{
@@ -84,7 +91,8 @@ namespace UnityEngine
 				return null;
 			}
 			pendingScene = name;
-			pendingLoad = new AsyncOperation();
+			pendingLoad = new AsyncOperation { progress = asynchronous ? 0.5f : 0f };
+			loadFramesLeft = asynchronous ? 1 : 0;
 			return pendingLoad;
 		}
 
@@ -168,7 +176,7 @@ namespace UnityEngine
 			CallAll("LateUpdate");
 			ResumeCoroutines(y => y is WaitForEndOfFrame);
 			RunDestroyQueue();
-			if (pendingScene != null)
+			if (pendingScene != null && loadFramesLeft-- <= 0)
 				DoPendingLoad();
 			behaviours.RemoveAll(b => b.destroyed);
 			coroutines.RemoveAll(c => c.Done);
@@ -291,6 +299,11 @@ namespace UnityEngine
 				type = typeof(MeshRenderer);
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters)
 				return null;
+			foreach (Type kind in ExclusiveTypes)
+			{
+				if (kind.IsAssignableFrom(type) && go.components.Any(c => !c.destroyed && kind.IsInstanceOfType(c)))
+					return null;
+			}
 			return AddComponent(go, type);
 		}
 
@@ -443,9 +456,9 @@ namespace UnityEngine
 			GameObject child = new GameObject(name, parent.isAsset);
 			child.authored = true;
 			child.authoredDepth = parent.authoredDepth + 1;
+			// A GameObject reference stands for a prefab or an object of unknown make: a placeholder.
 			child.placeholder = parent.placeholder || type == typeof(GameObject);
 			child.transform.SetParent(parent.transform, false);
-			// A GameObject reference stands for a prefab or an object of unknown make: a placeholder.
 			if (type == typeof(GameObject))
 				return child;
 			if (type == typeof(Transform))

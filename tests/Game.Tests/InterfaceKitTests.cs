@@ -91,13 +91,14 @@ namespace Game.Tests
 			UIListView view = Create<UIListView>("View");
 			view.Rows = 3;
 			UIList<UICharacteristic, RowConfigurator> list = new UIList<UICharacteristic, RowConfigurator>(view);
+			Assert.Equal(3, list.ControlsList.size);
+			Assert.False(list.ControlsList[0].Visible);
 			list.IsLocked = true;
 			for (int i = 0; i < 5; i++)
 				list.Add(new RowConfigurator { UniqueID = "row" + i });
-			Assert.Equal(0, list.ControlsList.size);
+			Assert.Null(list[0].CachedControl);
 
 			list.IsLocked = false;
-			Assert.Equal(3, list.ControlsList.size);
 			Assert.Equal("row0", list.ControlsList[0].NameLabel.text);
 			Assert.Null(list[5]);
 

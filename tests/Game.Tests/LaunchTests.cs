@@ -55,5 +55,21 @@ namespace Game.Tests
 				Assert.Contains(": " + mode + "\n", screen);
 			Assert.Contains("SkillPointsLabel: Skill points: 0", screen);
 		}
+	
+		[Fact]
+		public void NewGameEntersTheFirstMapWithTheDefaultItems()
+		{
+			Engine.LoadScene(Host.Program.FirstScene);
+			Engine.Frame();
+			string screen = Run("click StatesListView/ItemPrefab0", "click LeftButton", "wait 5", "show");
+
+			MapDescription map = MapsDescriptions.S.GetMapByID(GlobalPlayerData.S.CurrentMapID);
+			Assert.Equal(GameModes.STORY, map.Mode);
+			Assert.StartsWith("scene: " + map.SceneName + "\n", screen);
+			Assert.Contains("PlayerSatiationLabel: 100", screen);
+			Assert.Contains("PlayerMoraleLabel: 100", screen);
+			foreach (PlayerItemData data in map.DefaultPlayerItemsList)
+				Assert.NotEmpty(GameClient.player.Inventory.GetItemsByID(data.ItemID));
+		}
 	}
 }
