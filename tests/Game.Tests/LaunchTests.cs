@@ -71,5 +71,44 @@ namespace Game.Tests
 			foreach (PlayerItemData data in map.DefaultPlayerItemsList)
 				Assert.NotEmpty(GameClient.player.Inventory.GetItemsByID(data.ItemID));
 		}
+	
+		static string StartNewStoryGame()
+		{
+			Engine.LoadScene(Host.Program.FirstScene);
+			Engine.Frame();
+			return Run("click StatesListView/ItemPrefab0", "click LeftButton", "wait 5", "click StoryIntroWindow/ActionButton", "click UIInfoBox/ActionButton", "wait 1");
+		}
+
+		[Fact]
+		public void EnteringAMapLoaderLoadsItsMap()
+		{
+			StartNewStoryGame();
+			GameObject gate = new GameObject("Gate");
+			gate.transform.position = new Vector3(30f, 1f, 0f);
+			gate.AddComponent<BoxCollider>().isTrigger = true;
+			gate.AddComponent<MapLoader>().MapName = "survival_map";
+
+			Run("move Player 30 1 0", "wait 1");
+
+			Assert.Equal("survival_map", Application.loadedLevelName);
+			Assert.NotNull(FPSPlayer.Instance);
+		}
+
+		[Fact]
+		public void ReturningToTheMenuOffersToContinueTheSavedGame()
+		{
+			StartNewStoryGame();
+			GameClient.S.saveData();
+			Useful.ReturnToGameMenu();
+			string menu = Run("wait 1", "show");
+
+			Assert.StartsWith("scene: start\n", menu);
+			Assert.True(Useful.CanGameBeContinued(GameModes.STORY, GlobalPlayerData.S.CurrentMapID));
+			Assert.Contains("RightButton/Label: Continue", menu);
+
+			string map = Run("click RightButton", "wait 2", "show");
+			Assert.StartsWith("scene: " + Useful.GetSceneNameToLoad() + "\n", map);
+			Assert.Contains("PlayerHealthLabel: ", map);
+		}
 	}
 }
