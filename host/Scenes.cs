@@ -111,7 +111,7 @@ namespace Host
 			eyes.transform.localPosition = new Vector3(0f, 0.8f, 0f);
 			eyes.AddComponent<SmoothMouseLook>();
 			eyes.AddComponent<HeadBob>();
-			eyes.AddComponent<HeadBob>();
+			eyes.AddComponent<HeadBob>().Vertical = false;
 
 			Camera mainCamera = AddCamera("Main Camera", player.transform);
 			mainCamera.tag = "MainCamera";

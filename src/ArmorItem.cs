@@ -77,6 +77,16 @@ public class ArmorItem : Item
 		return false;
 	}
 
+	public override void Equip()
+	{
+		GameClient.player.PlayerData.ResetCharacteristics();
+	}
+
+	public override void UnEquip()
+	{
+		GameClient.player.PlayerData.ResetCharacteristics();
+	}
+
 	public override bool Repair()
 	{
 		Durability = 1f;

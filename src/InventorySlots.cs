@@ -198,6 +198,7 @@ public class InventorySlots
 			if (onSlotChanged != null)
 				onSlotChanged(item.SlotID, null, item);
 		}
+		GameClient.player.PlayerData.ResetCharacteristics();
 	}
 	#endregion
 

@@ -200,7 +200,7 @@ public class PlayerData : ISerializable
 	}
 
 	/// <summary>
-	/// Characteristics of the current character, with every learned skill applied.
+	/// Characteristics of the current character, with the worn armour and every learned skill applied.
 	/// </summary>
 	public void ResetCharacteristics()
 	{
@@ -218,6 +218,25 @@ public class PlayerData : ISerializable
 			for (int i = 0; i < character.DamageTypes.Count; i++)
 			{
 				DamageModificators[character.DamageTypes[i]] = character.DamageMods[i];
+			}
+		}
+
+		// Worn armour takes its resistances' percents off the damage of their types, less its wear.
+		for (int i = 0; i < player.Inventory.ItemsCount; i++)
+		{
+			ArmorItem armor = player.Inventory[i] as ArmorItem;
+			if (armor == null || armor.SlotID <= 0)
+			{
+				continue;
+			}
+			foreach (Resistance resistance in armor.Resistances)
+			{
+				float modificator;
+				if (!DamageModificators.TryGetValue(resistance.Type, out modificator))
+				{
+					modificator = 1f;
+				}
+				DamageModificators[resistance.Type] = modificator * (1f - resistance.Percent / 100f * (1f - armor.ResistancesDecreaseFactor));
 			}
 		}
 

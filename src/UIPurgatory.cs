@@ -9,15 +9,25 @@ public class UIPurgatory : CachedMonoBehaviour
 	public static UIPurgatory Instance;
 
 	public UILabel SkillPointsLabel;
+	public UICustomButton ContinueButton;
 
 	private void Awake()
 	{
 		Instance = this;
+		ContinueButton.onClickAction = onContinueButtonClick;
 	}
 
 	private void Start()
 	{
+		ContinueButton.Text = Locale.Instance.Get("UI/Purgatory/Continue");
 		refreshSkillPoints();
+	}
+
+	/// <summary>Goes on with the game on the map the player left.</summary>
+	private void onContinueButtonClick(UICustomButton button)
+	{
+		GameClient.player.PlayerData.IsInPurgatory = false;
+		Application.LoadLevel(GameClient.player.CurrentMap);
 	}
 
 	private void OnDestroy()

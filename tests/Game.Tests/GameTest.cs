@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,8 @@ namespace Game.Tests
 				Directory.Delete(DataFolder, true);
 			Application.SetDataFolders(Path.Combine(DataFolder, "data"), Path.Combine(DataFolder, "cache"));
 			Engine.Reset();
+			// The global save's singleton outlives a run; each test reads it afresh from its empty folder.
+			typeof(GlobalPlayerData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Host.Program.Setup();
 		}
 

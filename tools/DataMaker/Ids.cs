@@ -27,7 +27,7 @@ namespace DataMaker
 
 		#region Items (ItemIdentifiers): weapons 1xx, wear 2xx, consumables 3xx, constructions 4xx, resources 5xx, books and blueprints 6xx, artifacts 7xx, special 9xx
 		public const int Knife = 101, Pistol = 102, PistolAmmo = 103;
-		public const int Jacket = 201, Backpack = 202;
+		public const int Jacket = 201, Backpack = 202, SleepingBag = 203;
 		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306;
 		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
 		public const int Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504;
@@ -37,7 +37,7 @@ namespace DataMaker
 		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
 		{
 			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" },
-			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" },
+			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" }, { SleepingBag, "SLEEPING_BAG" },
 			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" },
 			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },
 			{ Branch, "BRANCH" }, { Stone, "STONE" }, { ScrapMetal, "SCRAP_METAL" }, { Cloth, "CLOTH" },

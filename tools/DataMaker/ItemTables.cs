@@ -72,6 +72,8 @@ namespace DataMaker
 						DurabilityPerTakenDamage = 0.01f, Resistances = { new Resistance(DamageType.PHYSICAL, 10), new Resistance(DamageType.TERMAL, 15) } },
 					new BackpackItem(Item.Types.BACKPACK) { ID = Ids.Backpack, IconName = "backpack", EquipmentType = Item.EquipmentTypes.BACKPACK, Weight = 500, BasePrice = 40,
 						WeightLimit = 10000, IsDefault = true },
+					new SleepingBagItem(Item.Types.SLEEPING_BAG) { ID = Ids.SleepingBag, IconName = "sleeping_bag", Weight = 1200, BasePrice = 30, DurabilityPerUse = 0.1f,
+						SleepingHours = 8, HitPointsRecovery = 30f, MaxHitPointsRecovery = 100f, MoraleRecovery = 20f, SatiationReduction = 20f, MinSatiationReduction = 10f },
 					new FoodItem(Item.Types.FOOD) { ID = Ids.Berries, IconName = "berries", PrefabName = "Pickups/Berries", Weight = 100, BasePrice = 2, IsStackable = true,
 						MyEffects = Effects(Effect(DebuffType.SATIATION, -8f, 4f)) },
 					new FoodItem(Item.Types.FOOD) { ID = Ids.RawMeat, IconName = "raw_meat", PrefabName = "Pickups/RawMeat", Weight = 400, BasePrice = 4, IsStackable = true,
