@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 
 namespace Host
@@ -21,7 +23,7 @@ namespace Host
 			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
 			{
 				if (map.SceneName.Length > 0)
-					Engine.RegisterScene(map.SceneName, BuildMap);
+					Engine.RegisterScene(map.SceneName, map.Mode == GameModes.STORY ? BuildStoryMap : BuildMap);
 			}
 		}
 
@@ -72,6 +74,55 @@ namespace Host
 		{
 			GameObject root = BuildInterface();
 			new GameObject("Purgatory").AddComponent<UIPurgatory>().transform.SetParent(root.transform.GetChild(0), false);
+		}
+
+		/// <summary>
+		/// The story map, with the helper's area by the shore and the message trigger by the camp site
+		/// that its saved layout holds.
+		/// </summary>
+		static void BuildStoryMap()
+		{
+			BuildMap();
+			new GameObject("SavedLayout").AddComponent<StoryMapLayout>();
+		}
+
+		/// <summary>Reads the saved triggers back by their own Load once the world (G) is awake.</summary>
+		class StoryMapLayout : MonoBehaviour
+		{
+			void Awake()
+			{
+				HelperAreaTrigger.Load(Saved(w => { Box(w, "ShoreArea", new Vector3(0f, 0f, 60f), new Vector3(20f, 10f, 20f)); w.Write(1); }));
+				MessageTrigger.Load(Saved(w =>
+				{
+					Box(w, "CampSiteMessage", new Vector3(60f, 0f, 0f), new Vector3(10f, 10f, 10f));
+					UsefulServer.SerializeBoolsToByte(w, true, false, false, true, true);
+					w.Write(-1);
+					NewStringSaver.Save("Messages/CampSite", w);
+					w.Write((byte)Helper.MessageTypes.LIGHTBULB);
+					w.Write(5f);
+				}));
+			}
+		}
+
+		/// <summary>A saved trigger's record (version 1) as its Load reads it.</summary>
+		static BinaryReader Saved(Action<BinaryWriter> write)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(stream);
+			writer.Write((byte)1);
+			write(writer);
+			stream.Position = 0;
+			return new BinaryReader(stream);
+		}
+
+		/// <summary>A trigger's name, place and box.</summary>
+		static void Box(BinaryWriter writer, string name, Vector3 position, Vector3 size)
+		{
+			NewStringSaver.Save(name, writer);
+			UsefulServer.SerializeVector3(writer, position);
+			UsefulServer.SerializeVector3(writer, Vector3.zero);
+			UsefulServer.SerializeVector3(writer, Vector3.zero);
+			UsefulServer.SerializeVector3(writer, size);
 		}
 
 		/// <summary>

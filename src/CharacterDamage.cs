@@ -130,7 +130,8 @@ public class CharacterDamage : CachedMonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the creature: counts the kill and leaves the body to its AI, or removes the object.
+	/// Ends the creature: counts the player's kill (statistics and tasks) and leaves the body to its
+	/// AI, or removes the object.
 	/// </summary>
 	public void Die()
 	{
@@ -142,6 +143,7 @@ public class CharacterDamage : CachedMonoBehaviour
 		if (bKilledByPlayer && GameClient.HasPlayer)
 		{
 			GameClient.player.PlayerStatistics.RegisterKilledMob(ID);
+			GameClient.player.tasksManager.OnMobKilled(ID);
 		}
 		if (ai != null)
 		{

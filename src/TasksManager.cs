@@ -503,6 +503,11 @@ public class TasksManager : ISerializable
 		progress(TaskTypes.SLEEP, item.ID, 1, true);
 	}
 
+	public void OnMobKilled(int mobID)
+	{
+		progress(TaskTypes.KILL_MOB, mobID, 1, true);
+	}
+
 	public void OnDestroyedInteractiveObject(EntityController.EntityTypes type)
 	{
 		progress(TaskTypes.KILL_OBJECT, (int)type, 1, true);

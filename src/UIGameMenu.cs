@@ -1215,7 +1215,8 @@ public class UIGameMenu : CachedMonoBehaviour, IShopOwner
 
 	private void onUnlockButtonClick(UICustomButton button)
 	{		
-		if (GlobalPlayerData.S.SkillPoints < currentMapDescriptor.CostInSkillPoints)
+		int cost = currentState == States.PERSONA ? currentCharacterDescriptor.CostInSkillPoints : currentMapDescriptor.CostInSkillPoints;
+		if (GlobalPlayerData.S.SkillPoints < cost)
 		{
 			UIMessageBox.Show(new UIMessageBoxSettings() { Mode = UIMessageBox.Modes.OK,
 														   Message = Locale.Instance.Get("UI/Purgatory/NotEnoughSkillPoints"),
@@ -1223,8 +1224,8 @@ public class UIGameMenu : CachedMonoBehaviour, IShopOwner
 			return;
 		}
 
-		GlobalPlayerData.S.SkillPoints -= currentMapDescriptor.CostInSkillPoints;
-		GlobalPlayerData.S.TotalSkillPointsSpent += currentMapDescriptor.CostInSkillPoints;
+		GlobalPlayerData.S.SkillPoints -= cost;
+		GlobalPlayerData.S.TotalSkillPointsSpent += cost;
 
 		bool bLocked = true;
 

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Debuffs;
 using UnityEngine;
@@ -23,10 +22,11 @@ namespace Game.Tests
 			return Run("show");
 		}
 
-		/// <summary>Taps the shown button whose label reads the text.</summary>
-		protected static void ClickLabeled(string text)
+		/// <summary>Taps the button under the path whose label reads the text.</summary>
+		protected static void ClickLabeled(string under, string text)
 		{
-			UILabel label = Engine.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<UILabel>()).First(l => l.enabled && l.text == text);
+			UILabel label = Engine.AllObjects().Where(go => go.activeInHierarchy && Host.Program.PathOf(go).Contains(under))
+				.SelectMany(go => go.GetComponents<UILabel>()).First(l => l.enabled && l.text == text);
 			UICamera.Click(label.transform.parent.gameObject);
 			Engine.Frame();
 		}
@@ -42,8 +42,6 @@ namespace Game.Tests
 
 	public class PlayerStateJobTests : IslandJobTest
 	{
-		static void Log(string s) { File.AppendAllText("/tmp/v56/scratch.txt", s + "\n"); }
-
 		[Fact]
 		public void SatiationDecaysAndStarvationCostsHealth()
 		{
@@ -90,12 +88,10 @@ namespace Game.Tests
 
 			SetClock(1, 24f - 1f / 60f);
 			Run("wait 1");
-			Log(Screen());
 			Assert.Equal(1, GlobalPlayerData.S.SkillPoints);
 			Assert.Contains("window SurvivalWindow", Screen());
 
 			Run("click SurvivalWindow/ActionButton", "wait 1");
-			Log(Screen());
 			Assert.Equal(2, data.Day);
 			Assert.Equal(1, player.PlayerStatistics.SurvivedDaysRecord);
 			Assert.Equal(1, GlobalPlayerData.S.MaxSurvivedDaysInStory1Mode);
@@ -108,11 +104,9 @@ namespace Game.Tests
 			Player player = StartStoryGame();
 			SetClock(1, 24f - 1f / 60f);
 			Run("wait 1", "click SurvivalWindow/SpendSkillPointsButton", "wait 1");
-			Log(Screen());
 			UIPurgatorySkillItem strength = Object.FindObjectsOfType<UIPurgatorySkillItem>().First(item => item.CurrentSkill.ID == 1);
 			UICamera.Click(strength.PurchaseButton.gameObject);
 			Engine.Frame();
-			Log(Screen());
 
 			Assert.True(GlobalPlayerData.S.IsSkillLearned(1));
 			Assert.Equal(0, GlobalPlayerData.S.SkillPoints);
@@ -156,7 +150,6 @@ namespace Game.Tests
 			dot.FromParams(bleeding);
 			data.ApplyDebuff(dot);
 			Run("wait 5.5");
-			Log("bleed " + fps.hitPoints);
 			Assert.InRange(fps.hitPoints, 100f - 6 * 10f / 1.1f - 0.1f, 100f - 5 * 10f / 1.1f + 0.1f);
 			Run("wait 5");
 			Assert.DoesNotContain(dot, data.myDebuffsController.DebuffsList.ToArray());
@@ -171,8 +164,13 @@ namespace Game.Tests
 			rad.FromParams(radiation);
 			data.ApplyDebuff(rad);
 			Run("wait 31");
-			Log("rad " + data.RadiationLevel + " state " + RadiationDamage.curRadationState);
 			Assert.Equal(5f, data.RadiationLevel, 1);
+			// A map with the virus grades it: past the first grade the player counts as infected.
+			new GameObject("Virus").AddComponent<RadiationController>();
+			data.ApplyDebuff(new RadiationDamage(30f, null, 0f, 3f, 0f, 0.5f));
+			Run("wait 4");
+			Assert.Equal(1, RadiationDamage.curRadationState);
+			Assert.Equal(1, player.PlayerStatistics.TotalViralInfectionsCount);
 
 			Item stones = ShopsManager.S.GetAnyShopItem(502).Clone();
 			stones.Amount = 100;
@@ -199,12 +197,10 @@ namespace Game.Tests
 			Assert.Equal(1, FPSPlayer.Instance.HelperState.DeathsCount);
 
 			string purgatory = Run("click DeathWindow/ActionButton", "wait 5", "show");
-			Log(purgatory);
 			Assert.StartsWith("scene: purgatory\n", purgatory);
 			Assert.Contains("SkillPointsLabel: " + GameSettings.S.FirstPlayerDeathReward, purgatory);
 
 			string island = Run("click Purgatory/ContinueButton", "wait 5", "show");
-			Log(island);
 			Assert.StartsWith("scene: story_map\n", island);
 			Assert.False(FPSPlayer.Instance.IsDead);
 			Assert.Equal(100f, player.PlayerData.Satiation);
@@ -223,9 +219,8 @@ namespace Game.Tests
 			Run("wait 1");
 			Assert.Contains("Come back to life?", Screen());
 
-			ClickLabeled("Live");
+			ClickLabeled("UIMessageBox", "Live");
 			Run("wait 1");
-			Log(Screen());
 			Assert.Equal(player.PlayerData.MaxHP * GameSettings.S.PlayerHitPointsAfterResurrection / 100f, FPSPlayer.Instance.hitPoints);
 			Assert.Equal(0, GlobalPlayerData.S.DeathsCount);
 			Assert.Equal("story_map", Application.loadedLevelName);
@@ -261,8 +256,7 @@ namespace Game.Tests
 			Run("wait 3");
 			Assert.False(player.UseItem(bag));
 			Run("wait 1");
-			Log(Screen());
-			Assert.Contains("You can sleep again in", Screen());
+			Assert.Contains("MessageLabel: You can sleep again in 11 h 5", Screen());
 		}
 
 		[Fact]
@@ -274,7 +268,6 @@ namespace Game.Tests
 			Run("wait 2");
 			Assert.True(OutburstController.S.IsInOutburst);
 			Run("wait 3");
-			Log(Screen());
 			Assert.True(FPSPlayer.Instance.hitPoints < 100f);
 			Assert.Contains("Outburst ends in", Screen());
 
@@ -292,15 +285,21 @@ namespace Game.Tests
 		{
 			Player player = StartStoryGame();
 			float travelled = player.PlayerStatistics.TravelledDistance;
+			float played = player.PlayerStatistics.TotalGameTime;
 			Vector3 start = FPSPlayer.Instance.CachedTransform.position;
 			Run("move Player " + (start.x + 30f) + " " + start.y + " " + (start.z + 40f), "wait 1");
 			FPSPlayer.Instance.ApplyDamage(null, 22f, DamageType.PHYSICAL, DeathReason.MONSTER, false);
 			Assert.Equal(travelled + 50f, player.PlayerStatistics.TravelledDistance, 1);
 			Assert.Equal(20f, player.PlayerStatistics.TotalSustainedDamage, 1);
 
+			Assert.Equal(20f, player.PlayerStatistics.MaxTakenDamage, 1);
+			Assert.Equal(played + 1f, player.PlayerStatistics.TotalGameTime);
+
 			Run("click GlobalTasksButton", "wait 1");
-			ClickLabeled("Statistics");
-			Log(Screen());
+			ClickLabeled("FilterButtonsGroup", "Statistics");
+			string screen = Screen();
+			Assert.Contains("NameLabel: Game time\n", screen);
+			Assert.Contains("NameLabel: Game sessions\nlabel UI Root/Camera/GlobalTasksWindow/StatisticsListView/ItemPrefab3/ValueLabel: 1\n", screen);
 		}
 
 		[Fact]
@@ -309,9 +308,33 @@ namespace Game.Tests
 			Engine.LoadScene(Host.Program.FirstScene);
 			Engine.Frame();
 			GlobalPlayerData.S.SkillPoints = 12;
+			// No menu entry leads here (a new game plays character 0), so the list is opened as its state.
 			UIGameMenu.Instance.CurrentState = UIGameMenu.States.PERSONA;
 			Engine.Frame();
-			Log(Screen());
+			Assert.Contains("ItemPrefab1/Label: Soldier\n", Screen());
+
+			string locked = Run("click StatesListView/ItemPrefab1", "show");
+			Assert.Contains("TitleLabel: Costs 10 skill points\n", locked);
+			Assert.Contains("UnlockButton/OverlayLabel: 10\n", locked);
+			Run("click UnlockButton");
+			Assert.True(GlobalPlayerData.S.IsCharacterPurchased(1));
+			Assert.Equal(2, GlobalPlayerData.S.SkillPoints);
+			Assert.DoesNotContain("UnlockButton", Screen());
+		}
+
+		[Fact]
+		public void ACharacterGivesItsCharacteristicsAndResistances()
+		{
+			StartStoryGame();
+			PlayerData data = GameClient.player.PlayerData;
+			Assert.Equal(25f, data.StrengthValue);
+			GlobalPlayerData.S.GetModeData(GameModes.STORY).CurrentCharacterID = 1;
+			data.ResetCharacteristics();
+
+			Assert.Equal(35f, data.StrengthValue);
+			Assert.Equal(120f, data.MaxHP);
+			FPSPlayer.Instance.ApplyDamage(null, 23.5f, DamageType.PHYSICAL, DeathReason.MONSTER, false);
+			Assert.Equal(100f - 23.5f * 0.9f / 1.15f, FPSPlayer.Instance.hitPoints, 3);
 		}
 	}
 }

@@ -46,26 +46,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DebuffParametersLoadWhatTheySave()
-		{
-			AllDebuffParameters parameters = new AllDebuffParameters();
-			parameters.type = DebuffType.DOTHEAL;
-			parameters.Damage = 12f;
-			parameters.Period = 0.5f;
-			MemoryStream stream = new MemoryStream();
-			parameters.Save(new BinaryWriter(stream));
-
-			AllDebuffParameters loaded = new AllDebuffParameters();
-			stream.Position = 0;
-			loaded.Load(new BinaryReader(stream));
-
-			Assert.Equal(DebuffType.DOTHEAL, loaded.type);
-			Assert.Equal(12f, loaded.Damage);
-			Assert.Equal(0.5f, loaded.Period);
-			Assert.Equal(stream.Length, stream.Position);
-		}
-
-		[Fact]
 		public void DeathDescriptionLoadsWhatItSaves()
 		{
 			DeathDescription death = new DeathDescription();

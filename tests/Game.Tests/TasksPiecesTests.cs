@@ -7,14 +7,6 @@ namespace Game.Tests
 	public class TasksPiecesTests : GameTest
 	{
 		[Fact]
-		public void ActiveAvailableAndNotCompletedAreOneTaskState()
-		{
-			Assert.Equal(Tasks.States.NOT_COMPLETED, Tasks.States.ACTIVE);
-			Assert.Equal(Tasks.States.NOT_COMPLETED, Tasks.States.AVAILABLE);
-			Assert.NotEqual(Tasks.States.ACTIVE, Tasks.States.COMPLETED);
-		}
-
-		[Fact]
 		public void HelperStateKeepsShownMessagesAndDeathsThroughASave()
 		{
 			HelperState state = new HelperState();

@@ -48,6 +48,7 @@ namespace DataMaker
 					new Helper { ID = 2, LocalizationKey = "Helper/Campfire", MessageType = Helper.MessageTypes.LIGHTBULB, Duration = 6f, LinkedQuestID = Ids.CookMeat },
 					new Helper { ID = 3, LocalizationKey = "Helper/Night", MessageType = Helper.MessageTypes.LIGHTBULB, Duration = 6f, MinDay = 2 },
 					new Helper { ID = 4, LocalizationKey = "Helper/Death", MessageType = Helper.MessageTypes.LIGHTBULB, IsBlocking = true, MinDeathsCount = 1 },
+					new Helper { ID = 5, LocalizationKey = "Helper/Shore", MessageType = Helper.MessageTypes.LIGHTBULB, Duration = 6f, AreaID = 1 },
 				},
 			});
 			Program.Write(StorageNames.HelpData, "Data", new HelpManager
