@@ -73,7 +73,10 @@ namespace Host
 		static void BuildPurgatory()
 		{
 			GameObject root = BuildInterface();
-			new GameObject("Purgatory").AddComponent<UIPurgatory>().transform.SetParent(root.transform.GetChild(0), false);
+			UIPurgatory purgatory = new GameObject("Purgatory").AddComponent<UIPurgatory>();
+			purgatory.transform.SetParent(root.transform.GetChild(0), false);
+			// A button takes the taps on its box.
+			purgatory.ContinueButton.gameObject.AddComponent<BoxCollider2D>();
 		}
 
 		/// <summary>
