@@ -105,6 +105,16 @@ namespace Host
 			player.AddComponent<FPSRigidBodyWalker>();
 			player.AddComponent<Ironsights>();
 			FPSPlayer fpsPlayer = player.AddComponent<FPSPlayer>();
+			fpsPlayer.moveForward = KeyCode.W;
+			fpsPlayer.moveBack = KeyCode.S;
+			fpsPlayer.strafeLeft = KeyCode.A;
+			fpsPlayer.strafeRight = KeyCode.D;
+			fpsPlayer.jump = KeyCode.Space;
+			fpsPlayer.sprint = KeyCode.LeftShift;
+			fpsPlayer.fire = KeyCode.Mouse0;
+			fpsPlayer.zoom = KeyCode.Mouse1;
+			fpsPlayer.reload = KeyCode.R;
+			fpsPlayer.use = KeyCode.E;
 
 			GameObject eyes = new GameObject("Eyes");
 			eyes.transform.SetParent(player.transform, false);
@@ -125,9 +135,23 @@ namespace Host
 			GameObject weapons = new GameObject("Weapons");
 			weapons.transform.SetParent(mainCamera.transform, false);
 			weapons.AddComponent<PlayerWeapons>();
-			GameObject fists = new GameObject("Fists");
-			fists.transform.SetParent(weapons.transform, false);
-			fists.AddComponent<WeaponBehavior>();
+			AddWeapon(weapons.transform, "Fists").unarmed = true;
+			AddWeapon(weapons.transform, "Knife", 101, 25f, 2.5f).meleeSwingDelay = 0.2f;
+			WeaponBehavior pistol = AddWeapon(weapons.transform, "Pistol", 102, 30f, 50f);
+			pistol.AmmoID = 103;
+			pistol.bulletsPerClip = pistol.bulletsToReload = 8;
+		}
+
+		/// <summary>A weapon model under the player's weapons: the item ID it shows, its damage and reach.</summary>
+		static WeaponBehavior AddWeapon(Transform weapons, string name, int weaponID = -1, float damage = 10f, float range = 2.5f)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(weapons, false);
+			WeaponBehavior weapon = go.AddComponent<WeaponBehavior>();
+			weapon.WeaponID = weaponID;
+			weapon.damage = damage;
+			weapon.range = range;
+			return weapon;
 		}
 	}
 }

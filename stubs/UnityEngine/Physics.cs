@@ -397,7 +397,7 @@ namespace UnityEngine
 				Bounds moved = mover.bounds;
 				moved.center += step;
 				bool blocked = colliders.Any(c => c != mover && c.IsLive && !c.isTrigger && !SameBody(c, mover)
-					&& !ignoredLayers[c.gameObject.layer, mover.gameObject.layer] && c.bounds.Intersects(moved) && !c.bounds.Intersects(mover.bounds));
+					&& !ignoredLayers[c.gameObject.layer, mover.gameObject.layer] && Embedded(c.bounds, moved) && !Embedded(c.bounds, mover.bounds));
 				if (blocked)
 				{
 					if (axis == 1)
@@ -410,6 +410,13 @@ namespace UnityEngine
 				applied += step;
 			}
 			return flags;
+		}
+
+		/// <summary>Overlapping by more than touching: a mover already inside a solid is not held by it.</summary>
+		static bool Embedded(Bounds solid, Bounds mover)
+		{
+			mover.Expand(-0.002f);
+			return solid.Intersects(mover);
 		}
 
 		#region QUERIES
