@@ -16,6 +16,14 @@ namespace Host
 		public static void Register()
 		{
 			Resources.RegisterLayout("UI/Global/HUD", HUDLayout);
+			foreach (ShopData shop in ShopsManager.S.ShopsMap.Values)
+			{
+				for (int i = 0; i < shop.ItemsList.size; i++)
+				{
+					if (shop.ItemsList[i].PrefabName.StartsWith("Constructions/"))
+						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, ConstructionLayout);
+				}
+			}
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
 			Engine.RegisterScene(GameClient.PURGATORY_SCENE, BuildPurgatory);
 			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
@@ -35,6 +43,15 @@ namespace Host
 			hud.QuestButtons = new[] { (UIQuestButton)Engine.AddLayoutChild(prefab, "QuestButton", typeof(UIQuestButton)) };
 			hud.ThrowableButtons = new[] { (UIThrowableButton)Engine.AddLayoutChild(prefab, "ThrowableButton", typeof(UIThrowableButton)) };
 			hud.WeaponButtons = new[] { (UIWeaponButton)Engine.AddLayoutChild(prefab, "WeaponButton", typeof(UIWeaponButton)) };
+		}
+
+		/// <summary>A construction: the area around it where the player stands at it (its trigger).</summary>
+		static void ConstructionLayout(GameObject prefab)
+		{
+			BoxCollider area = prefab.AddComponent<BoxCollider>();
+			area.isTrigger = true;
+			area.center = new Vector3(0f, 1f, 0f);
+			area.size = new Vector3(4f, 2f, 4f);
 		}
 
 		/// <summary>

@@ -198,6 +198,7 @@ namespace UnityEngine
 				position += velocity * dt;
 				return;
 			}
+			Physics.Depenetrate(own);
 			Vector3 applied;
 			Physics.MoveBlocked(own, velocity * dt, out applied);
 			if (dt > 0f)
@@ -410,6 +411,31 @@ namespace UnityEngine
 				applied += step;
 			}
 			return flags;
+		}
+
+		/// <summary>A body sunk into a solid is pushed out the shortest way, as the engine separates them.</summary>
+		internal static void Depenetrate(Collider body)
+		{
+			foreach (Collider c in colliders.Where(c => c != body && c.IsLive && !c.isTrigger && !SameBody(c, body) && !ignoredLayers[c.gameObject.layer, body.gameObject.layer]).ToArray())
+			{
+				Bounds mine = body.bounds, solid = c.bounds;
+				if (!Embedded(solid, mine))
+					continue;
+				Vector3 push = Vector3.zero;
+				float shortest = float.MaxValue;
+				for (int axis = 0; axis < 3; axis++)
+				{
+					float up = solid.max[axis] - mine.min[axis], down = mine.max[axis] - solid.min[axis];
+					float depth = Mathf.Min(up, down);
+					if (depth < shortest)
+					{
+						shortest = depth;
+						push = Vector3.zero;
+						push[axis] = up <= down ? up : -down;
+					}
+				}
+				body.transform.position += push;
+			}
 		}
 
 		/// <summary>Overlapping by more than touching: a mover already inside a solid is not held by it.</summary>

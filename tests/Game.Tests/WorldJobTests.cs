@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,57 @@ namespace Game.Tests
 			Assert.True(creature == null);
 			Assert.Equal(2, ammo.Amount);
 			Assert.Equal(1, player.PlayerStatistics.TotalMobsKilled);
+		}
+	
+		/// <summary>Clicks the HUD's craft shortcut of that kind, as a tap on it does.</summary>
+		static void ClickShortcut(UICraftShortcutButton.SpecialTypes type)
+		{
+			UICraftShortcutButton button = Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == type);
+			UICamera.Click(button.gameObject);
+			Engine.Frame();
+		}
+
+		/// <summary>
+		/// A construction recipe's placeholder set before the player, who stands at it and builds it
+		/// with the HUD's build shortcut; the construction stands there once its time is up.
+		/// </summary>
+		static T Build<T>(int recipeID) where T : Construction
+		{
+			RecipeData recipe = RecipesManager.S[recipeID];
+			Assert.True(player.BuildConstructionPlaceholder(ShopsManager.S.GetAnyShopItem(recipe.ResultingItemID), recipe));
+			Run("wait 1.5", "move Player 0 1 1.5", "wait 0.5");
+			ClickShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
+			Run("wait " + (recipe.ActualCraftTime + 1f));
+			return Object.FindObjectOfType<T>();
+		}
+
+		[Fact]
+		public void ACampfireIsBuiltFromItsPlaceholderBurnsOnFuelCooksAndBurnsDownTillFedAgain()
+		{
+			Give<Item>(402, 4);
+			Give<Item>(502, 3);
+			Campfire campfire = Build<Campfire>(2);
+			Assert.True(campfire.IsActive);
+			Assert.True(player.PlayerData.IsAroundCamp);
+			Assert.Equal(0, player.Inventory.GetTotalAmount(502));
+
+			float ttl = campfire.TTL;
+			Run("click CampfireFuelGroup/CampfireFuelButtonPrefab");
+			Assert.Equal(ttl + 30f, campfire.TTL, 0);
+
+			Give<Item>(302);
+			bool error = false;
+			RecipeData cooking = RecipesManager.S[4];
+			Item meat = ShopsManager.S.GetAnyShopItem(303);
+			player.BuyItem(ShopsManager.S.GetShopData(ShopsManager.S.GetItemShopDataID(303)), meat, cooking, 1, ref error);
+			Run("wait " + (cooking.ActualCraftTime + 1f));
+			Assert.Equal(1, player.Inventory.GetTotalAmount(303));
+			Assert.Equal(0, player.Inventory.GetTotalAmount(302));
+
+			Run("wait " + campfire.TTL);
+			Assert.False(campfire.IsActive);
+			Run("click CampfireFuelGroup/CampfireFuelButtonPrefab");
+			Assert.True(campfire.IsActive);
 		}
 	}
 }
