@@ -146,5 +146,102 @@ namespace Game.Tests
 			Run("click CampfireFuelGroup/CampfireFuelButtonPrefab");
 			Assert.True(campfire.IsActive);
 		}
+	
+		/// <summary>A construction of that item standing 3 m before the player, as a finished build sets it.</summary>
+		static T Place<T>(int itemID) where T : Construction
+		{
+			Item item = ShopsManager.S.GetAnyShopItem(itemID).Clone();
+			GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>(item.PrefabName));
+			go.transform.position = new Vector3(0f, 0f, 3f);
+			item.Construct(go);
+			return go.GetComponent<T>();
+		}
+
+		[Theory]
+		[InlineData(404, RecipeData.Types.WORKBENCH)]
+		[InlineData(405, RecipeData.Types.ANVIL)]
+		[InlineData(406, RecipeData.Types.METAL_WORKBENCH)]
+		[InlineData(407, RecipeData.Types.POT_STILL)]
+		[InlineData(408, RecipeData.Types.FUMATORY)]
+		[InlineData(409, RecipeData.Types.STOVE)]
+		[InlineData(410, RecipeData.Types.FIREPLACE)]
+		public void AStationsRecipesCanBeMadeWhileThePlayerStandsAtIt(int itemID, RecipeData.Types recipeType)
+		{
+			Place<Construction>(itemID);
+			Run("wait 0.5");
+			Assert.False(player.IsPlayerNearRequiredConstruction(recipeType));
+
+			Run("move Player 0 1 2", "wait 0.5");
+			Assert.True(player.IsPlayerNearRequiredConstruction(recipeType));
+
+			Run("move Player 0 1 -5", "wait 0.5");
+			Assert.False(player.IsPlayerNearRequiredConstruction(recipeType));
+		}
+
+		[Fact]
+		public void ASanctuaryIsBuiltFromItsPlaceholderAndShelters()
+		{
+			Give<Item>(502, 10);
+			Give<Item>(503, 5);
+			Build<Sanctuary>(6);
+			Assert.True(player.PlayerData.IsNearSanctuary);
+		}
+
+		[Fact]
+		public void ATurretShootsTheNearestCreatureInRange()
+		{
+			Place<Turret>(411);
+			CharacterDamage near = Creature(3f), far = Creature(30f);
+			near.gameObject.layer = far.gameObject.layer = 13;
+			Run("wait 2.5");
+			Assert.Equal(40f, near.hitPoints);
+			Assert.Equal(100f, far.hitPoints);
+		}
+
+		[Fact]
+		public void ATrapCatchesEachPeriodWearsAndHandsItsCatchToThePlayer()
+		{
+			TrapTrigger trap = Place<TrapTrigger>(412);
+			Run("wait 61");
+			Assert.True(trap.TrapInstance.ItemsCount > 0);
+			Assert.Equal(50, trap.TrapInstance.Durability);
+			int carried = player.Inventory.ItemsCount;
+
+			Run("move Player 0 1 2", "wait 0.5");
+			Assert.Equal(0, trap.TrapInstance.ItemsCount);
+			Assert.True(player.Inventory.ItemsCount > carried);
+		}
+
+		[Fact]
+		public void AWarehouseOpensAsStorageFromItsButton()
+		{
+			WarehouseTrigger warehouse = Place<WarehouseTrigger>(413);
+			Run("move Player 0 1 1", "wait 0.5");
+			Assert.Equal("", Run("click ThreeDimensionalLabelsPanel/ThreeDimensionalButtonPrefab/Button", "wait 1"));
+			Assert.Same(warehouse.Warehouse, InventoryWindow.CurrentWarehouse);
+			Assert.NotNull(UIWindowsManager.GetOpenedWindow<InventoryWindow>());
+		}
+
+		[Fact]
+		public void ASimpleConstructionActivatesOnceThePlayerStaysItsTime()
+		{
+			SimpleConstruction tent = Place<SimpleConstruction>(414);
+			tent.ActivationTime = 3f;
+			Run("move Player 0 1 2", "wait 2", "move Player 0 1 -5", "wait 0.5", "move Player 0 1 2", "wait 2");
+			Assert.False(tent.IsActivated);
+			Run("wait 1.5");
+			Assert.True(tent.IsActivated);
+		}
+
+		[Fact]
+		public void ASpawnerConstructReadiesBatchesThePlayerCollectsBySteppingIn()
+		{
+			SpawnerConstruct garden = Place<SpawnerConstruct>(415);
+			garden.DropListID = 1;
+			garden.SpawnPeriod = 10f;
+			int carried = player.Inventory.ItemsCount;
+			Run("wait 11", "move Player 0 1 2", "wait 0.5");
+			Assert.True(player.Inventory.ItemsCount > carried);
+		}
 	}
 }

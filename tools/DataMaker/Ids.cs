@@ -30,6 +30,8 @@ namespace DataMaker
 		public const int Jacket = 201, Backpack = 202;
 		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306;
 		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
+		public const int Workbench = 404, Anvil = 405, MetalWorkbench = 406, PotStill = 407, Fumatory = 408, Stove = 409, Fireplace = 410,
+			Turret = 411, Trap = 412, Warehouse = 413, Tent = 414, Garden = 415;
 		public const int Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504;
 		public const int SurvivalGuide = 601, PistolScheme = 602;
 		public const int MoonStone = 701;
@@ -40,6 +42,8 @@ namespace DataMaker
 			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" },
 			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" },
 			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },
+			{ Workbench, "WORKBENCH" }, { Anvil, "ANVIL" }, { MetalWorkbench, "METAL_WORKBENCH" }, { PotStill, "POT_STILL" }, { Fumatory, "FUMATORY" },
+			{ Stove, "STOVE" }, { Fireplace, "FIREPLACE" }, { Turret, "TURRET" }, { Trap, "TRAP" }, { Warehouse, "WAREHOUSE" }, { Tent, "TENT" }, { Garden, "GARDEN" },
 			{ Branch, "BRANCH" }, { Stone, "STONE" }, { ScrapMetal, "SCRAP_METAL" }, { Cloth, "CLOTH" },
 			{ SurvivalGuide, "SURVIVAL_GUIDE" }, { PistolScheme, "PISTOL_SCHEME" },
 			{ MoonStone, "MOON_STONE" },
