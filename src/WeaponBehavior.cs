@@ -201,6 +201,7 @@ public class WeaponBehavior : CachedMonoBehaviour
 			}
 			else if (farming != null)
 			{
+				farming.OnHit();
 				farming.ApplyDamage(amount);
 			}
 		}

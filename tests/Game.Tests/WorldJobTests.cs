@@ -243,5 +243,69 @@ namespace Game.Tests
 			Run("wait 11", "move Player 0 1 2", "wait 0.5");
 			Assert.True(player.Inventory.ItemsCount > carried);
 		}
+	
+		/// <summary>A tree or bush of the map's prefabs 1.5 m before the player, which a knife hurts fully.</summary>
+		static T Plant<T>(EntityController.EntityTypes type, float hitPoints) where T : EntityController
+		{
+			GameObject go = new GameObject(type.ToString());
+			go.SetActive(false);
+			go.transform.position = new Vector3(0f, 1f, 1.5f);
+			go.AddComponent<CapsuleCollider>();
+			go.AddComponent<AudioSource>();
+			if (type == EntityController.EntityTypes.TREE)
+			{
+				GameObject top = new GameObject("FallDetector");
+				top.transform.SetParent(go.transform, false);
+				top.transform.localPosition = new Vector3(0f, 8f, 0f);
+				top.AddComponent<BoxCollider>().isTrigger = true;
+				top.AddComponent<TreeFallDetector>();
+			}
+			T entity = go.AddComponent<T>();
+			entity.Type = type;
+			entity.MaxHPrange = new[] { hitPoints, hitPoints };
+			entity.MeleeWeaponDamageModificator = 1f;
+			entity.MeleeWeaponDurabilityModificator = 1f;
+			entity.DropListID = 1;
+			go.SetActive(true);
+			return entity;
+		}
+
+		[Fact]
+		public void AChoppedTreeFallsThenLeavesItsLootAndGoes()
+		{
+			Wield((WeaponItem)player.Inventory.GetItemsByID(101)[0]);
+			TreeController tree = Plant<TreeController>(EntityController.EntityTypes.TREE, 40f);
+
+			Run("key Mouse0", "wait 1");
+			Assert.Equal(15f, tree.HP);
+			Run("key Mouse0", "wait 1");
+			Assert.Equal(29, tree.gameObject.layer);
+			Assert.Equal(1, player.PlayerStatistics.TotalChoppedTrees);
+
+			int carried = player.Inventory.ItemsCount;
+			Run("wait 10");
+			Assert.True(tree.IsDisposed);
+			Assert.True(player.Inventory.ItemsCount > carried);
+		}
+
+		[Fact]
+		public void ABushGivesItsHitDropOnceThenVanishesLeavingLoot()
+		{
+			Wield((WeaponItem)player.Inventory.GetItemsByID(101)[0]);
+			FarmingController bush = Plant<FarmingController>(EntityController.EntityTypes.BUSH, 60f);
+			bush.HitDropListID = 1;
+			int carried = player.Inventory.ItemsCount;
+
+			Run("key Mouse0", "wait 1");
+			int afterFirstHit = player.Inventory.ItemsCount;
+			Assert.True(afterFirstHit > carried);
+			Run("key Mouse0", "wait 1");
+			Assert.Equal(afterFirstHit, player.Inventory.ItemsCount);
+
+			Run("key Mouse0", "wait 1");
+			Assert.True(bush.IsDisposed);
+			Assert.Equal(1, player.PlayerStatistics.TotalDestroyedBushes);
+			Assert.True(player.Inventory.ItemsCount > afterFirstHit);
+		}
 	}
 }
