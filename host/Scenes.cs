@@ -157,6 +157,8 @@ namespace Host
 			WeaponBehavior pistol = AddWeapon(weapons.transform, "Pistol", 102, 30f, 50f);
 			pistol.AmmoID = 103;
 			pistol.bulletsPerClip = pistol.bulletsToReload = 8;
+			AddWeapon(weapons.transform, "Axe", 104, 20f, 2.5f).meleeSwingDelay = 0.3f;
+			AddWeapon(weapons.transform, "FishingRod", 105).gameObject.AddComponent<FishingRod>();
 		}
 
 		/// <summary>A weapon model under the player's weapons: the item ID it shows, its damage and reach.</summary>

@@ -263,7 +263,7 @@ namespace Game.Tests
 			T entity = go.AddComponent<T>();
 			entity.Type = type;
 			entity.MaxHPrange = new[] { hitPoints, hitPoints };
-			entity.MeleeWeaponDamageModificator = 1f;
+			entity.MeleeWeaponDamageModificator = entity.AxeWeaponDamageModificator = 1f;
 			entity.MeleeWeaponDurabilityModificator = 1f;
 			entity.DropListID = 1;
 			go.SetActive(true);
@@ -306,6 +306,88 @@ namespace Game.Tests
 			Assert.True(bush.IsDisposed);
 			Assert.Equal(1, player.PlayerStatistics.TotalDestroyedBushes);
 			Assert.True(player.Inventory.ItemsCount > afterFirstHit);
+		}
+	
+		/// <summary>A pickup of the map lying 1 m before the player (automatic pickup off).</summary>
+		static T Drop<T>(string prefab) where T : PickupObject
+		{
+			GlobalPlayerData.S.Settings.AutoLootPickup = false;
+			GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>(prefab));
+			go.transform.position = new Vector3(0f, 0.1f, 1f);
+			return go.GetComponent<T>();
+		}
+
+		[Fact]
+		public void ThePickupButtonTakesTheNearestItemLootBagAndArtifact()
+		{
+			PickupObject berries = Drop<PickupObject>("Pickups/Berries");
+			Item item = ShopsManager.S.GetAnyShopItem(301).Clone();
+			item.Amount = 2;
+			berries.SetItemData(item);
+			int had = player.Inventory.GetTotalAmount(301);
+			Run("wait 0.5", "click HUD/LootPickupButton", "wait 0.1");
+			Assert.Equal(had + 2, player.Inventory.GetTotalAmount(301));
+			Assert.True(berries == null);
+
+			LootPickup bag = Drop<LootPickup>("Pickups/LootBag");
+			bag.DropListID = 1;
+			int carried = player.Inventory.ItemsCount;
+			Run("wait 0.5", "click HUD/LootPickupButton", "wait 0.1");
+			Assert.True(player.Inventory.ItemsCount > carried);
+			Assert.True(bag == null);
+
+			ArtifactPickup artifact = Drop<ArtifactPickup>("Artifacts/MoonStone");
+			artifact.ArtId = 701;
+			Run("wait 0.5", "click HUD/LootPickupButton", "wait 0.1");
+			Assert.Equal(1, player.Inventory.GetTotalAmount(701));
+			Assert.True(artifact == null);
+		}
+	
+		[Fact]
+		public void ARodCastAtAFishingSpotCatchesTheFishThatBites()
+		{
+			GameObject spot = new GameObject("FishingSpot");
+			spot.layer = 4;
+			spot.transform.position = new Vector3(0f, 0.5f, 10f);
+			spot.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+			FishController fish = spot.AddComponent<FishController>();
+			fish.ItemID = 307;
+			fish.MinBiteDelay = fish.MaxBiteDelay = 2f;
+			Wield(Give<WeaponItem>(105));
+
+			Run("key Mouse0", "wait 1");
+			Assert.False(HUD.Instance.FishCatchingSlider.Visible);
+			Run("wait 1.5");
+			Assert.True(HUD.Instance.FishCatchingSlider.Visible);
+			Run("key Mouse0", "wait 0.5");
+
+			Assert.False(HUD.Instance.FishCatchingSlider.Visible);
+			Assert.Equal(1, player.Inventory.GetTotalAmount(307));
+			Assert.Equal(1, player.PlayerStatistics.TotalCaughtFishCount);
+		}
+
+		[Fact]
+		public void NearATreeTheEquippedAxeIsTakenInHandAndPutAwayOnLeaving()
+		{
+			WeaponItem axe = Give<WeaponItem>(104);
+			player.InventorySlots.InsertItem(axe, player.InventorySlots.GetSlotID(axe.EquipmentType), true);
+			TreeController tree = Plant<TreeController>(EntityController.EntityTypes.TREE, 100f);
+			GameObject area = new GameObject("ChoppingArea");
+			area.transform.SetParent(tree.transform, false);
+			area.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
+			area.GetComponent<BoxCollider>().isTrigger = true;
+			area.AddComponent<TreeChoppingModeTrigger>();
+			PlayerWeapons weapons = FPSPlayer.Instance.weaponObj.GetComponent<PlayerWeapons>();
+			Run("move Player 0 1 -10", "wait 1");
+			Assert.Equal(0, weapons.currentWeapon);
+
+			Run("move Player 0 1 0", "wait 1");
+			Assert.Equal("Axe", weapons.weaponOrder[weapons.currentWeapon].name);
+			Run("key Mouse0", "wait 1");
+			Assert.True(tree.HP < tree.MaxHP);
+
+			Run("move Player 0 1 -10", "wait 1");
+			Assert.Equal(0, weapons.currentWeapon);
 		}
 	}
 }

@@ -26,9 +26,9 @@ namespace DataMaker
 		#endregion
 
 		#region Items (ItemIdentifiers): weapons 1xx, wear 2xx, consumables 3xx, constructions 4xx, resources 5xx, books and blueprints 6xx, artifacts 7xx, special 9xx
-		public const int Knife = 101, Pistol = 102, PistolAmmo = 103;
+		public const int Knife = 101, Pistol = 102, PistolAmmo = 103, Axe = 104, FishingRod = 105;
 		public const int Jacket = 201, Backpack = 202;
-		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306;
+		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306, RawFish = 307;
 		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
 		public const int Workbench = 404, Anvil = 405, MetalWorkbench = 406, PotStill = 407, Fumatory = 408, Stove = 409, Fireplace = 410,
 			Turret = 411, Trap = 412, Warehouse = 413, Tent = 414, Garden = 415;
@@ -38,9 +38,9 @@ namespace DataMaker
 		public const int SkillPoints = 901;
 		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
 		{
-			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" },
+			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" }, { Axe, "AXE" }, { FishingRod, "FISHING_ROD" },
 			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" },
-			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" },
+			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" }, { RawFish, "RAW_FISH" },
 			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },
 			{ Workbench, "WORKBENCH" }, { Anvil, "ANVIL" }, { MetalWorkbench, "METAL_WORKBENCH" }, { PotStill, "POT_STILL" }, { Fumatory, "FUMATORY" },
 			{ Stove, "STOVE" }, { Fireplace, "FIREPLACE" }, { Turret, "TURRET" }, { Trap, "TRAP" }, { Warehouse, "WAREHOUSE" }, { Tent, "TENT" }, { Garden, "GARDEN" },
