@@ -12,6 +12,8 @@ namespace Host
 		const int GroundLayer = 10;
 		/// <summary>The player's layer, which the game's triggers test.</summary>
 		const int PlayerLayer = 11;
+		/// <summary>The creatures' layer, which turrets and explosions look for.</summary>
+		const int CreatureLayer = 13;
 
 		public static void Register()
 		{
@@ -24,6 +26,8 @@ namespace Host
 						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, ConstructionLayout);
 				}
 			}
+			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
+				Resources.RegisterLayout(monster.PrefabName, MonsterLayout);
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
 			Engine.RegisterScene(GameClient.PURGATORY_SCENE, BuildPurgatory);
 			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
@@ -52,6 +56,28 @@ namespace Host
 			area.isTrigger = true;
 			area.center = new Vector3(0f, 1f, 0f);
 			area.size = new Vector3(4f, 2f, 4f);
+		}
+
+		/// <summary>
+		/// A creature: its body on the creatures' layer, hit points, strike, walk and sight (BetterAI
+		/// calm, uneasy, searching and biting), and its animation clips.
+		/// </summary>
+		static void MonsterLayout(GameObject prefab)
+		{
+			prefab.layer = CreatureLayer;
+			CharacterController body = prefab.AddComponent<CharacterController>();
+			body.center = new Vector3(0f, 0.6f, 0f);
+			body.height = 1.2f;
+			prefab.AddComponent<AudioSource>();
+			prefab.AddComponent<Animator>();
+			prefab.AddComponent<NavMeshAgent>();
+			prefab.AddComponent<CharacterDamage>().hitPoints = 60f;
+			prefab.AddComponent<NPCAttack>();
+			BetterAI ai = prefab.AddComponent<BetterAI>();
+			ai.UsedStates.AddRange(new[] { AIHelpers.AIStateType.Wandering, AIHelpers.AIStateType.Unrest, AIHelpers.AIStateType.Searching, AIHelpers.AIStateType.MeleeAttacking });
+			ai.HasDeathAnim = true;
+			ai.VisionProperties.eyeHeight = 1f;
+			prefab.AddComponent<MobAnimation>();
 		}
 
 		/// <summary>

@@ -108,7 +108,8 @@ namespace UnityEngine
 		public float GetFloat(string name) { float v; return floats.TryGetValue(StringToHash(name), out v) ? v : 0f; }
 		public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
 		public void SetBool(int id, bool value) { bools[id] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(StringToHash(name), out v) && v; }
+		/// <summary>A bool parameter, or whether a trigger parameter is set (as Unity answers for a trigger).</summary>
+		public bool GetBool(string name) { bool v; int id = StringToHash(name); return bools.TryGetValue(id, out v) && v || triggers.Contains(id); }
 		public void SetTrigger(string name) { triggers.Add(StringToHash(name)); }
 		public void SetTrigger(int id) { triggers.Add(id); }
 		public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }

@@ -389,5 +389,36 @@ namespace Game.Tests
 			Run("move Player 0 1 -10", "wait 1");
 			Assert.Equal(0, weapons.currentWeapon);
 		}
+	
+		[Fact]
+		public void TheDensWolvesSpawnHearSeeChaseBiteAndDie()
+		{
+			BetterAI[] wolves = Object.FindObjectsOfType<BetterAI>();
+			Assert.InRange(wolves.Length, 2, 3);
+			foreach (BetterAI wolf in wolves)
+			{
+				Assert.InRange(Vector3.Distance(wolf.transform.position, new Vector3(-25f, 0f, 25f)), 0f, 8f);
+				Assert.Equal(MobState.Idle, wolf.State);
+			}
+
+			BetterAI first = wolves[0];
+			Vector3 behind = first.transform.position - first.transform.forward * 4f;
+			AI.OnHeardSound(new HeardSoundData(10f, behind, 10f, 10f, false));
+			Assert.True(first.Agression > 0f);
+
+			Run("move Player -15 1 15", "wait 8");
+			Assert.Contains(wolves, w => w.State == MobState.Attacking);
+			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
+			BetterAI biter = wolves.First(w => w.State == MobState.Attacking);
+			Assert.InRange(Vector3.Distance(biter.transform.position, body.position), 0f, 3f);
+
+			CharacterDamage wolfBody = biter.characterDamage;
+			wolfBody.ApplyDamage(100f, Vector3.forward, body, Debuffs.DamageType.PHYSICAL, 0f, true);
+			Assert.Equal(1, player.PlayerStatistics.GetMobKillsCount(1));
+			Run("wait 1");
+			Assert.True(biter != null);
+			Run("wait " + biter.BodyStayTime);
+			Assert.True(biter == null);
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using Anomalies;
 using Debuffs;
 using UnityEngine;
@@ -52,6 +53,10 @@ namespace DataMaker
 				},
 			});
 
+			// The story map's spawners: loot in the forest, the wolves' den, the anomaly field.
+			Program.Write(StorageNames.SpawnZones, Ids.StoryScene, MapSpawners(
+				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(3, Ids.AnomalyField, new Vector3(25f, 0f, -25f))));
+
 			Program.Write(StorageNames.Anomalies, "Data", new AnomaliesDescriptions
 			{
 				Descriptions =
@@ -86,6 +91,26 @@ namespace DataMaker
 					} },
 				},
 			});
+		}
+
+		static SpawnRandomizerServer Spawner(int id, int zone, Vector3 position)
+		{
+			return new SpawnRandomizerServer { ID = id, SelectedZone = zone, name = Ids.SpawnZones[zone], position = position };
+		}
+
+		/// <summary>A map's spawners as MasterSpawner keeps them: it takes them in through its Load.</summary>
+		static MasterSpawner MapSpawners(params SpawnRandomizerServer[] spawners)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(stream);
+			writer.Write((byte)0);
+			writer.Write(spawners.Length);
+			foreach (SpawnRandomizerServer spawner in spawners)
+				spawner.Save(writer);
+			stream.Position = 0;
+			MasterSpawner master = new MasterSpawner();
+			master.Load(new BinaryReader(stream));
+			return master;
 		}
 
 		static SpawnZonesDescriptions.Entry Entry(ObjectType type, int id, float probability, int min, int max)
