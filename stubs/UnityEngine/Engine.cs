@@ -969,6 +969,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Input.Reset();
 			Physics.Reset();
+			Random.Reset();
 		}
 		#endregion
 	}

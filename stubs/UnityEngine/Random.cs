@@ -22,6 +22,9 @@ namespace UnityEngine
 			set => s_Rng = new System.Random(value);
 		}
 
+		/// <summary>A fresh engine draws the same numbers again.</summary>
+		internal static void Reset() { s_Rng = new System.Random(DefaultSeed); }
+
 		// 0..1, both ends included.
 		public static float value => (float)(s_Rng.Next(0, 16777217) / 16777216.0);
 
