@@ -14,6 +14,8 @@ namespace Host
 		const int PlayerLayer = 11;
 		/// <summary>The creatures' layer, which turrets and explosions look for.</summary>
 		const int CreatureLayer = 13;
+		/// <summary>The world objects' layer (crates, barrels), which explosions look for.</summary>
+		const int ObjectLayer = 19;
 
 		public static void Register()
 		{
@@ -26,8 +28,10 @@ namespace Host
 						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, ConstructionLayout);
 				}
 			}
+			Resources.RegisterPrefab("Props/Crate", prefab => PropLayout(prefab).AddComponent<BreakableObject>());
+			Resources.RegisterPrefab("Props/Barrel", prefab => PropLayout(prefab).AddComponent<ExplosiveObject>());
 			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
-				Resources.RegisterLayout(monster.PrefabName, MonsterLayout);
+				Resources.RegisterPrefab(monster.PrefabName, MonsterLayout);
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
 			Engine.RegisterScene(GameClient.PURGATORY_SCENE, BuildPurgatory);
 			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
@@ -56,6 +60,14 @@ namespace Host
 			area.isTrigger = true;
 			area.center = new Vector3(0f, 1f, 0f);
 			area.size = new Vector3(4f, 2f, 4f);
+		}
+
+		/// <summary>A world object that weapons and blasts reach: a solid box on the objects' layer.</summary>
+		static GameObject PropLayout(GameObject prefab)
+		{
+			prefab.layer = ObjectLayer;
+			prefab.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+			return prefab;
 		}
 
 		/// <summary>

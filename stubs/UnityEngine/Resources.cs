@@ -21,6 +21,18 @@ namespace UnityEngine
 		/// </summary>
 		public static void RegisterLayout(string path, Action<GameObject> layout) { layouts[path] = layout; }
 
+		static readonly HashSet<string> wholePrefabs = new HashSet<string>();
+
+		/// <summary>
+		/// A prefab the start builds whole (a creature, a crate): no blank placeholder, so GetComponent
+		/// answers only what it holds. A stand-in member, not Unity's.
+		/// </summary>
+		public static void RegisterPrefab(string path, Action<GameObject> layout)
+		{
+			RegisterLayout(path, layout);
+			wholePrefabs.Add(path);
+		}
+
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -61,6 +73,7 @@ namespace UnityEngine
 				Action<GameObject> layout;
 				if (layouts.TryGetValue(path, out layout))
 					layout(asset);
+				asset.placeholder = !wholePrefabs.Contains(path);
 				return typeof(Component).IsAssignableFrom(type) ? (Object)asset.GetComponent(type) : asset;
 			}
 			if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type))

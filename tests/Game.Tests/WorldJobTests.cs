@@ -420,5 +420,75 @@ namespace Game.Tests
 			Run("wait " + biter.BodyStayTime);
 			Assert.True(biter == null);
 		}
+	
+		static bool InZone(Vector3 position, Vector3 centre, float halfWidth)
+		{
+			return Mathf.Abs(position.x - centre.x) <= halfWidth && Mathf.Abs(position.z - centre.z) <= halfWidth;
+		}
+
+		[Fact]
+		public void TheSpawnZonesPlaceLootObjectsAnArtifactAndAnAnomalyField()
+		{
+			PickupObject[] pickups = Object.FindObjectsOfType<PickupObject>().Where(p => !(p is ArtifactPickup)).ToArray();
+			Assert.Contains(pickups, p => p is LootPickup);
+			Assert.Contains(pickups, p => p.GetItemData() != null && p.GetItemData().ID == 501);
+			foreach (PickupObject pickup in pickups)
+			{
+				Assert.True(InZone(pickup.transform.position, new Vector3(20f, 0f, 20f), 5f));
+				Assert.InRange(pickup.transform.position.y, 0f, 1.5f);
+			}
+			Assert.NotNull(Object.FindObjectOfType<BreakableObject>());
+			Assert.NotNull(Object.FindObjectOfType<ExplosiveObject>());
+			Assert.True(InZone(Object.FindObjectOfType<ArtifactPickup>().transform.position, new Vector3(25f, 0f, -25f), 5f));
+			Assert.InRange(RandomAnomaly.AnomaliesList.size, 1, 3);
+			for (int i = 0; i < RandomAnomaly.AnomaliesList.size; i++)
+				Assert.True(InZone(RandomAnomaly.AnomaliesList[i].transform.position, new Vector3(25f, 0f, -25f), 5f));
+		}
+
+		[Fact]
+		public void AnAnomalyIrradiatesAndHurtsThePlayerInsideAndStirsTheArtifactsThatReactToIt()
+		{
+			player.PickupArtifact(701, status => { });
+			ArtifactItem moonStone = (ArtifactItem)player.Inventory.GetItemsByID(701)[0];
+			RandomAnomaly anomaly = RandomAnomaly.AnomaliesList[0];
+			Vector3 centre = anomaly.transform.position;
+			Run("wait 1");
+			Assert.Equal(0f, moonStone.CurrentReactionState);
+
+			Run("move Player " + (centre.x + anomaly.mySize + 5f) + " 1 " + centre.z, "wait 1");
+			Assert.InRange(moonStone.CurrentReactionState, 0.1f, 0.9f);
+			Assert.Equal(0f, player.PlayerData.RadiationLevel);
+
+			Run("move Player " + centre.x + " 1 " + centre.z, "wait 3");
+			Assert.Equal(1f, moonStone.CurrentReactionState);
+			Assert.True(player.PlayerData.RadiationLevel > 0f);
+			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
+		}
+	
+		static T Prop<T>(string prefab, Vector3 position) where T : Component
+		{
+			GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>(prefab), position, Quaternion.identity);
+			return go.GetComponent<T>();
+		}
+
+		[Fact]
+		public void AShotBarrelExplodesHurtingThePlayerACreatureAndBreakingACrate()
+		{
+			Wield(Give<WeaponItem>(102));
+			Give<Item>(103, 8);
+			ExplosiveObject barrel = Prop<ExplosiveObject>("Props/Barrel", new Vector3(0f, 1.3f, 4f));
+			BreakableObject crate = Prop<BreakableObject>("Props/Crate", new Vector3(1f, 0f, 5f));
+			BreakableObject farCrate = Prop<BreakableObject>("Props/Crate", new Vector3(20f, 0f, 5f));
+			CharacterDamage creature = Creature(4f);
+			creature.transform.position = new Vector3(-1.5f, 1f, 4f);
+			creature.gameObject.layer = 13;
+
+			Run("key Mouse0", "wait 2.5", "key Mouse0", "wait 0.5");
+			Assert.True(barrel == null);
+			Assert.True(crate == null);
+			Assert.True(farCrate != null);
+			Assert.True(creature.hitPoints < 100f);
+			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
+		}
 	}
 }

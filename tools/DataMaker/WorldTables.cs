@@ -44,11 +44,12 @@ namespace DataMaker
 					{
 						Entry(ObjectType.ITEM, Ids.Branch, 100f, 2, 4), Entry(ObjectType.ITEM, Ids.Berries, 80f, 1, 3), Entry(ObjectType.ITEM, Ids.Stone, 60f, 1, 2),
 						Entry(ObjectType.ITEM, Ids.RawMeat, 30f, 1, 1), Entry(ObjectType.DROPLIST, Ids.SupplyChest, 30f, 1, 1),
+						Prop("Props/Crate"), Prop("Props/Barrel"),
 					} } },
 					{ Ids.WolfDen, new SpawnZonesDescriptions.Zone { Entries = { Entry(ObjectType.MOBGROUP, Ids.WolfPack, 100f, 1, 1), Entry(ObjectType.MOBGROUP, Ids.Boars, 50f, 1, 1) } } },
 					{ Ids.AnomalyField, new SpawnZonesDescriptions.Zone { IsStatic = true, Entries =
 					{
-						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 25f, 1, 1),
+						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 100f, 1, 1),
 					} } },
 				},
 			});
@@ -73,7 +74,7 @@ namespace DataMaker
 						{
 							// Strongest at the centre (curve position 0), gone at the edge.
 							new AllDebuffCurvyParameters { Type = DebuffType.RADIATION, DamageType = DamageType.RADIATION,
-								Damage = AnimationCurve.Linear(0f, 5f, 1f, 0f), Duration = ItemTables.Flat(5f), Period = ItemTables.Flat(1f) },
+								Damage = AnimationCurve.Linear(0f, 5f, 1f, 0f), MaxDamage = AnimationCurve.Linear(0f, 2f, 1f, 0f), Duration = ItemTables.Flat(5f), Period = ItemTables.Flat(1f) },
 						} } },
 					{ Ids.PulsingGrowth, new UniversalAnomalyProperty { PropertyID = Ids.PulsingGrowth, Label = "Pulsing growth", Type = AnomalyPropertyType.GROWCURVE,
 						GrowCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), GrowCurveTimeMod = 2f } },
@@ -91,6 +92,11 @@ namespace DataMaker
 					} },
 				},
 			});
+		}
+
+		static SpawnZonesDescriptions.Entry Prop(string prefab)
+		{
+			return new SpawnZonesDescriptions.Entry { type = ObjectType.PREFAB, prefab = prefab };
 		}
 
 		static SpawnRandomizerServer Spawner(int id, int zone, Vector3 position)
