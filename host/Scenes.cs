@@ -12,6 +12,8 @@ namespace Host
 		const int GroundLayer = 10;
 		/// <summary>The player's layer, which the game's triggers test.</summary>
 		const int PlayerLayer = 11;
+		/// <summary>Water, which the player's downward rays tell from the ground.</summary>
+		const int WaterLayer = 4;
 		/// <summary>The creatures' layer, which turrets and explosions look for.</summary>
 		const int CreatureLayer = 13;
 		/// <summary>The world objects' layer (crates, barrels), which explosions look for.</summary>
@@ -146,6 +148,13 @@ namespace Host
 			ground.transform.position = new Vector3(0f, -0.5f, 0f);
 			ground.AddComponent<BoxCollider>().size = new Vector3(4000f, 1f, 4000f);
 
+			// A lake east of the landing place with a bridge across it and a shallow puddle corner,
+			// and a bunker's security system to the south-west.
+			AddZone<BoxCollider>("Lake", new Vector3(50f, 0.75f, 0f), new Vector3(20f, 1.5f, 20f)).gameObject.layer = WaterLayer;
+			AddZone<BridgeTrigger>("Bridge", new Vector3(50f, 1.5f, 0f), new Vector3(22f, 3f, 2f));
+			AddZone<WaterFreeZoneTrigger>("Puddle", new Vector3(57f, 1f, 7f), new Vector3(6f, 2f, 6f));
+			AddZone<SecuritySystemTrigger>("BunkerSecurity", new Vector3(-40f, 1.5f, -40f), new Vector3(10f, 3f, 10f));
+
 			new GameObject("DayController").AddComponent<DayController>();
 			new GameObject("OutburstController").AddComponent<OutburstController>();
 			new GameObject("MasterSpawner").AddComponent<MasterSpawner>();
@@ -197,6 +206,17 @@ namespace Host
 			pistol.bulletsPerClip = pistol.bulletsToReload = 8;
 			AddWeapon(weapons.transform, "Axe", 104, 20f, 2.5f).meleeSwingDelay = 0.3f;
 			AddWeapon(weapons.transform, "FishingRod", 105).gameObject.AddComponent<FishingRod>();
+		}
+
+		/// <summary>A trigger area of the map carrying T.</summary>
+		static T AddZone<T>(string name, Vector3 position, Vector3 size) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.transform.position = position;
+			BoxCollider area = go.AddComponent<BoxCollider>();
+			area.size = size;
+			area.isTrigger = true;
+			return go.GetComponent<T>() ?? go.AddComponent<T>();
 		}
 
 		/// <summary>A weapon model under the player's weapons: the item ID it shows, its damage and reach.</summary>

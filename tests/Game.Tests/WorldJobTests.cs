@@ -490,5 +490,69 @@ namespace Game.Tests
 			Assert.True(creature.hitPoints < 100f);
 			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
 		}
+	
+		/// <summary>
+		/// No game code spawns a thrown object (the fists' throw clip did, by an animation event):
+		/// the grenade is set off here as that thrower would set it, at a point before the player.
+		/// </summary>
+		[Fact]
+		public void AThrownGrenadeFliesToItsTargetExplodesAndHurtsWhatIsNear()
+		{
+			CharacterDamage near = Creature(8f), far = Creature(20f);
+			near.gameObject.layer = far.gameObject.layer = 13;
+			GameObject go = new GameObject("Grenade");
+			go.SetActive(false);
+			go.transform.position = FPSPlayer.Instance.mainCamTransform.position + Vector3.forward;
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<AudioSource>();
+			Throwable grenade = go.AddComponent<Throwable>();
+			grenade.Type = Throwable.Types.GRENADE;
+			grenade.TargetPosition = new Vector3(0f, 0.2f, 7f);
+			grenade.ShouldCheck = true;
+			grenade.ExplosionRadius = 6f;
+			grenade.ExplosionDamage = 80f;
+			go.SetActive(true);
+
+			Run("wait 0.1");
+			Assert.Equal(100f, near.hitPoints);
+			Run("wait 2");
+			Assert.True(near.hitPoints < 100f);
+			Assert.Equal(100f, far.hitPoints);
+			Assert.Equal(player.PlayerData.MaxHP, player.PlayerData.HP);
+		}
+	
+		/// <summary>
+		/// The lake's water slows and drowns only on a second map (STORY2, SURVIVAL2), which the
+		/// data has none of: here the bridge and the puddle are the triggers the walk enters.
+		/// </summary>
+		[Fact]
+		public void WalkingOntoTheBridgeAndIntoThePuddleEntersTheirZones()
+		{
+			WaterFreeZoneTrigger.ZoneTypes zone;
+			Run("move Player 45 1 0", "wait 0.5");
+			Assert.True(BridgeTrigger.IsAnyBridgeEntered());
+			Assert.False(WaterFreeZoneTrigger.IsPlayerInWaterFreeZone(out zone));
+
+			Run("move Player 57 1 7", "wait 0.5");
+			Assert.False(BridgeTrigger.IsAnyBridgeEntered());
+			Assert.True(WaterFreeZoneTrigger.IsPlayerInWaterFreeZone(out zone));
+			Assert.Equal(WaterFreeZoneTrigger.ZoneTypes.WATER, zone);
+
+			Run("move Player 0 1 0", "wait 0.5");
+			Assert.False(WaterFreeZoneTrigger.IsPlayerInWaterFreeZone(out zone));
+		}
+
+		[Fact]
+		public void TheBunkersSecuritySystemKillsAPlayerWhoStaysPastTheAlarm()
+		{
+			Run("move Player -40 1 -40", "wait 30", "move Player 0 1 0", "wait 1");
+			Assert.Null(SecuritySystemTrigger.ActiveSecuritySystem);
+			Assert.False(FPSPlayer.Instance.IsDead);
+
+			Run("move Player -40 1 -40", "wait 59");
+			Assert.False(FPSPlayer.Instance.IsDead);
+			Run("wait 2");
+			Assert.True(FPSPlayer.Instance.IsDead);
+		}
 	}
 }

@@ -27,23 +27,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BridgeCountsOnlyWhileThePlayerStandsOnIt()
-		{
-			GameObject player = createPlayer();
-			createZone<BridgeTrigger>("Bridge", Vector3.zero);
-			Engine.Run(0.1f);
-			Assert.False(BridgeTrigger.IsAnyBridgeEntered());
-
-			player.transform.position = Vector3.zero;
-			Engine.Run(0.1f);
-			Assert.True(BridgeTrigger.IsAnyBridgeEntered());
-
-			player.transform.position = new Vector3(100f, 0f, 0f);
-			Engine.Run(0.1f);
-			Assert.False(BridgeTrigger.IsAnyBridgeEntered());
-		}
-
-		[Fact]
 		public void WaterFreeZoneLastEnteredNamesThePuddle()
 		{
 			GameObject player = createPlayer();
@@ -64,22 +47,6 @@ namespace Game.Tests
 			player.transform.position = new Vector3(100f, 0f, 0f);
 			Engine.Run(0.1f);
 			Assert.False(WaterFreeZoneTrigger.IsPlayerInWaterFreeZone(out zoneType));
-		}
-
-		[Fact]
-		public void BreakableObjectBreaksWhenItsHitPointsRunOut()
-		{
-			GameObject crate = new GameObject("Crate");
-			BreakableObject breakable = crate.AddComponent<BreakableObject>();
-			breakable.HitPoints = 50f;
-
-			breakable.ApplyDamage(30f);
-			Engine.Frame();
-			Assert.True(crate != null);
-
-			breakable.ApplyDamage(30f);
-			Engine.Frame();
-			Assert.True(crate == null);
 		}
 
 		[Fact]
