@@ -30,6 +30,15 @@ namespace Host
 						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, ConstructionLayout);
 				}
 			}
+			// Pickups as the spawners and loot drops load them ("Pickups/" + the item's prefab name).
+			foreach (ShopData shop in ShopsManager.S.ShopsMap.Values)
+			{
+				for (int i = 0; i < shop.ItemsList.size; i++)
+					Resources.RegisterPrefab("Pickups/" + shop.ItemsList[i].PrefabName, prefab => PickupLayout<PickupObject>(prefab));
+			}
+			foreach (ArtifactItem artifact in ArtifactsDescriptions.S.ArtifactsMap.Values)
+				Resources.RegisterPrefab("Pickups/" + artifact.PrefabName, prefab => PickupLayout<ArtifactPickup>(prefab));
+			Resources.RegisterPrefab("Pickups/LootBag", prefab => PickupLayout<LootPickup>(prefab));
 			Resources.RegisterPrefab("Props/Crate", prefab => PropLayout(prefab).AddComponent<BreakableObject>());
 			Resources.RegisterPrefab("Props/Barrel", prefab => PropLayout(prefab).AddComponent<ExplosiveObject>());
 			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
@@ -62,6 +71,13 @@ namespace Host
 			area.isTrigger = true;
 			area.center = new Vector3(0f, 1f, 0f);
 			area.size = new Vector3(4f, 2f, 4f);
+		}
+
+		/// <summary>An item lying on the ground: its small body and its pickup.</summary>
+		static void PickupLayout<T>(GameObject prefab) where T : PickupObject
+		{
+			prefab.AddComponent<CapsuleCollider>().radius = 0.2f;
+			prefab.AddComponent<T>();
 		}
 
 		/// <summary>A world object that weapons and blasts reach: a solid box on the objects' layer.</summary>

@@ -320,7 +320,7 @@ namespace Game.Tests
 		[Fact]
 		public void ThePickupButtonTakesTheNearestItemLootBagAndArtifact()
 		{
-			PickupObject berries = Drop<PickupObject>("Pickups/Berries");
+			PickupObject berries = Drop<PickupObject>("Pickups/Pickups/Berries");
 			Item item = ShopsManager.S.GetAnyShopItem(301).Clone();
 			item.Amount = 2;
 			berries.SetItemData(item);
@@ -336,7 +336,7 @@ namespace Game.Tests
 			Assert.True(player.Inventory.ItemsCount > carried);
 			Assert.True(bag == null);
 
-			ArtifactPickup artifact = Drop<ArtifactPickup>("Artifacts/MoonStone");
+			ArtifactPickup artifact = Drop<ArtifactPickup>("Pickups/MoonStone");
 			artifact.ArtId = 701;
 			Run("wait 0.5", "click HUD/LootPickupButton", "wait 0.1");
 			Assert.Equal(1, player.Inventory.GetTotalAmount(701));
