@@ -14,10 +14,37 @@ namespace Host
 		const int GroundLayer = 10;
 		/// <summary>The player's layer, which the game's triggers test.</summary>
 		const int PlayerLayer = 11;
+		/// <summary>Water, which the player's downward rays tell from the ground.</summary>
+		const int WaterLayer = 4;
+		/// <summary>The creatures' layer, which turrets and explosions look for.</summary>
+		const int CreatureLayer = 13;
+		/// <summary>The world objects' layer (crates, barrels), which explosions look for.</summary>
+		const int ObjectLayer = 19;
 
 		public static void Register()
 		{
 			Resources.RegisterLayout("UI/Global/HUD", HUDLayout);
+			foreach (ShopData shop in ShopsManager.S.ShopsMap.Values)
+			{
+				for (int i = 0; i < shop.ItemsList.size; i++)
+				{
+					if (shop.ItemsList[i].PrefabName.StartsWith("Constructions/"))
+						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, ConstructionLayout);
+				}
+			}
+			// Pickups as the spawners and loot drops load them ("Pickups/" + the item's prefab name).
+			foreach (ShopData shop in ShopsManager.S.ShopsMap.Values)
+			{
+				for (int i = 0; i < shop.ItemsList.size; i++)
+					Resources.RegisterPrefab("Pickups/" + shop.ItemsList[i].PrefabName, prefab => PickupLayout<PickupObject>(prefab));
+			}
+			foreach (ArtifactItem artifact in ArtifactsDescriptions.S.ArtifactsMap.Values)
+				Resources.RegisterPrefab("Pickups/" + artifact.PrefabName, prefab => PickupLayout<ArtifactPickup>(prefab));
+			Resources.RegisterPrefab("Pickups/LootBag", prefab => PickupLayout<LootPickup>(prefab));
+			Resources.RegisterPrefab("Props/Crate", prefab => PropLayout(prefab).AddComponent<BreakableObject>());
+			Resources.RegisterPrefab("Props/Barrel", prefab => PropLayout(prefab).AddComponent<ExplosiveObject>());
+			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
+				Resources.RegisterPrefab(monster.PrefabName, MonsterLayout);
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
 			Engine.RegisterScene(GameClient.PURGATORY_SCENE, BuildPurgatory);
 			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
@@ -37,6 +64,52 @@ namespace Host
 			hud.QuestButtons = new[] { (UIQuestButton)Engine.AddLayoutChild(prefab, "QuestButton", typeof(UIQuestButton)) };
 			hud.ThrowableButtons = new[] { (UIThrowableButton)Engine.AddLayoutChild(prefab, "ThrowableButton", typeof(UIThrowableButton)) };
 			hud.WeaponButtons = new[] { (UIWeaponButton)Engine.AddLayoutChild(prefab, "WeaponButton", typeof(UIWeaponButton)) };
+		}
+
+		/// <summary>A construction: the area around it where the player stands at it (its trigger).</summary>
+		static void ConstructionLayout(GameObject prefab)
+		{
+			BoxCollider area = prefab.AddComponent<BoxCollider>();
+			area.isTrigger = true;
+			area.center = new Vector3(0f, 1f, 0f);
+			area.size = new Vector3(4f, 2f, 4f);
+		}
+
+		/// <summary>An item lying on the ground: its small body and its pickup.</summary>
+		static void PickupLayout<T>(GameObject prefab) where T : PickupObject
+		{
+			prefab.AddComponent<CapsuleCollider>().radius = 0.2f;
+			prefab.AddComponent<T>();
+		}
+
+		/// <summary>A world object that weapons and blasts reach: a solid box on the objects' layer.</summary>
+		static GameObject PropLayout(GameObject prefab)
+		{
+			prefab.layer = ObjectLayer;
+			prefab.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+			return prefab;
+		}
+
+		/// <summary>
+		/// A creature: its body on the creatures' layer, hit points, strike, walk and sight (BetterAI
+		/// calm, uneasy, searching and biting), and its animation clips.
+		/// </summary>
+		static void MonsterLayout(GameObject prefab)
+		{
+			prefab.layer = CreatureLayer;
+			CharacterController body = prefab.AddComponent<CharacterController>();
+			body.center = new Vector3(0f, 0.6f, 0f);
+			body.height = 1.2f;
+			prefab.AddComponent<AudioSource>();
+			prefab.AddComponent<Animator>();
+			prefab.AddComponent<NavMeshAgent>();
+			prefab.AddComponent<CharacterDamage>().hitPoints = 60f;
+			prefab.AddComponent<NPCAttack>();
+			BetterAI ai = prefab.AddComponent<BetterAI>();
+			ai.UsedStates.AddRange(new[] { AIHelpers.AIStateType.Wandering, AIHelpers.AIStateType.Unrest, AIHelpers.AIStateType.Searching, AIHelpers.AIStateType.MeleeAttacking });
+			ai.HasDeathAnim = true;
+			ai.VisionProperties.eyeHeight = 1f;
+			prefab.AddComponent<MobAnimation>();
 		}
 
 		/// <summary>
@@ -145,6 +218,13 @@ namespace Host
 			ground.transform.position = new Vector3(0f, -0.5f, 0f);
 			ground.AddComponent<BoxCollider>().size = new Vector3(4000f, 1f, 4000f);
 
+			// A lake east of the landing place with a bridge across it and a shallow puddle corner,
+			// and a bunker's security system to the south-west.
+			AddZone<BoxCollider>("Lake", new Vector3(50f, 0.75f, 0f), new Vector3(20f, 1.5f, 20f)).gameObject.layer = WaterLayer;
+			AddZone<BridgeTrigger>("Bridge", new Vector3(50f, 1.5f, 0f), new Vector3(22f, 3f, 2f));
+			AddZone<WaterFreeZoneTrigger>("Puddle", new Vector3(57f, 1f, 7f), new Vector3(6f, 2f, 6f));
+			AddZone<SecuritySystemTrigger>("BunkerSecurity", new Vector3(-40f, 1.5f, -40f), new Vector3(10f, 3f, 10f));
+
 			new GameObject("DayController").AddComponent<DayController>();
 			new GameObject("OutburstController").AddComponent<OutburstController>();
 			new GameObject("MasterSpawner").AddComponent<MasterSpawner>();
@@ -159,6 +239,16 @@ namespace Host
 			player.AddComponent<FPSRigidBodyWalker>();
 			player.AddComponent<Ironsights>();
 			FPSPlayer fpsPlayer = player.AddComponent<FPSPlayer>();
+			fpsPlayer.moveForward = KeyCode.W;
+			fpsPlayer.moveBack = KeyCode.S;
+			fpsPlayer.strafeLeft = KeyCode.A;
+			fpsPlayer.strafeRight = KeyCode.D;
+			fpsPlayer.jump = KeyCode.Space;
+			fpsPlayer.sprint = KeyCode.LeftShift;
+			fpsPlayer.fire = KeyCode.Mouse0;
+			fpsPlayer.zoom = KeyCode.Mouse1;
+			fpsPlayer.reload = KeyCode.R;
+			fpsPlayer.use = KeyCode.E;
 
 			GameObject eyes = new GameObject("Eyes");
 			eyes.transform.SetParent(player.transform, false);
@@ -179,9 +269,36 @@ namespace Host
 			GameObject weapons = new GameObject("Weapons");
 			weapons.transform.SetParent(mainCamera.transform, false);
 			weapons.AddComponent<PlayerWeapons>();
-			GameObject fists = new GameObject("Fists");
-			fists.transform.SetParent(weapons.transform, false);
-			fists.AddComponent<WeaponBehavior>();
+			AddWeapon(weapons.transform, "Fists").unarmed = true;
+			AddWeapon(weapons.transform, "Knife", 101, 25f, 2.5f).meleeSwingDelay = 0.2f;
+			WeaponBehavior pistol = AddWeapon(weapons.transform, "Pistol", 102, 30f, 50f);
+			pistol.AmmoID = 103;
+			pistol.bulletsPerClip = pistol.bulletsToReload = 8;
+			AddWeapon(weapons.transform, "Axe", 104, 20f, 2.5f).meleeSwingDelay = 0.3f;
+			AddWeapon(weapons.transform, "FishingRod", 105).gameObject.AddComponent<FishingRod>();
+		}
+
+		/// <summary>A trigger area of the map carrying T.</summary>
+		static T AddZone<T>(string name, Vector3 position, Vector3 size) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.transform.position = position;
+			BoxCollider area = go.AddComponent<BoxCollider>();
+			area.size = size;
+			area.isTrigger = true;
+			return go.GetComponent<T>() ?? go.AddComponent<T>();
+		}
+
+		/// <summary>A weapon model under the player's weapons: the item ID it shows, its damage and reach.</summary>
+		static WeaponBehavior AddWeapon(Transform weapons, string name, int weaponID = -1, float damage = 10f, float range = 2.5f)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(weapons, false);
+			WeaponBehavior weapon = go.AddComponent<WeaponBehavior>();
+			weapon.WeaponID = weaponID;
+			weapon.damage = damage;
+			weapon.range = range;
+			return weapon;
 		}
 	}
 }

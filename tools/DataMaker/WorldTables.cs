@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using Anomalies;
 using Debuffs;
 using UnityEngine;
@@ -43,14 +44,19 @@ namespace DataMaker
 					{
 						Entry(ObjectType.ITEM, Ids.Branch, 100f, 2, 4), Entry(ObjectType.ITEM, Ids.Berries, 80f, 1, 3), Entry(ObjectType.ITEM, Ids.Stone, 60f, 1, 2),
 						Entry(ObjectType.ITEM, Ids.RawMeat, 30f, 1, 1), Entry(ObjectType.DROPLIST, Ids.SupplyChest, 30f, 1, 1),
+						Prop("Props/Crate"), Prop("Props/Barrel"),
 					} } },
 					{ Ids.WolfDen, new SpawnZonesDescriptions.Zone { Entries = { Entry(ObjectType.MOBGROUP, Ids.WolfPack, 100f, 1, 1), Entry(ObjectType.MOBGROUP, Ids.Boars, 50f, 1, 1) } } },
 					{ Ids.AnomalyField, new SpawnZonesDescriptions.Zone { IsStatic = true, Entries =
 					{
-						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 25f, 1, 1),
+						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 100f, 1, 1),
 					} } },
 				},
 			});
+
+			// The story map's spawners: loot in the forest, the wolves' den, the anomaly field.
+			Program.Write(StorageNames.SpawnZones, Ids.StoryScene, MapSpawners(
+				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(3, Ids.AnomalyField, new Vector3(25f, 0f, -25f))));
 
 			Program.Write(StorageNames.Anomalies, "Data", new AnomaliesDescriptions
 			{
@@ -68,7 +74,7 @@ namespace DataMaker
 						{
 							// Strongest at the centre (curve position 0), gone at the edge.
 							new AllDebuffCurvyParameters { Type = DebuffType.RADIATION, DamageType = DamageType.RADIATION,
-								Damage = AnimationCurve.Linear(0f, 5f, 1f, 0f), Duration = ItemTables.Flat(5f), Period = ItemTables.Flat(1f) },
+								Damage = AnimationCurve.Linear(0f, 5f, 1f, 0f), MaxDamage = AnimationCurve.Linear(0f, 2f, 1f, 0f), Duration = ItemTables.Flat(5f), Period = ItemTables.Flat(1f) },
 						} } },
 					{ Ids.PulsingGrowth, new UniversalAnomalyProperty { PropertyID = Ids.PulsingGrowth, Label = "Pulsing growth", Type = AnomalyPropertyType.GROWCURVE,
 						GrowCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), GrowCurveTimeMod = 2f } },
@@ -86,6 +92,31 @@ namespace DataMaker
 					} },
 				},
 			});
+		}
+
+		static SpawnZonesDescriptions.Entry Prop(string prefab)
+		{
+			return new SpawnZonesDescriptions.Entry { type = ObjectType.PREFAB, prefab = prefab };
+		}
+
+		static SpawnRandomizerServer Spawner(int id, int zone, Vector3 position)
+		{
+			return new SpawnRandomizerServer { ID = id, SelectedZone = zone, name = Ids.SpawnZones[zone], position = position };
+		}
+
+		/// <summary>A map's spawners as MasterSpawner keeps them: it takes them in through its Load.</summary>
+		static MasterSpawner MapSpawners(params SpawnRandomizerServer[] spawners)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(stream);
+			writer.Write((byte)0);
+			writer.Write(spawners.Length);
+			foreach (SpawnRandomizerServer spawner in spawners)
+				spawner.Save(writer);
+			stream.Position = 0;
+			MasterSpawner master = new MasterSpawner();
+			master.Load(new BinaryReader(stream));
+			return master;
 		}
 
 		static SpawnZonesDescriptions.Entry Entry(ObjectType type, int id, float probability, int min, int max)
