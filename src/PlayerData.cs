@@ -760,8 +760,19 @@ public class PlayerData : ISerializable
 		return reportedRecipeIDs.Contains(recipeID);
 	}
 
+	/// <summary>
+	/// Uses up the blueprint's components and learns the recipe it stands for.
+	/// </summary>
 	public void AssembleBlueprint(int blueprintID)
 	{
+		BlueprintData blueprint = BlueprintsManager.S.BlueprintsMap[blueprintID];
+		BetterList<Item> takenItems = new BetterList<Item>();
+		foreach (KeyValuePair<int, int> component in blueprint.RequiredComponentsMap)
+		{
+			int amount = component.Value;
+			player.TakePlayerItems(component.Key, ref takenItems, ref amount);
+		}
+		LearnRecipe(blueprint.EntityID);
 		assembledBlueprintIDs.Add(blueprintID);
 	}
 

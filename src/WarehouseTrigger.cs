@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class WarehouseTrigger : Construction
 {
-	public int WeightLimit = 100000;
 	public float ButtonVisibilityDistance = 5f;
 	public float ButtonHeightOffset = 1.2f;
 
@@ -45,7 +44,8 @@ public class WarehouseTrigger : Construction
 		PrefabName = item.PrefabName;
 		ItemID = item.ID;
 		Warehouse = new ItemsStorage();
-		Warehouse.WeightLimit = WeightLimit;
+		Warehouse.WeightLimit = ((WarehouseItem)item).WeightLimit;
+		Warehouse.ExpirationRateMultiplicator = ((WarehouseItem)item).ExpirationRateMultiplicator;
 	}
 
 	protected override void Start()

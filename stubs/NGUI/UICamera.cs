@@ -140,6 +140,36 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Not NGUI's: the host's drag. Presses the object, moves the touch by delta (ON_DRAG to the
+	/// global event callbacks, then the listener's onDrag and OnDrag to the behaviours), then
+	/// releases it, with the same touch state as Click.
+	/// </summary>
+	public static void Drag(GameObject go, Vector2 delta)
+	{
+		currentTouch = new MouseOrTouch { current = go };
+		currentTouchID = 0;
+		try
+		{
+			Press(go, true);
+			ProcessGlobalEvent(UIEventType.ON_DRAG, go, delta);
+			IEventsListener listener = ListenerOf(go);
+			if (listener != null && !listener.IsInputBlocked)
+				listener.onDrag(go, delta);
+			Notify(go, "OnDrag", delta);
+			Press(go, false);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+		finally
+		{
+			currentTouch = null;
+			currentTouchID = -1;
+		}
+	}
+
 	static void Press(GameObject go, bool pressed)
 	{
 		ProcessGlobalEvent(UIEventType.ON_PRESS, go, pressed);

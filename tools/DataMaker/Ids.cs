@@ -29,7 +29,7 @@ namespace DataMaker
 		public const int Knife = 101, Pistol = 102, PistolAmmo = 103;
 		public const int Jacket = 201, Backpack = 202;
 		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306;
-		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
+		public const int Campfire = 401, Firewood = 402, Sanctuary = 403, Warehouse = 404;
 		public const int Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504;
 		public const int SurvivalGuide = 601, PistolScheme = 602;
 		public const int MoonStone = 701;
@@ -39,7 +39,7 @@ namespace DataMaker
 			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" },
 			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" },
 			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" },
-			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },
+			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" }, { Warehouse, "WAREHOUSE" },
 			{ Branch, "BRANCH" }, { Stone, "STONE" }, { ScrapMetal, "SCRAP_METAL" }, { Cloth, "CLOTH" },
 			{ SurvivalGuide, "SURVIVAL_GUIDE" }, { PistolScheme, "PISTOL_SCHEME" },
 			{ MoonStone, "MOON_STONE" },
@@ -56,10 +56,10 @@ namespace DataMaker
 		#endregion
 
 		#region Recipes (RecipeIdentifiers), blueprints (BlueprintIdentifiers), item templates
-		public const int FirewoodRecipe = 1, CampfireRecipe = 2, BandageRecipe = 3, CookedMeatRecipe = 4, AmmoRecipe = 5, SanctuaryRecipe = 6;
+		public const int FirewoodRecipe = 1, CampfireRecipe = 2, BandageRecipe = 3, CookedMeatRecipe = 4, AmmoRecipe = 5, SanctuaryRecipe = 6, PistolRecipe = 7;
 		public static readonly Dictionary<int, string> Recipes = new Dictionary<int, string>
 		{
-			{ FirewoodRecipe, "FIREWOOD" }, { CampfireRecipe, "CAMPFIRE" }, { BandageRecipe, "BANDAGE" }, { CookedMeatRecipe, "COOKED_MEAT" }, { AmmoRecipe, "PISTOL_AMMO" }, { SanctuaryRecipe, "SANCTUARY" },
+			{ FirewoodRecipe, "FIREWOOD" }, { CampfireRecipe, "CAMPFIRE" }, { BandageRecipe, "BANDAGE" }, { CookedMeatRecipe, "COOKED_MEAT" }, { AmmoRecipe, "PISTOL_AMMO" }, { SanctuaryRecipe, "SANCTUARY" }, { PistolRecipe, "PISTOL" },
 		};
 		public const int PistolBlueprint = 1;
 		public static readonly Dictionary<int, string> Blueprints = new Dictionary<int, string> { { PistolBlueprint, "PISTOL" } };
