@@ -7,7 +7,7 @@ namespace Game.Tests
 	/// <summary>The jobs of items, storages, shops and recipes, played from a new story game.</summary>
 	public class ItemsJobTests : StoryGameTest
 	{
-		const int Knife = 101, Pistol = 102, Jacket = 201, Berries = 301, RawMeat = 302, Painkillers = 306;
+		const int Knife = 101, Pistol = 102, PistolAmmo = 103, Jacket = 201, Berries = 301, RawMeat = 302, CookedMeat = 303, Painkillers = 306;
 		const int Firewood = 402, Warehouse = 404, Branch = 501, Stone = 502, ScrapMetal = 503, PistolScheme = 602;
 		const int SupplyChest = 1, PistolBlueprint = 1, PistolRecipe = 7;
 
@@ -203,6 +203,53 @@ namespace Game.Tests
 			Assert.True(Player.PlayerData.IsRecipeLearned(PistolRecipe));
 			Assert.Null(Player.Inventory.GetItemsByID(PistolScheme));
 			Assert.Null(Player.Inventory.GetItemsByID(ScrapMetal));
+		}
+
+		/// <summary>
+		/// Tries a locked door whose key the player lacks and that offers to buy it: its box's Buy
+		/// answer opens the store on the in-app purchases.
+		/// </summary>
+		static void OpenTheStoreFromALockedDoor()
+		{
+			ObjectInteractionTrigger door = Place("Props/Door").GetComponent<ObjectInteractionTrigger>();
+			door.ActualItemID = PistolAmmo;
+			door.OfferPurchase = true;
+			Run("wait 1");
+			Tap(Shown<UICustomButton>(b => b.Text, "Open"));
+			Run("wait 1", "click UIMessageBox/RightButton", "wait 1");
+		}
+
+		[Fact]
+		public void TheStoreListsTheInAppGoodsAndARealMoneyPurchaseNeverCompletes()
+		{
+			OpenTheStoreFromALockedDoor();
+			string screen = Run("show");
+			Assert.Contains("ItemPrefab0/TitleLabel: 10 skill points", screen);
+			Assert.Contains("ItemPrefab0/ActionButton/Label: Buy for $0.99", screen);
+			Assert.Contains("ItemPrefab1/TitleLabel: Starter kit", screen);
+
+			Run("click ItemPrefab0/ActionButton", "wait 1", "click UIMessageBox/RightButton", "wait 1");
+
+			Assert.Equal(0, GlobalPlayerData.S.SkillPoints);
+			Assert.Equal(0, GameLauncher.SoomlaStoreAssets.GetGoods()[0].GetBalance());
+		}
+
+		[Fact]
+		public void AKitIsBoughtForSkillPointsOnlyWhenThePlayerHasEnough()
+		{
+			OpenTheStoreFromALockedDoor();
+			Run("click ItemPrefab1/ActionButton", "wait 1");
+			Assert.Contains("UIMessageBox/MessageLabel: Not enough skill points.", Run("show"));
+			Run("click UIMessageBox/LeftButton", "wait 1");
+
+			GlobalPlayerData.S.SkillPoints = 7;
+			Run("click ItemPrefab1/ActionButton", "wait 1", "click UIMessageBox/RightButton", "wait 1");
+			int left = GlobalPlayerData.S.SkillPoints;
+			GlobalPlayerData.S.SkillPoints = 0;
+
+			Assert.Equal(2, left);
+			Assert.Equal(3, Player.Inventory.GetTotalAmount(CookedMeat));
+			Assert.Equal(20, Player.Inventory.GetTotalAmount(PistolAmmo));
 		}
 	}
 }

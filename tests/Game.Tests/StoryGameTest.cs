@@ -16,12 +16,13 @@ namespace Game.Tests
 
 		protected static Player Player { get { return GameClient.player; } }
 
-		/// <summary>A unit amount of a shop item or artifact, picked up as the world's pickups give it.</summary>
+		/// <summary>An amount of a shop item or artifact, picked up as a pickup in the world gives it, and equipped if it can be.</summary>
 		protected static Item PickUp(int itemID, int amount)
 		{
 			Item item = (ShopsManager.S.GetAnyShopItem(itemID) ?? ArtifactsDescriptions.S.GetItemByID(itemID)).Clone();
 			item.Amount = amount;
 			Player.PickUpItem(item, -1);
+			FPSPlayer.Instance.OnItemPickup(item, amount, false);
 			Item picked = Player.Inventory.GetItemsByID(itemID).Last();
 			Player.AutoEquipItem(picked);
 			return picked;
