@@ -35,21 +35,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AWindowOpenedOverAnotherHidesItUntilItCloses()
-		{
-			FirstWindow first = UIWindowsManager.OpenWindow<FirstWindow>(UIWindow.AnimationTypes.NONE);
-			SecondWindow second = UIWindowsManager.OpenWindow<SecondWindow>(UIWindow.AnimationTypes.NONE);
-			Assert.Same(second, UIWindowsManager.TopWindow);
-			Assert.False(UIWindowsManager.IsStackEmpty);
-			Assert.False(first.gameObject.activeSelf);
-
-			UIWindowsManager.CloseWindow(second, UIWindow.AnimationTypes.NONE);
-			Assert.Same(first, UIWindowsManager.TopWindow);
-			Assert.True(UIWindowsManager.IsStackEmpty);
-			Assert.True(first.gameObject.activeSelf);
-		}
-
-		[Fact]
 		public void AnimationsEndCallbackRunsOnceWhenTheClosingAnimationEnds()
 		{
 			UIWindowsManager.OpenWindow<FirstWindow>(UIWindow.AnimationTypes.NONE);

@@ -121,6 +121,33 @@ namespace Game.Tests
 			Assert.Equal(1, Player.Inventory.GetTotalAmount(Firewood));
 		}
 
+		[Fact]
+		public void TheHudOffersACraftShortcutOnceTheIngredientsAreOwned()
+		{
+			PickUp(Branch, 3);
+			Run("wait 3");
+			UICraftShortcutButton shortcut = Shown<UICraftShortcutButton>(b => b.Text, "Firewood");
+
+			Tap(shortcut);
+			Run("wait 6");
+
+			Assert.Equal(1, Player.Inventory.GetTotalAmount(Firewood));
+			Assert.Null(Player.Inventory.GetItemsByID(Branch));
+		}
+
+		[Fact]
+		public void CraftingWithoutTheIngredientsTellsWhatIsMissing()
+		{
+			PickUp(Branch, 1);
+			Run("click StoreButton", "wait 1");
+			Tap(Shown<UIShopItem>(r => r.TitleLabel.text, "Firewood").ActionButton);
+
+			Assert.Contains("UIMessageBox/MessageLabel: Not enough ingredients for Firewood. / Branch x2", Run("show"));
+			Assert.Equal(1, Player.Inventory.GetTotalAmount(Branch));
+			Run("wait 6");
+			Assert.Null(Player.Inventory.GetItemsByID(Firewood));
+		}
+
 		/// <summary>An object of the prefab placed two metres in front of the player, once the player stands on the ground.</summary>
 		static GameObject Place(string prefab)
 		{
