@@ -29,7 +29,7 @@ namespace Game.Tests
 		/// <summary>A shop's item given to the player, as a pickup or a purchase gives it.</summary>
 		static T Give<T>(int id, int amount = 1) where T : Item
 		{
-			player.Inventory.AddClonedItem(ShopsManager.S.GetAnyShopItem(id), amount);
+			player.Inventory.AddClonedItem(ShopsManager.S.GetAnyShopItem(id).Clone(), amount);
 			List<Item> items = player.Inventory.GetItemsByID(id);
 			return (T)items[items.Count - 1];
 		}

@@ -60,10 +60,10 @@ namespace DataMaker
 		#endregion
 
 		#region Recipes (RecipeIdentifiers), blueprints (BlueprintIdentifiers), item templates
-		public const int FirewoodRecipe = 1, CampfireRecipe = 2, BandageRecipe = 3, CookedMeatRecipe = 4, AmmoRecipe = 5, SanctuaryRecipe = 6;
+		public const int FirewoodRecipe = 1, CampfireRecipe = 2, BandageRecipe = 3, CookedMeatRecipe = 4, AmmoRecipe = 5, SanctuaryRecipe = 6, PistolRecipe = 7;
 		public static readonly Dictionary<int, string> Recipes = new Dictionary<int, string>
 		{
-			{ FirewoodRecipe, "FIREWOOD" }, { CampfireRecipe, "CAMPFIRE" }, { BandageRecipe, "BANDAGE" }, { CookedMeatRecipe, "COOKED_MEAT" }, { AmmoRecipe, "PISTOL_AMMO" }, { SanctuaryRecipe, "SANCTUARY" },
+			{ FirewoodRecipe, "FIREWOOD" }, { CampfireRecipe, "CAMPFIRE" }, { BandageRecipe, "BANDAGE" }, { CookedMeatRecipe, "COOKED_MEAT" }, { AmmoRecipe, "PISTOL_AMMO" }, { SanctuaryRecipe, "SANCTUARY" }, { PistolRecipe, "PISTOL" },
 		};
 		public const int PistolBlueprint = 1;
 		public static readonly Dictionary<int, string> Blueprints = new Dictionary<int, string> { { PistolBlueprint, "PISTOL" } };
