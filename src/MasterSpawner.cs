@@ -86,6 +86,13 @@ public class MasterSpawner : CachedMonoBehaviour, ISerializable
 		}
 		lastHour = (int)DayController.S.CurrentHour;
 		SpawnRandomizerServer.SetUpMarkers();
+
+		// The world is in place: the level's loading is over.
+		if (LoadingScreenController.Instance != null)
+		{
+			LoadingScreenController.Instance.Percent = 100;
+			Destroy(LoadingScreenController.Instance.gameObject);
+		}
 	}
 
 	void Update()
