@@ -41,6 +41,7 @@ namespace Host
 			foreach (ArtifactItem artifact in ArtifactsDescriptions.S.ArtifactsMap.Values)
 				Resources.RegisterPrefab("Pickups/" + artifact.PrefabName, prefab => PickupLayout<ArtifactPickup>(prefab));
 			Resources.RegisterPrefab("Pickups/LootBag", prefab => PickupLayout<LootPickup>(prefab));
+			Resources.RegisterPrefab("Throwables/Grenade", GrenadeLayout);
 			Resources.RegisterPrefab("Props/Crate", prefab => PropLayout(prefab).AddComponent<BreakableObject>());
 			Resources.RegisterPrefab("Props/Barrel", prefab => PropLayout(prefab).AddComponent<ExplosiveObject>());
 			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
@@ -80,6 +81,14 @@ namespace Host
 		{
 			prefab.AddComponent<CapsuleCollider>().radius = 0.2f;
 			prefab.AddComponent<T>();
+		}
+
+		/// <summary>A thrown grenade: its body and sound, and the flight that ends in its blast.</summary>
+		static void GrenadeLayout(GameObject prefab)
+		{
+			prefab.AddComponent<MeshRenderer>();
+			prefab.AddComponent<AudioSource>();
+			prefab.AddComponent<Throwable>().Type = Throwable.Types.GRENADE;
 		}
 
 		/// <summary>A world object that weapons and blasts reach: a solid box on the objects' layer.</summary>

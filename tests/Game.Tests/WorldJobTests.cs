@@ -491,31 +491,19 @@ namespace Game.Tests
 			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
 		}
 	
-		/// <summary>
-		/// No game code spawns a thrown object (the fists' throw clip did, by an animation event):
-		/// the grenade is set off here as that thrower would set it, at a point before the player.
-		/// </summary>
 		[Fact]
-		public void AThrownGrenadeFliesToItsTargetExplodesAndHurtsWhatIsNear()
+		public void AThrownGrenadeFliesWhereThePlayerAimsExplodesAndHurtsWhatIsNear()
 		{
-			CharacterDamage near = Creature(8f), far = Creature(20f);
+			CharacterDamage near = Creature(13f), far = Creature(25f);
 			near.gameObject.layer = far.gameObject.layer = 13;
-			GameObject go = new GameObject("Grenade");
-			go.SetActive(false);
-			go.transform.position = FPSPlayer.Instance.mainCamTransform.position + Vector3.forward;
-			go.AddComponent<MeshRenderer>();
-			go.AddComponent<AudioSource>();
-			Throwable grenade = go.AddComponent<Throwable>();
-			grenade.Type = Throwable.Types.GRENADE;
-			grenade.TargetPosition = new Vector3(0f, 0.2f, 7f);
-			grenade.ShouldCheck = true;
-			grenade.ExplosionRadius = 6f;
-			grenade.ExplosionDamage = 80f;
-			go.SetActive(true);
+			HUD.Instance.ThrowableButtons[0].CurrentItem = Give<ThrowableItem>(106);
 
+			HUD.Instance.ThrowThrowable();
+			Assert.Equal(0, player.Inventory.GetTotalAmount(106));
 			Run("wait 0.1");
 			Assert.Equal(100f, near.hitPoints);
-			Run("wait 2");
+
+			Run("wait 3");
 			Assert.True(near.hitPoints < 100f);
 			Assert.Equal(100f, far.hitPoints);
 			Assert.Equal(player.PlayerData.MaxHP, player.PlayerData.HP);

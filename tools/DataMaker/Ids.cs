@@ -26,7 +26,7 @@ namespace DataMaker
 		#endregion
 
 		#region Items (ItemIdentifiers): weapons 1xx, wear 2xx, consumables 3xx, constructions 4xx, resources 5xx, books and blueprints 6xx, artifacts 7xx, special 9xx
-		public const int Knife = 101, Pistol = 102, PistolAmmo = 103, Axe = 104, FishingRod = 105;
+		public const int Knife = 101, Pistol = 102, PistolAmmo = 103, Axe = 104, FishingRod = 105, Grenade = 106;
 		public const int Jacket = 201, Backpack = 202, SleepingBag = 203;
 		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306, RawFish = 307;
 		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
@@ -38,7 +38,7 @@ namespace DataMaker
 		public const int SkillPoints = 901;
 		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
 		{
-			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" }, { Axe, "AXE" }, { FishingRod, "FISHING_ROD" },
+			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" }, { Axe, "AXE" }, { FishingRod, "FISHING_ROD" }, { Grenade, "GRENADE" },
 			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" }, { SleepingBag, "SLEEPING_BAG" },
 			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" }, { RawFish, "RAW_FISH" },
 			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },

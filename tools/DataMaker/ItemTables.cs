@@ -70,6 +70,8 @@ namespace DataMaker
 						Weight = 1200, BasePrice = 30, BaseCost = 1, WeaponType = WeaponItem.Types.AXE, DurabilityPerAttack = 0.002f },
 					new WeaponItem(Item.Types.WEAPON) { ID = Ids.FishingRod, IconName = "fishing_rod", PrefabName = "Weapons/FishingRod", EquipmentType = Item.EquipmentTypes.HEAVY_WEAPON,
 						Weight = 800, BasePrice = 25, BaseCost = 1, WeaponType = WeaponItem.Types.FISHING_ROD, DurabilityPerAttack = 0.01f },
+					new ThrowableItem(Item.Types.THROWABLE) { ID = Ids.Grenade, IconName = "grenade", PrefabName = "Throwables/Grenade", Weight = 400, BasePrice = 30,
+						IsStackable = true, AlwaysStacks = true, ExplosionRadius = 6f, ExplosionDamage = 80f, Range = 15f },
 					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true, AlwaysStacks = true }),
 				Shop(Ids.EquipmentShop,
 					new ArmorItem(Item.Types.ARMOR) { ID = Ids.Jacket, IconName = "jacket", EquipmentType = Item.EquipmentTypes.VEST, Weight = 1500, BasePrice = 60, BaseCost = 2,
