@@ -660,9 +660,10 @@ public class PlayerData : ISerializable
 		get
 		{
 			int completed = 0;
-			foreach (QuestTaskData quest in player.tasksManager.QuestTasks)
+			foreach (int questTaskID in CompletedQuestTaskIDs)
 			{
-				if (quest.IsTutorialQuest && CompletedQuestTaskIDs.Contains(quest.ID))
+				QuestTaskDescriptor descriptor = QuestTasksSettings.S.GetQuestDescriptor(questTaskID);
+				if (descriptor != null && descriptor.IsTutorialQuest)
 				{
 					completed++;
 				}

@@ -27,6 +27,7 @@ namespace DataMaker
 
 		#region Items (ItemIdentifiers): weapons 1xx, wear 2xx, consumables 3xx, constructions 4xx, resources 5xx, books and blueprints 6xx, artifacts 7xx, special 9xx
 		public const int Knife = 101, Pistol = 102, PistolAmmo = 103, Axe = 104, FishingRod = 105, Grenade = 106;
+		public const int PistolSilencer = 107;
 		public const int Jacket = 201, Backpack = 202, SleepingBag = 203;
 		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306, RawFish = 307;
 		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
@@ -36,9 +37,11 @@ namespace DataMaker
 		public const int SurvivalGuide = 601, PistolScheme = 602;
 		public const int MoonStone = 701;
 		public const int SkillPoints = 901;
+		public const int Evacuation = 902, Resurrection = 903, Plasm = 904;
 		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
 		{
 			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" }, { Axe, "AXE" }, { FishingRod, "FISHING_ROD" }, { Grenade, "GRENADE" },
+			{ PistolSilencer, "PISTOL_SILENCER" },
 			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" }, { SleepingBag, "SLEEPING_BAG" },
 			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" }, { RawFish, "RAW_FISH" },
 			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },
@@ -48,6 +51,7 @@ namespace DataMaker
 			{ SurvivalGuide, "SURVIVAL_GUIDE" }, { PistolScheme, "PISTOL_SCHEME" },
 			{ MoonStone, "MOON_STONE" },
 			{ SkillPoints, "SKILL_POINTS" },
+			{ Evacuation, "VIP_EVACUATION" }, { Resurrection, "VIP_RESURRECTION" }, { Plasm, "PLASM" },
 		};
 		#endregion
 
@@ -61,9 +65,15 @@ namespace DataMaker
 
 		#region Recipes (RecipeIdentifiers), blueprints (BlueprintIdentifiers), item templates
 		public const int FirewoodRecipe = 1, CampfireRecipe = 2, BandageRecipe = 3, CookedMeatRecipe = 4, AmmoRecipe = 5, SanctuaryRecipe = 6, PistolRecipe = 7;
+		public const int WorkbenchRecipe = 8, AnvilRecipe = 9, MetalWorkbenchRecipe = 10, PotStillRecipe = 11, FumatoryRecipe = 12, StoveRecipe = 13, FireplaceRecipe = 14,
+			TurretRecipe = 15, TrapRecipe = 16, WarehouseRecipe = 17, TentRecipe = 18, GardenRecipe = 19;
+		public const int JacketRecipe = 20, GrenadeRecipe = 21, SilencerRecipe = 22, SleepingBagRecipe = 23;
 		public static readonly Dictionary<int, string> Recipes = new Dictionary<int, string>
 		{
 			{ FirewoodRecipe, "FIREWOOD" }, { CampfireRecipe, "CAMPFIRE" }, { BandageRecipe, "BANDAGE" }, { CookedMeatRecipe, "COOKED_MEAT" }, { AmmoRecipe, "PISTOL_AMMO" }, { SanctuaryRecipe, "SANCTUARY" }, { PistolRecipe, "PISTOL" },
+			{ WorkbenchRecipe, "WORKBENCH" }, { AnvilRecipe, "ANVIL" }, { MetalWorkbenchRecipe, "METAL_WORKBENCH" }, { PotStillRecipe, "POT_STILL" }, { FumatoryRecipe, "FUMATORY" },
+			{ StoveRecipe, "STOVE" }, { FireplaceRecipe, "FIREPLACE" }, { TurretRecipe, "TURRET" }, { TrapRecipe, "TRAP" }, { WarehouseRecipe, "WAREHOUSE" }, { TentRecipe, "TENT" }, { GardenRecipe, "GARDEN" },
+			{ JacketRecipe, "JACKET" }, { GrenadeRecipe, "GRENADE" }, { SilencerRecipe, "PISTOL_SILENCER" }, { SleepingBagRecipe, "SLEEPING_BAG" },
 		};
 		public const int PistolBlueprint = 1;
 		public static readonly Dictionary<int, string> Blueprints = new Dictionary<int, string> { { PistolBlueprint, "PISTOL" } };
@@ -81,10 +91,11 @@ namespace DataMaker
 		#endregion
 
 		#region In-app purchase containers (IAPIdentifiers: the store's good IDs)
-		public const int SkillPointsPack = 1, StarterKit = 2;
+		public const int SkillPointsPack = 1, StarterKit = 2, EvacuationPass = 3, ResurrectionPass = 4;
 		public static readonly Dictionary<int, string> IAP = new Dictionary<int, string>
 		{
 			{ SkillPointsPack, "skill_points_10" }, { StarterKit, "starter_kit" },
+			{ EvacuationPass, "vip_evacuation" }, { ResurrectionPass, "vip_resurrection" },
 		};
 		#endregion
 
@@ -94,10 +105,11 @@ namespace DataMaker
 		{
 			{ GatherFirewood, "GATHER_FIREWOOD" }, { CookMeat, "COOK_MEAT" }, { SurviveDays, "SURVIVE_DAYS" }, { SalvageBunker, "SALVAGE_BUNKER" },
 		};
-		public const int CollectBerries = 1, SurviveWeek = 2, CraftBandages = 3;
+		public const int CollectBerries = 1, SurviveWeek = 2, CraftBandages = 3, SalvageScrap = 4;
 		public static readonly Dictionary<int, string> GlobalTasks = new Dictionary<int, string>
 		{
 			{ CollectBerries, "COLLECT_BERRIES" }, { SurviveWeek, "SURVIVE_WEEK" }, { CraftBandages, "CRAFT_BANDAGES" },
+			{ SalvageScrap, "SALVAGE_SCRAP" },
 		};
 		public const int Hunter = 1;
 		public static readonly Dictionary<int, string> Challenges = new Dictionary<int, string> { { Hunter, "HUNTER" } };
@@ -116,9 +128,11 @@ namespace DataMaker
 
 		#region Spawn zones (SpawnZoneIdentifiers) that a map's spawners name; anomaly fields (AnomalyIdentifiers) and their properties
 		public const int ForestLoot = 1, WolfDen = 2, AnomalyField = 3;
+		public const int Quarry = 4;
 		public static readonly Dictionary<int, string> SpawnZones = new Dictionary<int, string>
 		{
 			{ ForestLoot, "FOREST_LOOT" }, { WolfDen, "WOLF_DEN" }, { AnomalyField, "ANOMALY_FIELD" },
+			{ Quarry, "QUARRY" },
 		};
 		public const int RadiationField = 1;
 		public static readonly Dictionary<int, string> Anomalies = new Dictionary<int, string> { { RadiationField, "RADIATION_FIELD" } };

@@ -72,7 +72,9 @@ namespace DataMaker
 						Weight = 800, BasePrice = 25, BaseCost = 1, WeaponType = WeaponItem.Types.FISHING_ROD, DurabilityPerAttack = 0.01f },
 					new ThrowableItem(Item.Types.THROWABLE) { ID = Ids.Grenade, IconName = "grenade", PrefabName = "Throwables/Grenade", Weight = 400, BasePrice = 30,
 						IsStackable = true, AlwaysStacks = true, ExplosionRadius = 6f, ExplosionDamage = 80f, Range = 15f },
-					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true, AlwaysStacks = true }),
+					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true, AlwaysStacks = true },
+					new WeaponModifierItem(Item.Types.WEAPON_MODIFIER) { ID = Ids.PistolSilencer, IconName = "pistol_silencer", PrefabName = "Pickups/PistolSilencer", Weight = 150, BasePrice = 40,
+						ModifierType = WeaponModifierItem.Types.SILENCER }),
 				Shop(Ids.EquipmentShop,
 					new ArmorItem(Item.Types.ARMOR) { ID = Ids.Jacket, IconName = "jacket", EquipmentType = Item.EquipmentTypes.VEST, Weight = 1500, BasePrice = 60, BaseCost = 2,
 						DurabilityPerTakenDamage = 0.01f, Resistances = { new Resistance(DamageType.PHYSICAL, 10), new Resistance(DamageType.TERMAL, 15) } },
@@ -124,7 +126,11 @@ namespace DataMaker
 						SkillPoints = 1, LinkedRecipeIDs = { Ids.AmmoRecipe } },
 					new BlueprintItem(Item.Types.BLUEPRINT) { ID = Ids.PistolScheme, IconName = "scheme", PrefabName = "Pickups/Scheme", Weight = 10, BasePrice = 30 }),
 				Shop(Ids.Bank,
-					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false }));
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false },
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.Plasm, IconName = "plasm", SpecialType = SpecialItem.Types.PLASM, IsSellable = false },
+					// A VIP service lasts a day of play from the moment it is had (an expiring item starts expiring as it is stored).
+					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Evacuate) { ID = Ids.Evacuation, IconName = "vip_evacuation", IsSellable = false, Expires = true, ExpirationDuration = 86400f },
+					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Resurrect) { ID = Ids.Resurrection, IconName = "vip_resurrection", IsSellable = false, Expires = true, ExpirationDuration = 86400f }));
 		}
 
 		static ShopsManager Manager(params ShopData[] shops)
@@ -199,12 +205,42 @@ namespace DataMaker
 					IsAvailableByDefault = false, IsHidden = true, RequiredIngredientsMap = { { Ids.ScrapMetal, 1 } } },
 				new RecipeData { ID = Ids.PistolRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.Pistol, BaseCraftTime = 10f,
 					IsAvailableByDefault = false, RequiredIngredientsMap = { { Ids.ScrapMetal, 4 } } },
+				// A construction recipe for each construction item: placed from the construction tab, built at its placeholder.
+				Construction(Ids.WorkbenchRecipe, Ids.Workbench, Ids.Branch, 6, Ids.Stone, 2),
+				Construction(Ids.AnvilRecipe, Ids.Anvil, Ids.Stone, 6, Ids.ScrapMetal, 3),
+				Construction(Ids.MetalWorkbenchRecipe, Ids.MetalWorkbench, Ids.ScrapMetal, 6, Ids.Stone, 3),
+				Construction(Ids.PotStillRecipe, Ids.PotStill, Ids.ScrapMetal, 4, Ids.Stone, 2),
+				Construction(Ids.FumatoryRecipe, Ids.Fumatory, Ids.Branch, 4, Ids.Stone, 4),
+				Construction(Ids.StoveRecipe, Ids.Stove, Ids.Stone, 6, Ids.ScrapMetal, 4),
+				Construction(Ids.FireplaceRecipe, Ids.Fireplace, Ids.Stone, 8, Ids.Firewood, 2),
+				Construction(Ids.TurretRecipe, Ids.Turret, Ids.ScrapMetal, 8, Ids.Stone, 4),
+				Construction(Ids.TrapRecipe, Ids.Trap, Ids.Branch, 3, Ids.ScrapMetal, 1),
+				Construction(Ids.WarehouseRecipe, Ids.Warehouse, Ids.Branch, 8, Ids.Stone, 4),
+				Construction(Ids.TentRecipe, Ids.Tent, Ids.Branch, 4, Ids.Cloth, 4),
+				Construction(Ids.GardenRecipe, Ids.Garden, Ids.Branch, 3, Ids.Stone, 2),
+				// Made at the stations: a jacket at the workbench, a grenade (by quick-time hammering) and a silencer at the anvil.
+				new RecipeData { ID = Ids.JacketRecipe, Type = RecipeData.Types.WORKBENCH, ResultingItemID = Ids.Jacket, BaseCraftTime = 15f,
+					RequiredIngredientsMap = { { Ids.Cloth, 4 } } },
+				new RecipeData { ID = Ids.GrenadeRecipe, Type = RecipeData.Types.ANVIL, ResultingItemID = Ids.Grenade, BaseCraftTime = 20f, IsQTESupported = true,
+					RequiredIngredientsMap = { { Ids.ScrapMetal, 2 }, { Ids.Stone, 1 } } },
+				new RecipeData { ID = Ids.SilencerRecipe, Type = RecipeData.Types.ANVIL, ResultingItemID = Ids.PistolSilencer, BaseCraftTime = 15f,
+					RequiredIngredientsMap = { { Ids.ScrapMetal, 3 } } },
+				// Half of what a cancelled sleeping bag took comes back.
+				new RecipeData { ID = Ids.SleepingBagRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.SleepingBag, BaseCraftTime = 15f, IngredientsRecoveryProbability = 50,
+					RequiredIngredientsMap = { { Ids.Cloth, 3 }, { Ids.Branch, 2 } } },
 			})
 			{
 				recipe.SupportedGameModes = AllModes();
 				manager.RecipesMap.Add(recipe.ID, recipe);
 			}
 			return manager;
+		}
+
+		/// <summary>A construction recipe of two ingredients, built in ten seconds.</summary>
+		static RecipeData Construction(int id, int itemID, int firstID, int firstAmount, int secondID, int secondAmount)
+		{
+			return new RecipeData { ID = id, Type = RecipeData.Types.CONSTRUCTION, ResultingItemID = itemID, BaseCraftTime = 10f,
+				RequiredIngredientsMap = { { firstID, firstAmount }, { secondID, secondAmount } } };
 		}
 
 		public static HashSet<GameModes> AllModes()
@@ -245,7 +281,7 @@ namespace DataMaker
 		}
 		#endregion
 
-		#region In-app purchase containers: one for real money (the store lists it), one for skill points
+		#region In-app purchase containers: one for real money (the store lists it), the others for skill points
 		static IAPData Containers()
 		{
 			return new IAPData
@@ -260,6 +296,10 @@ namespace DataMaker
 							new IAPContainer { EntityID = Ids.CookedMeat, Amount = 3 }, new IAPContainer { EntityID = Ids.Bandage, Amount = 2 },
 							new IAPContainer { EntityID = Ids.PistolAmmo, Amount = 20 },
 						} } },
+					{ Ids.EvacuationPass, new IAPContainer { ID = Ids.EvacuationPass, EntityID = Ids.Evacuation, Amount = 1, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
+						CostInSkillPoints = 3, IconName = "vip_evacuation", SupportedGameModes = AllModes() } },
+					{ Ids.ResurrectionPass, new IAPContainer { ID = Ids.ResurrectionPass, EntityID = Ids.Resurrection, Amount = 1, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
+						CostInSkillPoints = 5, IconName = "vip_resurrection", SupportedGameModes = AllModes() } },
 				},
 			};
 		}

@@ -37,7 +37,7 @@ namespace DataMaker
 			});
 			DayBonusesData days = new DayBonusesData();
 			for (int day = 1; day <= 7; day++)
-				days.Days.Add(day, new DayData { Bonuses = { { Ids.DaySkillPoints, day == 7 ? 3 : 1 } } });
+				days.Days.Add(day, new DayData { Bonuses = { { Ids.DaySkillPoints, day == 7 ? 3 : 1 } }, ShopOffers = DayOffers(day) });
 			Program.Write(StorageNames.DayBonuses, "Data", days);
 			Program.Write(StorageNames.Debuffs, "Data", new DebuffsDescriptions
 			{
@@ -48,6 +48,23 @@ namespace DataMaker
 					{ Ids.Poisoning, new AllDebuffParameters { type = DebuffType.DOTDAMAGE, DamageType = DamageType.BIO, Damage = 15f, Duration = 15f, Probability = 0.5f } },
 				},
 			});
+		}
+
+		/// <summary>
+		/// The purgatory's offers for skill points on a day: food and bandages, a recipe's item, and
+		/// from the third day a VIP service.
+		/// </summary>
+		static List<DayShopData> DayOffers(int day)
+		{
+			List<DayShopData> offers = new List<DayShopData>
+			{
+				new DayShopData { EntityID = Ids.CookedMeat, Amount = 2, CostInSkillPoints = 1 },
+				new DayShopData { EntityID = Ids.Bandage, Amount = 3, CostInSkillPoints = 1 },
+				new DayShopData { Type = DayShopData.EntityTypes.RECIPE, EntityID = day % 2 == 0 ? Ids.GrenadeRecipe : Ids.SleepingBagRecipe, CostInSkillPoints = 2 },
+			};
+			if (day >= 3)
+				offers.Add(new DayShopData { EntityID = day % 2 == 0 ? Ids.Evacuation : Ids.Resurrection, CostInSkillPoints = 4 });
+			return offers;
 		}
 
 		/// <summary>

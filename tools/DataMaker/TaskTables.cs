@@ -66,12 +66,15 @@ namespace DataMaker
 			});
 			Program.Write(StorageNames.TaskGeneratorSet, "Data", new TasksGeneratorSettingsReal
 			{
-				LocationsList = { Ids.SurvivalMap },
+				LocationsList = { Ids.SurvivalMap, Ids.StoryMap },
 				DeathPenalty = 50, ContractsLimit = 3, OfferLifetime = 3600, ContractTimeLimit = 1800f,
 				Templates =
 				{
 					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.SurvivalMap, Type = TaskTypes.KILL_MOB, TargetID = Ids.Wolf, MinCount = 2, MaxCount = 5, ExperiencePerObject = 20, MoneyPerObject = 10 },
 					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.SurvivalMap, Type = TaskTypes.FIND_ITEM, TargetID = Ids.Branch, MinCount = 5, MaxCount = 10, ExperiencePerObject = 5, MoneyPerObject = 2 },
+					// The story map's board, offered once its tutorial is over.
+					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.StoryMap, Type = TaskTypes.KILL_MOB, TargetID = Ids.Wolf, MinCount = 1, MaxCount = 3, ExperiencePerObject = 20, MoneyPerObject = 10 },
+					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.StoryMap, Type = TaskTypes.FIND_ITEM, TargetID = Ids.Stone, MinCount = 5, MaxCount = 10, ExperiencePerObject = 5, MoneyPerObject = 2 },
 				},
 			});
 		}
@@ -123,7 +126,7 @@ namespace DataMaker
 				{
 					new QuestTaskDescriptor { ID = Ids.GatherFirewood, MapID = Ids.StoryMap, TaskType = TaskTypes.FIND_ITEM, TargetID = Ids.Firewood, TargetObjectsCount = 2,
 						IsPrimaryQuest = true, IsTutorialQuest = true, UnlockedActionType = QuestTaskDescriptor.UnlockedActionTypes.ALLOW_INVENTORY_ACCESS,
-						UnlockedRecipeIDsList = { Ids.FirewoodRecipe, Ids.CampfireRecipe }, ExperienceReward = 50, RewardItemsList = { Items(Ids.Bandage, 1) } },
+						UnlockedRecipeIDsList = { Ids.FirewoodRecipe, Ids.CampfireRecipe }, ExperienceReward = 50, RewardItemsList = { Items(Ids.Bandage, 1), Items(Ids.RawMeat, 1) } },
 					new QuestTaskDescriptor { ID = Ids.CookMeat, MapID = Ids.StoryMap, TaskType = TaskTypes.FIND_ITEM, TargetID = Ids.CookedMeat, TargetObjectsCount = 1,
 						IsPrimaryQuest = true, IsTutorialQuest = true, DialogNPCID = Ids.Hermit, RequiredQuestIDsList = { Ids.GatherFirewood },
 						UnlockedRecipeIDsList = { Ids.CookedMeatRecipe, Ids.BandageRecipe }, ExperienceReward = 100, SkillPointsReward = 1,
@@ -148,6 +151,8 @@ namespace DataMaker
 						TargetObjectsCount = 7, Difficulty = 2, RewardItemID = Ids.Painkillers, RewardItemAmountOverride = 2 },
 					new GlobalTaskDescriptor { GlobalTaskID = Ids.CraftBandages, SupportedGameModesList = { GameModes.SURVIVAL, GameModes.ADVENTURE }, TaskType = TaskTypes.FIND_ITEM,
 						TargetID = Ids.Bandage, TargetObjectsCount = 3, Difficulty = 1, RewardItemID = Ids.Jacket },
+					new GlobalTaskDescriptor { GlobalTaskID = Ids.SalvageScrap, SupportedGameModesList = { GameModes.STORY, GameModes.SURVIVAL }, TaskType = TaskTypes.FIND_ITEM,
+						TargetID = Ids.ScrapMetal, TargetObjectsCount = 5, Difficulty = 1, RewardItemID = Ids.Plasm, RewardItemAmountOverride = 50 },
 				},
 			};
 		}

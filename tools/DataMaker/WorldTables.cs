@@ -51,12 +51,19 @@ namespace DataMaker
 					{
 						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 100f, 1, 1),
 					} } },
+					// The building materials of the constructions and the stations' recipes, again each morning.
+					{ Ids.Quarry, new SpawnZonesDescriptions.Zone { Entries =
+					{
+						Entry(ObjectType.ITEM, Ids.Stone, 100f, 10, 14), Entry(ObjectType.ITEM, Ids.ScrapMetal, 100f, 6, 9), Entry(ObjectType.ITEM, Ids.Branch, 100f, 8, 12),
+						Entry(ObjectType.ITEM, Ids.Cloth, 100f, 3, 5),
+					} } },
 				},
 			});
 
-			// The story map's spawners: loot in the forest, the wolves' den, the anomaly field.
+			// The story map's spawners: loot in the forest, the wolves' den, the anomaly field, the quarry.
 			Program.Write(StorageNames.SpawnZones, Ids.StoryScene, MapSpawners(
-				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(3, Ids.AnomalyField, new Vector3(25f, 0f, -25f))));
+				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(3, Ids.AnomalyField, new Vector3(25f, 0f, -25f)),
+				Daily(Spawner(4, Ids.Quarry, new Vector3(-20f, 0f, 0f)))));
 
 			Program.Write(StorageNames.Anomalies, "Data", new AnomaliesDescriptions
 			{
@@ -102,6 +109,14 @@ namespace DataMaker
 		static SpawnRandomizerServer Spawner(int id, int zone, Vector3 position)
 		{
 			return new SpawnRandomizerServer { ID = id, SelectedZone = zone, name = Ids.SpawnZones[zone], position = position };
+		}
+
+		/// <summary>A spawner that spawns its zone again each day as the day begins (08:00).</summary>
+		static SpawnRandomizerServer Daily(SpawnRandomizerServer spawner)
+		{
+			spawner.SpawnType = SpawnZoneType.Periodic;
+			spawner.TimeFrom = 8;
+			return spawner;
 		}
 
 		/// <summary>A map's spawners as MasterSpawner keeps them: it takes them in through its Load.</summary>
