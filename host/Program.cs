@@ -63,7 +63,7 @@ namespace Host
 					GameObject target = Find(parts.Length > 1 ? parts[1] : "", out error);
 					if (target == null)
 						return error + "\n";
-					UICamera.Click(target);
+					UICamera.Click(WorldTap(target));
 					Engine.Frame();
 					return "";
 				case "key":
@@ -95,6 +95,19 @@ namespace Host
 				default:
 					return "unknown command: " + parts[0] + "\n";
 			}
+		}
+
+		/// <summary>
+		/// A tap on a world object (outside the interface) is a tap on the screen where the main camera
+		/// shows it, on no control: the mouse goes there and the tap's object is null.
+		/// </summary>
+		static GameObject WorldTap(GameObject target)
+		{
+			if (target.GetComponentInParent<UIRoot>() != null || Camera.main == null)
+				return target;
+			Collider body = target.GetComponentsInChildren<Collider>().FirstOrDefault();
+			Input.mousePosition = Camera.main.WorldToScreenPoint(body != null ? body.bounds.center : target.transform.position);
+			return null;
 		}
 
 		static bool TryFloat(string text, out float value)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -24,6 +25,7 @@ namespace Host
 		public static void Register()
 		{
 			Resources.RegisterLayout("UI/Global/HUD", HUDLayout);
+			Resources.RegisterLayout("UI/Windows/InventoryWindow", InventoryLayout);
 			foreach (ShopData shop in ShopsManager.S.ShopsMap.Values)
 			{
 				for (int i = 0; i < shop.ItemsList.size; i++)
@@ -65,6 +67,34 @@ namespace Host
 			hud.QuestButtons = new[] { (UIQuestButton)Engine.AddLayoutChild(prefab, "QuestButton", typeof(UIQuestButton)) };
 			hud.ThrowableButtons = new[] { (UIThrowableButton)Engine.AddLayoutChild(prefab, "ThrowableButton", typeof(UIThrowableButton)) };
 			hud.WeaponButtons = new[] { (UIWeaponButton)Engine.AddLayoutChild(prefab, "WeaponButton", typeof(UIWeaponButton)) };
+		}
+
+		/// <summary>The inventory window's equipment slots, each for its kind of item and slot, and the belt's slots.</summary>
+		static void InventoryLayout(GameObject prefab)
+		{
+			List<UISlotButton> slots = new List<UISlotButton>();
+			Action<string, Item.EquipmentTypes, InventorySlots.ItemSlotsEquipmentIndex> add = (name, type, slot) =>
+			{
+				UISlotButton button = (UISlotButton)Engine.AddLayoutChild(prefab, name, typeof(UISlotButton));
+				button.EquipmentType = type;
+				button.SlotID = (int)slot;
+				button.ShowAmount = type == Item.EquipmentTypes.BELT_ITEM;
+				slots.Add(button);
+			};
+			add("HelmetSlot", Item.EquipmentTypes.HELMET, InventorySlots.ItemSlotsEquipmentIndex.HELMET);
+			add("VestSlot", Item.EquipmentTypes.VEST, InventorySlots.ItemSlotsEquipmentIndex.VEST);
+			add("BootsSlot", Item.EquipmentTypes.BOOTS, InventorySlots.ItemSlotsEquipmentIndex.BOOTS);
+			add("BackpackSlot", Item.EquipmentTypes.BACKPACK, InventorySlots.ItemSlotsEquipmentIndex.BACKPACK);
+			add("HeavyWeaponSlot", Item.EquipmentTypes.HEAVY_WEAPON, InventorySlots.ItemSlotsEquipmentIndex.HEAVY_WEAPON);
+			add("LightWeaponSlot", Item.EquipmentTypes.LIGHT_WEAPON, InventorySlots.ItemSlotsEquipmentIndex.LIGHT_WEAPON);
+			add("KnifeSlot", Item.EquipmentTypes.KNIFE, InventorySlots.ItemSlotsEquipmentIndex.KNIFE);
+			add("FarmingToolsSlot", Item.EquipmentTypes.FARMING_TOOLS, InventorySlots.ItemSlotsEquipmentIndex.FARMING_TOOLS);
+			add("AnomalyDetectorSlot", Item.EquipmentTypes.ANOMALY_DETECTOR, InventorySlots.ItemSlotsEquipmentIndex.ANOMALY_DETECTOR);
+			add("PlasmaCollectorSlot", Item.EquipmentTypes.PLASMA_COLLECTOR, InventorySlots.ItemSlotsEquipmentIndex.PLASMA_COLLECTOR);
+			add("ArtifactSlot", Item.EquipmentTypes.ARTIFACT, InventorySlots.ItemSlotsEquipmentIndex.ARTIFACT_1);
+			for (int i = 0; i < 7; i++)
+				add("BeltSlot" + (i + 1), Item.EquipmentTypes.BELT_ITEM, InventorySlots.ItemSlotsEquipmentIndex.BELT_ITEM_1 + i);
+			prefab.GetComponent<InventoryWindow>().SlotButtons = slots.ToArray();
 		}
 
 		/// <summary>A construction: the area around it where the player stands at it (its trigger).</summary>
@@ -258,6 +288,10 @@ namespace Host
 			fpsPlayer.zoom = KeyCode.Mouse1;
 			fpsPlayer.reload = KeyCode.R;
 			fpsPlayer.use = KeyCode.E;
+			fpsPlayer.useBeltSlot1 = KeyCode.Alpha1;
+			fpsPlayer.useBeltSlot2 = KeyCode.Alpha2;
+			fpsPlayer.useBeltSlot3 = KeyCode.Alpha3;
+			fpsPlayer.useBeltSlot4 = KeyCode.Alpha4;
 
 			GameObject eyes = new GameObject("Eyes");
 			eyes.transform.SetParent(player.transform, false);

@@ -1002,6 +1002,14 @@ public class FPSPlayer : CachedMonoBehaviour
 		float curTime = Time.time;
 		float cursefTime = Time.realtimeSinceStartup;
 
+		// The belt keys use the belt's slots in order.
+		KeyCode[] beltKeys = { useBeltSlot1, useBeltSlot2, useBeltSlot3, useBeltSlot4, useBeltSlot5, useBeltSlot6 };
+		for (int i = 0; i < beltKeys.Length; i++)
+		{
+			if (Input.GetKeyDown(beltKeys[i]) && HUD.Instance != null)
+				HUD.Instance.UseBeltSlot(i);
+		}
+
 		// The GC runs once after an async unload completes, and then the next one can start.
 		if (resourcesUloadTimeOperation != null && resourcesUloadTimeOperation.isDone)
 		{

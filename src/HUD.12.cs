@@ -591,6 +591,10 @@ public partial class HUD : CachedMonoBehaviour
 				onCurrentThrowablePress(ThrowableButtons[0], false);
 			}
 		}
+
+		// A tap on the world activates the interactive object under it when the player is close enough.
+		if(eventType == UICamera.UIEventType.ON_CLICK && go == null)
+			processInteractiveObjectClick(getInteractiveObjectUnderCursor(Input.mousePosition));
 	}
 	
 	private IInteractiveObject getInteractiveObjectUnderCursor(Vector3 cursorPos)

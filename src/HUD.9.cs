@@ -650,8 +650,8 @@ public partial class HUD : CachedMonoBehaviour
 		{
 			UIDebuffButton button = clickerNotificationsList.buffer[i];
 			float elapsed = Time.time - button.ClickerSoundStartTime;
-			// A non-positive elapsed time releases the button back to the debuff pool.
-			if (elapsed <= 0f)
+			// Once one clicker sound period has passed the button goes back to the debuff pool.
+			if (elapsed >= button.ClickerSoundPeriod)
 			{
 				button.MobController = null;
 				button.Alpha = 1f;

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The player's inventory: a button per stack of items of one kind (and, with a warehouse open,
 /// the warehouse's stacks beside them). A button's action equips or unequips its item; dragging a
-/// button equips its item, moves it to or from the warehouse, or takes it out of its slot.
+/// button equips its item, moves it to or from the warehouse, or takes it out of its slot; the
+/// equipment slots show what is equipped, and a drag out of a slot takes it off.
 /// </summary>
 public class InventoryWindow : UIWindow
 {
@@ -29,9 +30,14 @@ public class InventoryWindow : UIWindow
 	public UIControlsGroup WarehouseGroup;
 	public GameObject ItemButtonPrefab;
 	public UICustomButton CloseButton;
+	/// <summary>The equipment slots of the layout, each showing the item in its SlotID; a drag out of one takes the item off.</summary>
+	public UISlotButton[] SlotButtons = new UISlotButton[0];
+	/// <summary>The amount of an item that goes between the inventory and the warehouse, rising and fading.</summary>
+	public GameObject AnimatedItemPrefab;
 
 	private readonly BetterList<UIInventoryButton> buttonsList = new BetterList<UIInventoryButton>();
 	private UIControl draggedControl;
+	private AnimatedInventoryItem animatedItem;
 	private Vector2 dragDistance;
 
 	#region Methods
@@ -111,6 +117,7 @@ public class InventoryWindow : UIWindow
 			case DNDMode.SELL_ITEM:
 				if (CurrentWarehouse == null)
 					break;
+				int carried = player.Inventory.GetTotalAmount(item.ID);
 				if (((UIInventoryButton)source).IsWarehouseItem)
 				{
 					player.WithdrawItemFromWarehouse(CurrentWarehouse, item, item.Amount);
@@ -120,12 +127,23 @@ public class InventoryWindow : UIWindow
 					ItemsStorage.AdditionStatus status;
 					player.MoveItemToWarehouse(CurrentWarehouse, item, out status, item.Amount);
 				}
+				playExchangeAnimation(item, player.Inventory.GetTotalAmount(item.ID) - carried);
 				break;
 			case DNDMode.UNEQUIP_OR_REPLACE_ITEM:
 				((UISlotButton)source).CurrentItem = null;
 				break;
 		}
 		refresh();
+	}
+
+	/// <summary>Shows how much of the item came into the inventory (or went out of it).</summary>
+	private void playExchangeAnimation(Item item, int change)
+	{
+		if (change == 0)
+			return;
+		if (animatedItem == null)
+			animatedItem = UI.AddUIObject<AnimatedInventoryItem>(CachedGameObject, AnimatedItemPrefab);
+		animatedItem.StartAnimation((change > 0 ? "+" : string.Empty) + change, item.Title);
 	}
 
 	private void refresh()
@@ -140,6 +158,10 @@ public class InventoryWindow : UIWindow
 		if (CurrentWarehouse != null)
 		{
 			addStacks(CurrentWarehouse, WarehouseGroup, true);
+		}
+		for (int i = 0; i < SlotButtons.Length; i++)
+		{
+			SlotButtons[i].Initialize(GameClient.player.InventorySlots.GetItemForSlot(SlotButtons[i].SlotID));
 		}
 		WeightLabel.text = (GameClient.player.Inventory.CurrentWeight / 1000f).ToString("0.0") + " / " + GameClient.player.PlayerData.StrengthValue.ToString("0") + " " + Locale.Instance.Get("UI/Characteristics/Kg");
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 /// An item lying in the world. The nearest one within reach is offered to the HUD's pickup button;
 /// with automatic pickup on, the player takes it on coming within reach.
 /// </summary>
-public class PickupObject : CachedMonoBehaviour
+public class PickupObject : CachedMonoBehaviour, IInteractiveObject
 {
 	public float PickupDistance = 2f;
 
@@ -58,6 +58,17 @@ public class PickupObject : CachedMonoBehaviour
 	public void SetItemData(Item item)
 	{
 		itemData = item;
+	}
+
+	/// <summary>A tap on the pickup (the HUD checks the reach) takes it, as the pickup button does.</summary>
+	public void Activate()
+	{
+		TryToPickItem();
+	}
+
+	public Transform GetTransform()
+	{
+		return CachedTransform;
 	}
 
 	public virtual void TryToPickItem()

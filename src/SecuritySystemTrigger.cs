@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A guarded area: entering it sets off the alarm, and a player still inside when its countdown
-/// runs out is killed. The HUD shows the countdown of the active alarm.
+/// runs out is killed by the HUD (once its message has gone). The HUD shows the countdown of the
+/// active alarm.
 /// </summary>
 public class SecuritySystemTrigger : MonoBehaviour
 {
@@ -41,8 +42,8 @@ public class SecuritySystemTrigger : MonoBehaviour
 		if (ActiveSecuritySystem == this && Time.time >= endTime)
 		{
 			ActiveSecuritySystem = null;
-			if (FPSPlayer.Instance != null && !FPSPlayer.Instance.IsDead)
-				FPSPlayer.Instance.ApplyDamage(null, 1E+09f, Debuffs.DamageType.NOTYPE, DeathReason.UNKNOWN, false, CharacterDamage.DamageDirection.UNKNOWN_SIDE, false, new Color?(Color.red));
+			if (FPSPlayer.Instance != null && !FPSPlayer.Instance.IsDead && HUD.Instance != null)
+				HUD.Instance.KillPlayer(0f);
 		}
 	}
 

@@ -111,6 +111,8 @@ public class UITaskItem : UIControl
 		else if (currentQuestTask != null)
 		{
 			GameClient.player.TakeQuestTask(currentQuestTask, TasksWindow.Location.ID);
+			if (HUD.Instance != null)
+				HUD.Instance.OnTakeContract(currentQuestTask);
 		}
 		Owner.Refresh();
 	}

@@ -33,6 +33,9 @@ namespace AIHelpers
 			if (clip != null)
 			{
 				ai.audioSource.PlayOneShot(clip);
+				// The HUD shows the click among its notices for as long as the sound lasts.
+				if (HUD.Instance != null)
+					HUD.Instance.OnClickerSound(ai.transform, clip.length);
 			}
 		}
 	}

@@ -31,6 +31,7 @@ namespace UnityEngine
 			held.Clear();
 			released.Clear();
 			pressed.Clear();
+			mousePosition = Vector3.zero;
 		}
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
@@ -54,7 +55,8 @@ namespace UnityEngine
 
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		/// <summary>The screen point of the start's last tap on the world; the setter is a stand-in member.</summary>
+		public static Vector3 mousePosition { get; set; }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
