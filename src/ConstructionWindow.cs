@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Tells about a construction placeholder (Placeholder and its trigger, set by the opener): what
-/// is built there and either the time left or a row for each ingredient still missing.
+/// is built there and either the time left or the ingredients still missing.
 /// </summary>
 public class ConstructionWindow : UIWindow
 {
@@ -12,8 +11,6 @@ public class ConstructionWindow : UIWindow
 
 	public UILabel TitleLabel;
 	public UILabel StatusLabel;
-	public UIControlsGroup IngredientsGroup;
-	public GameObject IngredientPrefab;
 	public UICustomButton CloseButton;
 
 	protected override void Awake()
@@ -29,19 +26,15 @@ public class ConstructionWindow : UIWindow
 		}
 		else
 		{
+			string missing = string.Empty;
 			foreach (KeyValuePair<int, int> ingredient in recipe.RequiredIngredientsMap)
 			{
-				int placed = Placeholder.GetTotalAmount(ingredient.Key);
+				int missingAmount = ingredient.Value - Placeholder.GetTotalAmount(ingredient.Key);
 				Item ingredientItem = ShopsManager.S.GetAnyShopItem(ingredient.Key);
-				if (placed >= ingredient.Value || ingredientItem == null)
-					continue;
-				UIIngredientInfo row = UI.AddUIObject<UIIngredientInfo>(IngredientsGroup.CachedGameObject, IngredientPrefab);
-				UI.LoadDynamicTexture(row.DynamicTexture, "/Items/" + ingredientItem.IconName);
-				row.PrefixLabel.text = placed + "/" + ingredient.Value;
-				row.PostfixLabel.text = ingredientItem.Title;
+				if (missingAmount > 0 && ingredientItem != null)
+					missing += "\n" + ingredientItem.Title + " x" + missingAmount;
 			}
-			IngredientsGroup.Reposition(true);
-			StatusLabel.text = locale.Get("UI/Construction/RequiredIngredients");
+			StatusLabel.text = locale.Get("UI/Construction/RequiredIngredients") + missing;
 		}
 		CloseButton.onClickAction = onCloseButtonClick;
 	}

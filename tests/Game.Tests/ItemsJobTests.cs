@@ -196,6 +196,9 @@ namespace Game.Tests
 
 			Assert.Equal(66, InventoryWindow.CurrentWarehouse.GetTotalAmount(Stone));
 			Assert.Equal(14, Player.Inventory.GetTotalAmount(Stone));
+			AnimatedInventoryItem exchange = Object.FindObjectOfType<AnimatedInventoryItem>();
+			Assert.Equal("-66", exchange.PrefixLabel.text);
+			Assert.Equal("Stone", exchange.PostfixLabel.text);
 			ItemsStorage.AdditionStatus status;
 			Assert.Null(Player.MoveItemToWarehouse(InventoryWindow.CurrentWarehouse, Player.Inventory.GetItemsByID(Stone)[0], out status, 14));
 			Assert.Equal(ItemsStorage.AdditionStatus.NOT_ENOUGH_SPACE, status);
