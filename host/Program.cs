@@ -50,7 +50,10 @@ namespace Host
 			}
 		}
 
-		/// <summary>Runs one input command and answers what it prints.</summary>
+		/// <summary>
+		/// Runs one input command and answers what it prints. A PATH is the rest of the line (before
+		/// the numbers that follow it), so full paths with spaces are taken.
+		/// </summary>
 		public static string Execute(string line)
 		{
 			string[] parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -60,10 +63,20 @@ namespace Host
 			switch (parts[0])
 			{
 				case "click":
-					GameObject target = Find(parts.Length > 1 ? parts[1] : "", out error);
+					GameObject target = Find(PathPart(parts, 0), out error);
 					if (target == null)
 						return error + "\n";
 					UICamera.Click(target);
+					Engine.Frame();
+					return "";
+				case "drag":
+					float dx, dy;
+					if (parts.Length < 4 || !TryFloat(parts[parts.Length - 2], out dx) || !TryFloat(parts[parts.Length - 1], out dy))
+						return "usage: drag PATH DX DY\n";
+					GameObject dragged = Find(PathPart(parts, 2), out error);
+					if (dragged == null)
+						return error + "\n";
+					UICamera.Drag(dragged, new Vector2(dx, dy));
 					Engine.Frame();
 					return "";
 				case "key":
@@ -73,13 +86,37 @@ namespace Host
 					Input.PressKey(key);
 					Engine.Frame();
 					return "";
+				case "look":
+					float lx, ly;
+					if (parts.Length < 3 || !TryFloat(parts[1], out lx) || !TryFloat(parts[2], out ly))
+						return "usage: look DX DY\n";
+					Input.MoveMouse(new Vector2(lx, ly));
+					Engine.Frame();
+					return "";
+				case "hold":
+					float held;
+					if (parts.Length < 3 || !TryFloat(parts[1], out held))
+						return "usage: hold SECONDS KEY [KEY ...]\n";
+					KeyCode[] keys = new KeyCode[parts.Length - 2];
+					for (int i = 0; i < keys.Length; i++)
+					{
+						if (!Enum.TryParse(parts[i + 2], true, out keys[i]))
+							return "unknown key: " + parts[i + 2] + "\n";
+					}
+					for (int frame = (int)Math.Round(held / Engine.FrameTime); frame > 0 && !Engine.QuitRequested; frame--)
+					{
+						foreach (KeyCode k in keys)
+							Input.PressKey(k);
+						Engine.Frame();
+					}
+					return "";
 				case "move":
-					GameObject moved = Find(parts.Length > 1 ? parts[1] : "", out error);
+					float x, y, z;
+					if (parts.Length < 5 || !TryFloat(parts[parts.Length - 3], out x) || !TryFloat(parts[parts.Length - 2], out y) || !TryFloat(parts[parts.Length - 1], out z))
+						return "usage: move PATH X Y Z\n";
+					GameObject moved = Find(PathPart(parts, 3), out error);
 					if (moved == null)
 						return error + "\n";
-					float x, y, z;
-					if (parts.Length < 5 || !TryFloat(parts[2], out x) || !TryFloat(parts[3], out y) || !TryFloat(parts[4], out z))
-						return "usage: move PATH X Y Z\n";
 					moved.transform.position = new Vector3(x, y, z);
 					return "";
 				case "wait":
@@ -97,6 +134,12 @@ namespace Host
 			}
 		}
 
+		/// <summary>The words after the command, less the given number of trailing ones, as one path.</summary>
+		static string PathPart(string[] parts, int trailing)
+		{
+			return string.Join(" ", parts.Skip(1).Take(Math.Max(0, parts.Length - 1 - trailing)));
+		}
+
 		static bool TryFloat(string text, out float value)
 		{
 			return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
@@ -111,16 +154,49 @@ namespace Host
 			return string.Join("/", names);
 		}
 
-		/// <summary>The object at a full path, or the one object whose path ends with it (active ones first).</summary>
+		/// <summary>
+		/// An object's path as `show` prints it and `click` takes it back: a name that its siblings
+		/// share carries "#N", its place among them from 1.
+		/// </summary>
+		public static string IndexedPathOf(GameObject go)
+		{
+			return string.Join("/", Segments(go, Engine.RootObjects()));
+		}
+
+		static List<string> Segments(GameObject go, GameObject[] roots)
+		{
+			List<string> names = new List<string>();
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				IEnumerable<Transform> siblings = t.parent != null
+					? Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild)
+					: roots.Select(g => g.transform);
+				Transform[] namesakes = siblings.Where(s => s != null && s.name == t.name).ToArray();
+				names.Insert(0, namesakes.Length > 1 ? t.name + "#" + (Array.IndexOf(namesakes, t) + 1) : t.name);
+			}
+			return names;
+		}
+
+		/// <summary>Whether a path's segment (with or without "#N") names an object's segment.</summary>
+		static bool SegmentMatches(string wanted, string segment)
+		{
+			return wanted == segment || (wanted.IndexOf('#') < 0 ? segment.StartsWith(wanted + "#") && segment.LastIndexOf('#') == wanted.Length : wanted == segment + "#1");
+		}
+
+		/// <summary>
+		/// The object at a full path, or the one object whose path ends with it (shown ones first,
+		/// then active ones). A segment may pick one of same-named siblings with "#N".
+		/// </summary>
 		public static GameObject Find(string path, out string error)
 		{
 			error = null;
-			path = path.Trim('/');
-			GameObject[] all = Engine.AllObjects();
-			GameObject exact = all.FirstOrDefault(g => PathOf(g) == path && g.activeInHierarchy) ?? all.FirstOrDefault(g => PathOf(g) == path);
-			if (exact != null)
-				return exact;
-			GameObject[] trailing = all.Where(g => PathOf(g).EndsWith("/" + path) || g.name == path).ToArray();
+			string[] wanted = path.Trim().Trim('/').Split('/');
+			GameObject[] roots = Engine.RootObjects();
+			List<KeyValuePair<GameObject, List<string>>> all = Engine.AllObjects().Select(g => new KeyValuePair<GameObject, List<string>>(g, Segments(g, roots))).ToList();
+			Func<List<string>, bool> full = s => s.Count == wanted.Length && wanted.Select((w, i) => SegmentMatches(w, s[i])).All(m => m);
+			GameObject[] exact = all.Where(p => full(p.Value)).Select(p => p.Key).ToArray();
+			GameObject[] trailing = exact.Length > 0 ? exact : all.Where(p => p.Value.Count >= wanted.Length
+				&& wanted.Select((w, i) => SegmentMatches(w, p.Value[p.Value.Count - wanted.Length + i])).All(m => m)).Select(p => p.Key).ToArray();
 			GameObject[] shown = trailing.Where(IsShown).ToArray();
 			GameObject[] active = trailing.Where(g => g.activeInHierarchy).ToArray();
 			GameObject[] candidates = shown.Length > 0 ? shown : active.Length > 0 ? active : trailing;
@@ -128,7 +204,7 @@ namespace Host
 				return candidates[0];
 			error = candidates.Length == 0
 				? "no object at " + path
-				: "ambiguous: " + path + " could be " + string.Join(", ", candidates.Take(5).Select(PathOf));
+				: "ambiguous: " + path + " could be " + string.Join(", ", candidates.Take(8).Select(IndexedPathOf));
 			return null;
 		}
 
@@ -151,6 +227,7 @@ namespace Host
 		{
 			StringBuilder screen = new StringBuilder();
 			screen.Append("scene: ").Append(Application.loadedLevelName).Append('\n');
+			GameObject[] roots = Engine.RootObjects();
 			foreach (GameObject go in Engine.AllObjects())
 			{
 				if (!go.activeInHierarchy)
@@ -158,12 +235,12 @@ namespace Host
 				foreach (UILabel label in go.GetComponents<UILabel>())
 				{
 					if (label.enabled && !string.IsNullOrEmpty(label.text))
-						screen.Append("label ").Append(PathOf(go)).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+						screen.Append("label ").Append(string.Join("/", Segments(go, roots))).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
 				}
 				foreach (UITexture texture in go.GetComponents<UITexture>())
 				{
 					if (texture.enabled && texture.mainTexture != null)
-						screen.Append("picture ").Append(PathOf(go)).Append(": ").Append(texture.mainTexture.name).Append('\n');
+						screen.Append("picture ").Append(string.Join("/", Segments(go, roots))).Append(": ").Append(texture.mainTexture.name).Append('\n');
 				}
 			}
 			foreach (UIWindow window in UIWindowsManager.GetOpenedWindows())

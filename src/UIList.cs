@@ -31,6 +31,11 @@ public class UIList<TControl, TConfigurator>
 	public UIList(UIListView view)
 	{
 		View = view;
+		View.OnDragged = delta =>
+		{
+			scrollPosition += delta.y;
+			refresh(false);
+		};
 		addControls(Mathf.Max(1, View.Rows));
 		for (int i = 0; i < ControlsList.size; i++)
 		{

@@ -72,7 +72,7 @@ namespace UnityEngine
 		static string Folder(ref string path, string leaf)
 		{
 			if (path == null)
-				path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".survival-standin", leaf);
+				path = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".survival-standin", leaf);
 			Directory.CreateDirectory(path);
 			return path;
 		}

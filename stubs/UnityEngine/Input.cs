@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: keys that the start holds for one frame; no touches, mouse or sensors here.
+// Stand-in for UnityEngine.Input: keys that the start holds for one frame and a mouse movement for one frame; no touches or sensors here.
 using System;
 using System.Collections.Generic;
 
@@ -10,15 +10,21 @@ namespace UnityEngine
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> released = new HashSet<KeyCode>();
 		static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+		static Vector2 queuedMouse, mouseDelta;
 
 		/// <summary>Holds a key during the next frame (the start's `key NAME`). A stand-in member.</summary>
 		public static void PressKey(KeyCode key) { queued.Add(key); }
+
+		/// <summary>Moves the mouse during the next frame: the Mouse X and Y axes (the start's `look DX DY`). A stand-in member.</summary>
+		public static void MoveMouse(Vector2 delta) { queuedMouse += delta; }
 
 		internal static void BeginFrame()
 		{
 			HashSet<KeyCode> previous = held;
 			held = new HashSet<KeyCode>(queued);
 			queued.Clear();
+			mouseDelta = queuedMouse;
+			queuedMouse = Vector2.zero;
 			pressed = new HashSet<KeyCode>(held);
 			pressed.ExceptWith(previous);
 			released = previous;
@@ -28,6 +34,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			queued.Clear();
+			queuedMouse = mouseDelta = Vector2.zero;
 			held.Clear();
 			released.Clear();
 			pressed.Clear();
@@ -48,6 +55,8 @@ namespace UnityEngine
 			{
 				case "Horizontal": return (GetKey(KeyCode.D) || GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.A) || GetKey(KeyCode.LeftArrow) ? 1f : 0f);
 				case "Vertical": return (GetKey(KeyCode.W) || GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.S) || GetKey(KeyCode.DownArrow) ? 1f : 0f);
+				case "Mouse X": return mouseDelta.x;
+				case "Mouse Y": return mouseDelta.y;
 				default: return 0f;
 			}
 		}

@@ -25,6 +25,13 @@ namespace UnityEngine
 			{
 				Bounds local = LocalBox;
 				Transform t = transform;
+				if (this is CharacterController)
+				{
+					// A character's capsule stands upright over its position whatever the object's rotation.
+					Vector3 scale = t.lossyScale;
+					scale = new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z));
+					return new Bounds(t.position + Vector3.Scale(local.center, scale), Vector3.Scale(local.size, scale));
+				}
 				Bounds world = new Bounds(t.TransformPoint(local.center), Vector3.zero);
 				Vector3 e = local.extents;
 				for (int i = 0; i < 8; i++)

@@ -118,7 +118,7 @@ namespace Game.Tests
 			Run("wait 1");
 			string screen = Run("show");
 			Assert.Contains("ItemInfoWindow/TitleLabel: Knife", screen);
-			Assert.Contains("ItemInfoWindow/CharacteristicsGroup/CharacteristicPrefab/ValueLabel: 100%", screen);
+			Assert.Contains("ItemInfoWindow/CharacteristicsGroup/CharacteristicPrefab#1/ValueLabel: 100%", screen);
 			Assert.Contains("window InventoryWindow\n", screen);
 
 			Run("click ItemInfoWindow/CloseButton", "wait 1");

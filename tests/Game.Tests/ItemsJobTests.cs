@@ -192,7 +192,7 @@ namespace Game.Tests
 			Run("wait 1");
 			Assert.NotNull(InventoryWindow.CurrentWarehouse);
 
-			UICamera.Drag(InventoryRow("Stone").gameObject, new Vector2(100f, 0f));
+			Run("drag " + Host.Program.IndexedPathOf(InventoryRow("Stone").gameObject) + " 100 0");
 
 			Assert.Equal(66, InventoryWindow.CurrentWarehouse.GetTotalAmount(Stone));
 			Assert.Equal(14, Player.Inventory.GetTotalAmount(Stone));

@@ -121,6 +121,9 @@ namespace Game.Tests
 		[Fact]
 		public void ACampfireIsBuiltFromItsPlaceholderBurnsOnFuelCooksAndBurnsDownTillFedAgain()
 		{
+			// The den's wolves would come for a player who stands by the fire for five minutes.
+			foreach (BetterAI wolf in Object.FindObjectsOfType<BetterAI>())
+				Object.Destroy(wolf.gameObject);
 			Give<Item>(402, 4);
 			Give<Item>(502, 3);
 			Campfire campfire = Build<Campfire>(2);
@@ -412,12 +415,24 @@ namespace Game.Tests
 			BetterAI biter = wolves.First(w => w.State == MobState.Attacking);
 			Assert.InRange(Vector3.Distance(biter.transform.position, body.position), 0f, 3f);
 
-			CharacterDamage wolfBody = biter.characterDamage;
-			wolfBody.ApplyDamage(100f, Vector3.forward, body, Debuffs.DamageType.PHYSICAL, 0f, true);
+			Assert.Equal(0f, biter.transform.position.y, 2);
+
+			// The view turns to the biter's body, below the eyes, as a finger on the screen turns it.
+			Wield((WeaponItem)player.Inventory.GetItemsByID(101)[0]);
+			Transform eyes = FPSPlayer.Instance.mainCamTransform;
+			Vector3 to = biter.transform.position + Vector3.up * 0.6f - eyes.position;
+			float degreesPerUnit = FPSPlayer.Instance.FPSWalkerComponent.SmoothMouseLookComponent.Sensitivity * Engine.FrameTime;
+			float yaw = Mathf.DeltaAngle(eyes.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+			float pitch = Mathf.Atan2(to.y, new Vector2(to.x, to.z).magnitude) * Mathf.Rad2Deg;
+			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "look {0} {1}", yaw / degreesPerUnit, pitch / degreesPerUnit));
+			for (int swing = 0; swing < 3; swing++)
+				Run("key Mouse0", "wait 1");
+			Assert.True(biter.characterDamage.hitPoints <= 0f);
 			Assert.Equal(1, player.PlayerStatistics.GetMobKillsCount(1));
 			Run("wait 1");
 			Assert.True(biter != null);
-			Run("wait " + biter.BodyStayTime);
+			// The player runs from the others while the body stays.
+			Run("move Player 300 1 300", "wait " + (biter.BodyStayTime + 0.1f));
 			Assert.True(biter == null);
 		}
 	
