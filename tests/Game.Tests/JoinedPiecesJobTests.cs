@@ -24,15 +24,14 @@ namespace Game.Tests
 			UISlotButton knifeSlot = Slot(InventorySlots.ItemSlotsEquipmentIndex.KNIFE);
 			Assert.Same(Player.InventorySlots.GetItemForSlot(Item.EquipmentTypes.KNIFE), knifeSlot.CurrentItem);
 
-			UICamera.Drag(knifeSlot.gameObject, new Vector2(0f, 100f));
-			Run("wait 0.1");
+			Run("drag KnifeSlot 0 100");
 			Assert.Null(Player.InventorySlots.GetItemForSlot(Item.EquipmentTypes.KNIFE));
 			Assert.Null(knifeSlot.CurrentItem);
 			Assert.Equal("Install equipment into slot", Shown<UIInventoryButton>(b => b.TitleLabel.text, "Knife").ActionButton.Text);
 
 			UISlotButton backpackSlot = Slot(InventorySlots.ItemSlotsEquipmentIndex.BACKPACK);
 			Item backpack = backpackSlot.CurrentItem;
-			UICamera.Drag(backpackSlot.gameObject, new Vector2(0f, 100f));
+			Run("drag BackpackSlot 0 100");
 			Assert.Same(backpack, Player.InventorySlots.GetItemForSlot(Item.EquipmentTypes.BACKPACK));
 		}
 
