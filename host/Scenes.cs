@@ -31,7 +31,7 @@ namespace Host
 				for (int i = 0; i < shop.ItemsList.size; i++)
 				{
 					if (shop.ItemsList[i].PrefabName.StartsWith("Constructions/"))
-						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, ConstructionLayout);
+						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, shop.ItemsList[i].Type == Item.Types.SANCTUARY ? ShelterLayout : ConstructionLayout);
 				}
 			}
 			// Pickups as the spawners and loot drops load them ("Pickups/" + the item's prefab name).
@@ -104,6 +104,16 @@ namespace Host
 			area.isTrigger = true;
 			area.center = new Vector3(0f, 1f, 0f);
 			area.size = new Vector3(4f, 2f, 4f);
+		}
+
+		/// <summary>
+		/// The sanctuary: a construction that shields who is inside it from the outburst (the HUD's
+		/// outburst hint offers to build it).
+		/// </summary>
+		static void ShelterLayout(GameObject prefab)
+		{
+			ConstructionLayout(prefab);
+			prefab.AddComponent<Sanctuary>().OffersSurgeProtection = true;
 		}
 
 		/// <summary>An item lying on the ground: its small body and its pickup.</summary>

@@ -13,9 +13,14 @@ namespace Game.Tests
 		const int Jacket = 201, SleepingBag = 203, Grenade = 106, Silencer = 107, Workbench = 404, Anvil = 405;
 		const int Firewood = 402, Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504, CookedMeat = 303;
 
-		/// <summary>The tutorial's two quests done (firewood, then a cooked meal), their messages read and the level-up seen.</summary>
+		/// <summary>
+		/// The tutorial's two quests done (firewood, then a cooked meal), their messages read and the
+		/// level-up seen; the den's wolves, who would come for a player who stays at work, gone.
+		/// </summary>
 		static void FinishTutorial()
 		{
+			foreach (BetterAI wolf in Object.FindObjectsOfType<BetterAI>())
+				Object.Destroy(wolf.gameObject);
 			PickUp(Firewood, 2);
 			Run("wait 1", "click UIInfoBox/ActionButton", "wait 1", "click UIInfoBox/ActionButton", "wait 1");
 			PickUp(CookedMeat, 1);
@@ -150,13 +155,19 @@ namespace Game.Tests
 			Assert.Equal(1, Player.Inventory.GetTotalAmount(SleepingBag));
 		}
 
+		/// <summary>The player walks the quarry (10 m square south-west of the landing place) in 2 m steps, picking up what lies there.</summary>
+		static void WalkTheQuarry()
+		{
+			for (int x = -25; x <= -15; x += 2)
+				for (int z = -25; z <= -15; z += 2)
+					Run("move Player " + x + " 1 " + z, "wait 0.3");
+		}
+
 		[Fact]
-		public void ASanctuaryIsBuiltFromWhatTheQuarryYields()
+		public void ASanctuaryIsBuiltFromWhatTheQuarryYieldsAndShelters()
 		{
 			FinishTutorial();
-			for (int x = -25; x <= -15; x += 2)
-				for (int z = -5; z <= 5; z += 2)
-					Run("move Player " + x + " 1 " + z, "wait 0.3");
+			WalkTheQuarry();
 			Assert.True(Player.Inventory.GetTotalAmount(Stone) >= 10);
 			Assert.True(Player.Inventory.GetTotalAmount(ScrapMetal) >= 5);
 
@@ -169,25 +180,33 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<Sanctuary>());
 			Run("move Player 0 1 1.5", "wait 0.5");
 			Assert.True(Player.PlayerData.IsNearSanctuary);
+
+			// It shelters from the outburst (day 2, noon).
+			Player.PlayerData.Day = 2;
+			Player.PlayerData.GameTime = 2 * DayController.MinutesPerDay + (DayController.S.StartTime + 12f - 1f / 60f) * 60f;
+			Run("wait 5");
+			Assert.True(OutburstController.S.IsInOutburst);
+			Assert.Equal(100f, FPSPlayer.Instance.hitPoints);
 		}
 
 		static int QuarryPickups()
 		{
-			return Object.FindObjectsOfType<PickupObject>().Count(p => Mathf.Abs(p.transform.position.x + 20f) <= 5f && Mathf.Abs(p.transform.position.z) <= 5f);
+			return Object.FindObjectsOfType<PickupObject>().Count(p => Mathf.Abs(p.transform.position.x + 20f) <= 5f && Mathf.Abs(p.transform.position.z + 20f) <= 5f);
 		}
 
 		[Fact]
 		public void TheQuarryYieldsAgainEachMorning()
 		{
-			Assert.True(QuarryPickups() >= 27);
-			for (int x = -25; x <= -15; x += 2)
-				for (int z = -5; z <= 5; z += 2)
-					Run("move Player " + x + " 1 " + z, "wait 0.3");
-			Assert.Equal(0, QuarryPickups());
+			for (int morning = 0; morning < 2; morning++)
+			{
+				Assert.True(QuarryPickups() >= 27);
+				WalkTheQuarry();
+				Assert.Equal(0, QuarryPickups());
 
-			Run("move Player 30 1 30");
-			Player.PlayerData.GameTime = (Player.PlayerData.Day + 1) * DayController.MinutesPerDay + 7.9f * 60f;
-			Run("wait 10", "click SurvivalWindow/ActionButton", "wait 2");
+				Run("move Player 30 1 30");
+				Player.PlayerData.GameTime = (Player.PlayerData.Day + 1) * DayController.MinutesPerDay + 7.9f * 60f;
+				Run("wait 10", "click SurvivalWindow/ActionButton", "wait 2");
+			}
 			Assert.True(QuarryPickups() >= 27);
 		}
 

@@ -449,7 +449,7 @@ namespace Game.Tests
 			Assert.Contains(pickups, p => p.GetItemData() != null && p.GetItemData().ID == 501);
 			foreach (PickupObject pickup in pickups)
 			{
-				Assert.True(InZone(pickup.transform.position, new Vector3(20f, 0f, 20f), 5f) || InZone(pickup.transform.position, new Vector3(-20f, 0f, 0f), 5f));
+				Assert.True(InZone(pickup.transform.position, new Vector3(20f, 0f, 20f), 5f) || InZone(pickup.transform.position, new Vector3(-20f, 0f, -20f), 5f));
 				Assert.InRange(pickup.transform.position.y, 0f, 1.5f);
 			}
 			Assert.NotNull(Object.FindObjectOfType<BreakableObject>());

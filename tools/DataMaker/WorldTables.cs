@@ -63,7 +63,7 @@ namespace DataMaker
 			// The story map's spawners: loot in the forest, the wolves' den, the anomaly field, the quarry.
 			Program.Write(StorageNames.SpawnZones, Ids.StoryScene, MapSpawners(
 				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(3, Ids.AnomalyField, new Vector3(25f, 0f, -25f)),
-				Daily(Spawner(4, Ids.Quarry, new Vector3(-20f, 0f, 0f)))));
+				Daily(Spawner(4, Ids.Quarry, new Vector3(-20f, 0f, -20f)))));
 
 			Program.Write(StorageNames.Anomalies, "Data", new AnomaliesDescriptions
 			{
