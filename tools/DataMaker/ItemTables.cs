@@ -128,7 +128,7 @@ namespace DataMaker
 				Shop(Ids.Bank,
 					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false },
 					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.Plasm, IconName = "plasm", SpecialType = SpecialItem.Types.PLASM, IsSellable = false },
-					// A VIP service lasts a day of play from the moment it is had (an expiring item starts expiring as it is stored).
+					// A VIP service lasts 24 hours of play from the moment it is had (an expiring item starts expiring as it is stored).
 					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Evacuate) { ID = Ids.Evacuation, IconName = "vip_evacuation", IsSellable = false, Expires = true, ExpirationDuration = 86400f },
 					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Resurrect) { ID = Ids.Resurrection, IconName = "vip_resurrection", IsSellable = false, Expires = true, ExpirationDuration = 86400f }));
 		}

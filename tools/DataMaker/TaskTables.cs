@@ -72,7 +72,7 @@ namespace DataMaker
 				{
 					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.SurvivalMap, Type = TaskTypes.KILL_MOB, TargetID = Ids.Wolf, MinCount = 2, MaxCount = 5, ExperiencePerObject = 20, MoneyPerObject = 10 },
 					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.SurvivalMap, Type = TaskTypes.FIND_ITEM, TargetID = Ids.Branch, MinCount = 5, MaxCount = 10, ExperiencePerObject = 5, MoneyPerObject = 2 },
-					// The story map's board, offered once its tutorial is over.
+					// The story map's board, offered there once its tutorial is over and no quest is taken there.
 					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.StoryMap, Type = TaskTypes.KILL_MOB, TargetID = Ids.Wolf, MinCount = 1, MaxCount = 3, ExperiencePerObject = 20, MoneyPerObject = 10 },
 					new TasksGeneratorSettingsReal.ContractTemplate { LocationID = Ids.StoryMap, Type = TaskTypes.FIND_ITEM, TargetID = Ids.Stone, MinCount = 5, MaxCount = 10, ExperiencePerObject = 5, MoneyPerObject = 2 },
 				},
