@@ -151,14 +151,19 @@ namespace Host
 			new GameObject("GameLauncher").AddComponent<GameLauncher>();
 		}
 
-		/// <summary>Where the dead spend their skill points: the interface and its screen.</summary>
+		/// <summary>
+		/// The base, where the dead (and the evacuated) spend their skill points: the interface and
+		/// its screen, and the base's controller, with which the shop sells for money.
+		/// </summary>
 		static void BuildPurgatory()
 		{
 			GameObject root = BuildInterface();
+			new GameObject("BaseModeController").AddComponent<BaseModeController>();
 			UIPurgatory purgatory = new GameObject("Purgatory").AddComponent<UIPurgatory>();
 			purgatory.transform.SetParent(root.transform.GetChild(0), false);
 			// A button takes the taps on its box.
 			purgatory.ContinueButton.gameObject.AddComponent<BoxCollider2D>();
+			purgatory.StoreButton.gameObject.AddComponent<BoxCollider2D>();
 		}
 
 		/// <summary>

@@ -3,7 +3,8 @@ using System.IO;
 using Shared;
 
 /// <summary>
-/// The bonuses for surviving one day: amounts by DayBonusIdentifiers ID.
+/// The bonuses for surviving one day: amounts by DayBonusIdentifiers ID; and the day's offers that
+/// the purgatory sells for skill points.
 /// </summary>
 public class DayData : ISerializable
 {
@@ -12,6 +13,7 @@ public class DayData : ISerializable
 	private byte version = 0;
 
 	public Dictionary<int, int> Bonuses = new Dictionary<int, int>();
+	public List<DayShopData> ShopItems = new List<DayShopData>();
 
 	public int GetSkillPoints()
 	{
@@ -28,6 +30,11 @@ public class DayData : ISerializable
 			writer.Write(pair.Key);
 			writer.Write(pair.Value);
 		}
+		writer.Write(ShopItems.Count);
+		foreach (DayShopData offer in ShopItems)
+		{
+			offer.Save(writer);
+		}
 	}
 
 	public void Load(BinaryReader reader)
@@ -39,6 +46,14 @@ public class DayData : ISerializable
 		{
 			int id = reader.ReadInt32();
 			Bonuses[id] = reader.ReadInt32();
+		}
+		ShopItems.Clear();
+		count = reader.ReadInt32();
+		for (int index = 0; index < count; index++)
+		{
+			DayShopData offer = new DayShopData();
+			offer.Load(reader);
+			ShopItems.Add(offer);
 		}
 	}
 }

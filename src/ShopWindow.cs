@@ -300,10 +300,10 @@ public class ShopWindow : UIWindow, IShopOwner
 		// constructions; constructions skip them here.
 		if( item.ShopInfo != null && bSingleItemPurchase )
 		{
-			bool bHasBuiltRequiredConstruction = GameClient.player.HasPlayerBuiltRequiredConstruction( recipe, false );
+			bool bHasBuiltRequiredConstruction = null == recipe || GameClient.player.HasPlayerBuiltRequiredConstruction( recipe, false );
 			// Being near a workshop counts only if it has been built. Either failure shows the
 			// same missing-ingredients dialog.
-			bool bPlayerIsInsideRequiredConstruction = bHasBuiltRequiredConstruction && GameClient.player.IsPlayerNearRequiredConstruction( recipe );
+			bool bPlayerIsInsideRequiredConstruction = bHasBuiltRequiredConstruction && ( null == recipe || GameClient.player.IsPlayerNearRequiredConstruction( recipe ) );
             bool bCollectiblesAvailable = GameClient.player.DoesPlayerHaveEnoughCollectiblesForPurchase( item, recipe, out collectiblesAvailable );
 			if( !bHasBuiltRequiredConstruction || !bPlayerIsInsideRequiredConstruction || !bCollectiblesAvailable )
 			{
@@ -317,7 +317,7 @@ public class ShopWindow : UIWindow, IShopOwner
 
 		// This runs after all user-facing checks, so reaching it means the earlier checks passed
 		// while crafting still failed. It is logged instead of shown to the player.
-		if( !GameClient.player.CanRecipeBeCrafted( recipe ) )
+		if( null != recipe && !GameClient.player.CanRecipeBeCrafted( recipe ) )
 		{
 			Debug.LogError( "Internal error - craft is not possible!" );
 			return false;

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The purgatory screen (its own scene) where the player spends skill points on the day's offers
-/// and on skills before going on; its tiles hand their purchases to it.
+/// The purgatory screen (its own scene, the player's base) where the player spends skill points on
+/// the day's offers and on skills before going on; its tiles hand their purchases to it, and its
+/// store button opens the base's shop.
 /// </summary>
 public class UIPurgatory : CachedMonoBehaviour
 {
@@ -10,16 +11,48 @@ public class UIPurgatory : CachedMonoBehaviour
 
 	public UILabel SkillPointsLabel;
 	public UICustomButton ContinueButton;
+	public UICustomButton StoreButton;
+	public UIControlsGroup SkillsGroup;
+	public GameObject SkillPrefab;
+	public UIControlsGroup ShopItemsGroup;
+	public GameObject ShopItemPrefab;
+
+	private readonly BetterList<UIPurgatorySkillItem> skillItemsList = new BetterList<UIPurgatorySkillItem>();
+	private readonly BetterList<UIPurgatoryShopItem> shopItemsList = new BetterList<UIPurgatoryShopItem>();
 
 	private void Awake()
 	{
 		Instance = this;
 		ContinueButton.onClickAction = onContinueButtonClick;
+		StoreButton.onClickAction = onStoreButtonClick;
+		// A tile for each skill still to learn, as the story mode's skills window lists them, and
+		// one for each offer of the player's day.
+		foreach (Skill skill in PlayerSkills.S.SkillsList)
+		{
+			if (GlobalPlayerData.S.IsSkillLearned(skill.ID))
+				continue;
+			UIPurgatorySkillItem skillItem = UI.AddUIObject<UIPurgatorySkillItem>(SkillsGroup.CachedGameObject, SkillPrefab);
+			skillItem.CurrentSkill = skill;
+			skillItemsList.Add(skillItem);
+		}
+		DayData day = DayBonusesData.S[GameClient.player.PlayerData.Day];
+		if (day != null)
+		{
+			foreach (DayShopData offer in day.ShopItems)
+			{
+				UIPurgatoryShopItem shopItem = UI.AddUIObject<UIPurgatoryShopItem>(ShopItemsGroup.CachedGameObject, ShopItemPrefab);
+				shopItem.Data = offer;
+				shopItemsList.Add(shopItem);
+			}
+		}
+		SkillsGroup.Reposition(true);
+		ShopItemsGroup.Reposition(true);
 	}
 
 	private void Start()
 	{
 		ContinueButton.Text = Locale.Instance.Get("UI/Purgatory/Continue");
+		StoreButton.Text = Locale.Instance.Get("UI/Shop/Header");
 		refreshSkillPoints();
 	}
 
@@ -28,6 +61,13 @@ public class UIPurgatory : CachedMonoBehaviour
 	{
 		GameClient.player.PlayerData.IsInPurgatory = false;
 		Application.LoadLevel(GameClient.player.CurrentMap);
+	}
+
+	/// <summary>Opens the shop as the HUD's store button does; the base's controller makes it sell for money.</summary>
+	private void onStoreButtonClick(UICustomButton button)
+	{
+		ShopWindow.RequestedFilter = ShopWindow.Filters.WEAPONS;
+		UIWindowsManager.OpenWindow<ShopWindow>(UIWindow.AnimationTypes.TOP);
 	}
 
 	private void OnDestroy()
@@ -60,11 +100,10 @@ public class UIPurgatory : CachedMonoBehaviour
 		item.Amount = data.Amount;
 		GameClient.player.Inventory.AddItem(item, true);
 		globalPlayerData.SaveData();
-		shopItem.Data = data;
-		refreshSkillPoints();
+		refreshTiles();
 	}
 
-	/// <summary>Learns the skill for its skill points.</summary>
+	/// <summary>Learns the skill for its skill points; its tile goes.</summary>
 	public void PurchaseSkill(UIPurgatorySkillItem skillItem, Skill skill)
 	{
 		if (skill.SkillPointsCost > GlobalPlayerData.S.SkillPoints)
@@ -75,9 +114,26 @@ public class UIPurgatory : CachedMonoBehaviour
 		if (GameClient.player.LearnSkill(skill))
 		{
 			GlobalPlayerData.S.SaveData();
-			skillItem.CurrentSkill = skill;
-			refreshSkillPoints();
+			skillItem.Visible = false;
+			SkillsGroup.Reposition(false);
+			refreshTiles();
 		}
+	}
+
+	/// <summary>The tiles show again what the skill points left afford (they weigh it only when assigned).</summary>
+	private void refreshTiles()
+	{
+		for (int i = 0; i < skillItemsList.size; i++)
+		{
+			UIPurgatorySkillItem item = skillItemsList.buffer[i];
+			if (item.Visible)
+				item.CurrentSkill = item.CurrentSkill;
+		}
+		for (int i = 0; i < shopItemsList.size; i++)
+		{
+			shopItemsList.buffer[i].Data = shopItemsList.buffer[i].Data;
+		}
+		refreshSkillPoints();
 	}
 
 	private void refreshSkillPoints()

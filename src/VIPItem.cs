@@ -31,6 +31,15 @@ public class VIPItem : Item
 		AddDescriptionCharacteristic(ref characteristicsList, anotherItem);
 	}
 
+	/// <summary>
+	/// An evacuation item's use takes the player to the base (refused once it has expired); a
+	/// resurrection item is offered at death instead. The item stays: its time runs out.
+	/// </summary>
+	public override bool Use()
+	{
+		return TypeIndex == (int)VIPTypes.Evacuate && GameClient.player.EvacuatePlayer();
+	}
+
 	public enum VIPTypes
 	{
 		None,
