@@ -3,8 +3,8 @@ using System.IO;
 using Shared;
 
 /// <summary>
-/// The bonuses for surviving one day: amounts by DayBonusIdentifiers ID; and the day's offers that
-/// the purgatory sells for skill points.
+/// The bonuses for surviving one day: amounts by DayBonusIdentifiers ID; and the purgatory's offers
+/// on that day.
 /// </summary>
 public class DayData : ISerializable
 {
@@ -13,7 +13,7 @@ public class DayData : ISerializable
 	private byte version = 0;
 
 	public Dictionary<int, int> Bonuses = new Dictionary<int, int>();
-	public List<DayShopData> ShopItems = new List<DayShopData>();
+	public List<DayShopData> ShopOffers = new List<DayShopData>();
 
 	public int GetSkillPoints()
 	{
@@ -30,8 +30,8 @@ public class DayData : ISerializable
 			writer.Write(pair.Key);
 			writer.Write(pair.Value);
 		}
-		writer.Write(ShopItems.Count);
-		foreach (DayShopData offer in ShopItems)
+		writer.Write(ShopOffers.Count);
+		foreach (DayShopData offer in ShopOffers)
 		{
 			offer.Save(writer);
 		}
@@ -47,13 +47,13 @@ public class DayData : ISerializable
 			int id = reader.ReadInt32();
 			Bonuses[id] = reader.ReadInt32();
 		}
-		ShopItems.Clear();
+		ShopOffers.Clear();
 		count = reader.ReadInt32();
 		for (int index = 0; index < count; index++)
 		{
 			DayShopData offer = new DayShopData();
 			offer.Load(reader);
-			ShopItems.Add(offer);
+			ShopOffers.Add(offer);
 		}
 	}
 }

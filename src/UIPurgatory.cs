@@ -38,7 +38,7 @@ public class UIPurgatory : CachedMonoBehaviour
 		DayData day = DayBonusesData.S[GameClient.player.PlayerData.Day];
 		if (day != null)
 		{
-			foreach (DayShopData offer in day.ShopItems)
+			foreach (DayShopData offer in day.ShopOffers)
 			{
 				UIPurgatoryShopItem shopItem = UI.AddUIObject<UIPurgatoryShopItem>(ShopItemsGroup.CachedGameObject, ShopItemPrefab);
 				shopItem.Data = offer;

@@ -37,12 +37,15 @@ namespace Game.Tests
 		public void ThePurgatoryTeachesSkillsAndSellsTheDaysOffersForSkillPoints()
 		{
 			Player player = StartStoryGame();
-			DayBonusesData.S[1].ShopItems.Add(new DayShopData { EntityID = 203, Amount = 1, CostInSkillPoints = 1 });
+			DayShopData offer = new DayShopData { EntityID = 203, Amount = 1, CostInSkillPoints = 1 };
+			DayBonusesData.S[1].ShopOffers.Add(offer);
 			DieIntoTheBase();
 			Assert.Equal(3, GlobalPlayerData.S.SkillPoints);
-			Assert.Contains("ShopItemsGroup/ShopItemPrefab/DynamicTexture: sleeping_bag", Screen());
+			UIPurgatoryShopItem offerTile = Object.FindObjectsOfType<UIPurgatoryShopItem>().First(t => t.Data == offer);
+			Assert.Equal("sleeping_bag", offerTile.DynamicTexture.mainTexture.name);
 
-			Run("click ShopItemPrefab/PurchaseButton");
+			UICamera.Click(offerTile.PurchaseButton.gameObject);
+			Engine.Frame();
 			Assert.Equal(1, player.Inventory.GetTotalAmount(203));
 			Assert.Equal(2, GlobalPlayerData.S.SkillPoints);
 
