@@ -21,6 +21,8 @@ public class MiniMapWindow : UIWindow
 	public UILabel HeaderLabel;
 	public UILabel DiscoveryLabel;
 	public UICustomButton CloseButton;
+	/// <summary>The location's button: its contract and the way to its board.</summary>
+	public UILocationButton LocationButton;
 
 	#region Fog of war
 	/// <summary>Which map of the location the position lies on; a location here has one map (0).</summary>
@@ -66,6 +68,7 @@ public class MiniMapWindow : UIWindow
 	{
 		base.Awake();
 		HeaderLabel.text = Location.Title;
+		LocationButton.CurrentLocation = Location;
 		DiscoveryLabel.text = Locale.Instance.Get("UI/Statistics/FOWDiscoveryPercent") + " " + GetFOWDiscoveryPercent() + "%";
 		CloseButton.onClickAction = onCloseButtonClick;
 	}

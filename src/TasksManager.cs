@@ -223,7 +223,41 @@ public class TasksManager : ISerializable
 		}
 		RefreshQuestsRequest = true;
 		player.ReportCompletedQuestTask(quest);
+		if (quest.IsPrimaryQuest && opensQuestWithRecipes(quest))
+		{
+			HUD.ForcebShowUnlockedRecipes = true;
+		}
 		questTasksChanged();
+	}
+
+	/// <summary>
+	/// Whether a quest of the map that waited for this one is now open and brings recipes (its
+	/// own list, or recipes linked to it): the HUD then starts it with its dialogue and the recipes
+	/// learned.
+	/// </summary>
+	private bool opensQuestWithRecipes(QuestTaskData quest)
+	{
+		List<QuestTaskDescriptor> descriptors = QuestTasksSettings.S.GetDescriptors(GlobalPlayerData.S.CurrentMapID);
+		for (int index = 0; descriptors != null && index < descriptors.Count; index++)
+		{
+			QuestTaskDescriptor descriptor = descriptors[index];
+			if (!descriptor.RequiredQuestIDsList.Contains(quest.ID) || !areRequirementsMet(descriptor))
+			{
+				continue;
+			}
+			if (descriptor.UnlockedRecipeIDsList.Count > 0)
+			{
+				return true;
+			}
+			foreach (RecipeData recipe in RecipesManager.S.RecipesMap.Values)
+			{
+				if (recipe.LinkedQuestIDs.Contains(descriptor.ID))
+				{
+					return true;
+				}
+			}
+		}
+		return false;
 	}
 
 	private QuestTaskData findQuest(int questID)
@@ -426,10 +460,17 @@ public class TasksManager : ISerializable
 	{
 		for (int index = 0; index < Tasks.Count; index++)
 		{
-			if (Tasks[index].Matches(type, targetID))
+			TaskData task = Tasks[index];
+			if (task.Matches(type, targetID))
 			{
-				Tasks[index].AddProgress(amount);
-				showMessage(Tasks[index]);
+				bool bCompleted = task.AddProgress(amount);
+				showMessage(task);
+				if (bCompleted)
+				{
+					// Reported at once, it leaves the list.
+					onTaskCompleted(task);
+					index--;
+				}
 			}
 		}
 
@@ -478,6 +519,16 @@ public class TasksManager : ISerializable
 				player.ReportCompletedChallengeTask(challengeTasks[index]);
 			}
 		}
+	}
+
+	/// <summary>
+	/// A taken contract is done: the player is paid its rewards, which its completion window lists.
+	/// </summary>
+	private void onTaskCompleted(TaskData task)
+	{
+		player.ReportCompletedTask(task);
+		TaskCompletionWindow.CompletedTask = task;
+		UIWindowsManager.OpenWindow<TaskCompletionWindow>(UIWindow.AnimationTypes.FADE_AND_SCALE);
 	}
 
 	/// <summary>

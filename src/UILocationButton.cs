@@ -120,6 +120,7 @@ public class UILocationButton : UICustomButton
 	private void onActionButtonClick(UICustomButton button)
 	{
 		TasksWindow.Location	= CurrentLocation;
+		TasksWindow.OnClosed	= Refresh;
 		UIWindowsManager.OpenWindow<TasksWindow>(UIWindow.AnimationTypes.FADE_AND_SCALE);
 	}
 }

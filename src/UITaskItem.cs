@@ -99,7 +99,7 @@ public class UITaskItem : UIControl
 
 	private bool canBeTaken()
 	{
-		return currentTask != null || (currentQuestTask != null && !currentQuestTask.IsTaken);
+		return (currentTask != null && !GameClient.player.tasksManager.Tasks.Contains(currentTask)) || (currentQuestTask != null && !currentQuestTask.IsTaken);
 	}
 
 	private void onTakeButtonClick(UICustomButton button)

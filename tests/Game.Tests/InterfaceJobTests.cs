@@ -88,7 +88,8 @@ namespace Game.Tests
 			Run("wait 2");
 			Assert.Contains("UIInfoBox/MessageLabel: Quest completed", Run("show"));
 
-			Run("click UIInfoBox/ActionButton", "wait 1");
+			// The next quest's start dialogue pages on the same box, up to its text.
+			Run("click UIInfoBox/ActionButton", "wait 2", "click UIInfoBox/ActionButton", "click UIInfoBox/ActionButton");
 			Assert.Contains("UIInfoBox/MessageLabel: [FFFFFF]Hot meal[-] / Cook raw meat on a campfire.", Run("show"));
 
 			Run("click UIInfoBox/ActionButton", "wait 1");

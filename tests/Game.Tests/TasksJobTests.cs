@@ -18,7 +18,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheFirstQuestCountsFirewoodOnTheHUDAndItsCompletionRewardsAndTakesTheNext()
+		public void TheFirstQuestCountsFirewoodOnTheHUDAndItsCompletionRewardsAndStartsTheNextWithItsDialogue()
 		{
 			Player player = StartStoryGame();
 			Assert.Contains("ActiveTaskProgressLabel: 0/2\n", Screen());
@@ -37,15 +37,22 @@ namespace Game.Tests
 			QuestTaskData next = player.tasksManager.QuestTasks.Single();
 			Assert.Equal(2, next.ID);
 			Assert.True(next.IsTaken);
-			Assert.Contains("Hot meal", Screen());
+			// The second quest brings recipes: after its sound, the hermit's start dialogue, then its text.
+			Run("wait 1");
+			Assert.Contains("MessageLabel: [FFFFFF]Hermit[-]: You look hungry. Cook some meat on a fire.\n", Screen());
+			Run("click UIInfoBox/ActionButton");
+			Assert.Contains("MessageLabel: [FFFFFF]You[-]: I will try.\n", Screen());
+			Run("click UIInfoBox/ActionButton");
+			Assert.Contains("MessageLabel: [FFFFFF]Hot meal[-] / Cook raw meat on a campfire.\n", Screen());
+			Assert.False(HUD.ForcebShowUnlockedRecipes);
 		}
 
-		/// <summary>The first quest done, and the second's message read.</summary>
+		/// <summary>The first quest done, and the second's dialogue and message read.</summary>
 		static Player StartWithTheFirstQuestDone()
 		{
 			Player player = StartStoryGame();
 			PickUp(402, 2);
-			Run("click UIInfoBox/ActionButton", "wait 1", "click UIInfoBox/ActionButton", "wait 1");
+			Run("click UIInfoBox/ActionButton", "wait 2", "click UIInfoBox/ActionButton", "click UIInfoBox/ActionButton", "click UIInfoBox/ActionButton", "wait 1");
 			return player;
 		}
 
@@ -58,6 +65,8 @@ namespace Game.Tests
 			Run("click UIInfoBox/ActionButton");
 			Assert.Contains("MessageLabel: Quest completed /  / A hot meal gives you strength.\n", Screen());
 			Run("click UIInfoBox/ActionButton", "wait 1");
+			// The third quest brings no recipes: its text at once, without a dialogue.
+			Assert.Contains("MessageLabel: [FFFFFF]Hold on[-] / Survive 3 days on the island.\n", Screen());
 
 			Assert.Contains(2, player.PlayerData.CompletedQuestTaskIDs);
 			Assert.Equal(1, player.PlayerData.PooledSkillPoints);
@@ -125,29 +134,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheContractsBoardOffersRefreshesAndGivesAContract()
+		public void TheBoardOpensFromTheMiniMapsLocationButtonAndAContractDoneByPlayPaysInItsCompletionWindow()
 		{
 			GlobalPlayerData.S.UnlockGameMode(GameModes.SURVIVAL);
 			Engine.LoadScene(Host.Program.FirstScene);
 			Engine.Frame();
 			Run("click StatesListView/ItemPrefab1", "click LeftButton", "wait 5");
+			new GameObject("Grid").AddComponent<Grid>();
 			Player player = GameClient.player;
 			ContractsBoard board = player.tasksManager.contractsBoard;
-			TasksWindow.Location = LocationsManager.S.LocationsMap[1];
-			UIWindowsManager.OpenWindow<TasksWindow>(UIWindow.AnimationTypes.NONE);
-			Run("wait 1");
+			Assert.Contains("LocationButton/TitleLabel: Wasteland\n", Run("click CompassButton", "wait 1", "show"));
+			string offers = Run("click LocationButton/ActionButton", "wait 1", "show");
 			Assert.Equal(3, board.ContractsLimit);
-			Assert.Contains("TasksListView/ItemPrefab2/TakeButton/Label: Take\n", Screen());
+			Assert.Contains("TasksListView/ItemPrefab2/TakeButton/Label: Take\n", offers);
 
+			// Opened again, the board is refreshed: an offer past its time gives way to a new one.
 			TaskData offer = board[2];
 			offer.ContractBoardExpirationDate = Shared.ServerTime.S.DateTime.AddSeconds(-1);
-			board.RefreshTasks();
+			Run("click TasksWindow/CloseButton", "wait 1", "click LocationButton/ActionButton", "wait 1");
 			Assert.NotSame(offer, board[2]);
 
 			TaskData contract = board[0];
-			Run("click TasksListView/ItemPrefab0/TakeButton", "wait 1");
+			string taken = Run("click TasksListView/ItemPrefab0/TakeButton", "wait 1", "show");
 			Assert.Contains(contract, player.tasksManager.Tasks);
-			Assert.Equal(1, board.TakenTasksCount);
+			Assert.Contains("TasksListView/ItemPrefab0/ProgressLabel: 0/" + contract.TargetObjectsCount + "\n", taken);
+			Assert.DoesNotContain("TakeButton", taken);
+			Assert.DoesNotContain("ItemPrefab1", taken);
+			Assert.Contains("LocationButton/ProgressLabel: 0/" + contract.TargetObjectsCount + "\n", Run("click TasksWindow/CloseButton", "wait 1", "show"));
+			Run("click MiniMapWindow/CloseButton", "wait 1");
+
 			if (contract.Type == TaskTypes.FIND_ITEM)
 				PickUp(contract.TargetID, contract.TargetObjectsCount);
 			else
@@ -157,13 +172,18 @@ namespace Game.Tests
 					wolf.ID = contract.TargetID;
 					wolf.ApplyDamage(1000f, Vector3.forward, FPSPlayer.Instance.CachedTransform, Debuffs.DamageType.PHYSICAL, 0f, true);
 				}
-			Assert.Equal(BaseTaskData.States.COMPLETED, contract.State);
-
-			player.ReportCompletedTask(contract);
+			string completion = Run("wait 1", "show");
+			Assert.Contains("TaskCompletionWindow/HeaderLabel: Task completed\n", completion);
+			Assert.Contains("RewardsListView/ItemPrefab0/Label: x" + contract.RewardsData.Experience + "\n", completion);
+			Assert.Contains("RewardsListView/ItemPrefab1/Label: x" + contract.RewardsData.Money + "\n", completion);
 			Assert.Equal(contract.RewardsData.Experience, player.Account.Experience);
 			Assert.Equal(contract.RewardsData.Money, player.Account.Gold);
 			Assert.DoesNotContain(contract, player.tasksManager.Tasks);
 			Assert.Equal(0, board.TakenTasksCount);
+
+			Run("click TaskCompletionWindow/ActionButton", "wait 1", "click CompassButton", "wait 1");
+			Assert.Contains("TasksListView/ItemPrefab2/TakeButton/Label: Take\n", Run("click LocationButton/ActionButton", "wait 1", "show"));
+			Assert.Equal(contract.RewardsData.Money, player.Account.Gold);
 		}
 
 		[Fact]

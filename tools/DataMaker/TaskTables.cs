@@ -125,7 +125,7 @@ namespace DataMaker
 						IsPrimaryQuest = true, IsTutorialQuest = true, UnlockedActionType = QuestTaskDescriptor.UnlockedActionTypes.ALLOW_INVENTORY_ACCESS,
 						UnlockedRecipeIDsList = { Ids.FirewoodRecipe, Ids.CampfireRecipe }, ExperienceReward = 50, RewardItemsList = { Items(Ids.Bandage, 1) } },
 					new QuestTaskDescriptor { ID = Ids.CookMeat, MapID = Ids.StoryMap, TaskType = TaskTypes.FIND_ITEM, TargetID = Ids.CookedMeat, TargetObjectsCount = 1,
-						IsPrimaryQuest = true, IsTutorialQuest = true, DialogNPCID = Ids.Hermit, RequiredQuestIDsList = { Ids.GatherFirewood },
+						IsPrimaryQuest = true, IsTutorialQuest = true, DialogNPCID = Ids.Hermit, RequiredQuestIDsList = { Ids.GatherFirewood }, ActivationSoundPath = "Sounds/Quests/Hermit",
 						UnlockedRecipeIDsList = { Ids.CookedMeatRecipe, Ids.BandageRecipe }, ExperienceReward = 100, SkillPointsReward = 1,
 						RewardItemsList = { Items(Ids.RawMeat, 2) } },
 					new QuestTaskDescriptor { ID = Ids.SurviveDays, MapID = Ids.StoryMap, TaskType = TaskTypes.SURVIVE, TargetObjectsCount = 3, Difficulty = 1,
