@@ -18,11 +18,11 @@ public class MiniMapWindow : UIWindow
 	private static readonly bool[,] discoveredCells = new bool[FOWSize, FOWSize];
 	private static int discoveredCellsCount;
 
+	/// <summary>The location's button: its contract and the way to its board.</summary>
+	public UILocationButton LocationButton;
 	public UILabel HeaderLabel;
 	public UILabel DiscoveryLabel;
 	public UICustomButton CloseButton;
-	/// <summary>The location's button: its contract and the way to its board.</summary>
-	public UILocationButton LocationButton;
 
 	#region Fog of war
 	/// <summary>Which map of the location the position lies on; a location here has one map (0).</summary>
