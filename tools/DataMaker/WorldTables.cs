@@ -57,6 +57,10 @@ namespace DataMaker
 			// The story map's spawners: loot in the forest, the wolves' den, the anomaly field.
 			Program.Write(StorageNames.SpawnZones, Ids.StoryScene, MapSpawners(
 				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(3, Ids.AnomalyField, new Vector3(25f, 0f, -25f))));
+			// The survival map's: forests and wolves' dens, enough for the branches and wolves its contracts ask for.
+			Program.Write(StorageNames.SpawnZones, Ids.SurvivalScene, MapSpawners(
+				Spawner(1, Ids.ForestLoot, new Vector3(20f, 0f, 20f)), Spawner(2, Ids.ForestLoot, new Vector3(20f, 0f, -20f)), Spawner(3, Ids.ForestLoot, new Vector3(40f, 0f, 0f)),
+				Spawner(4, Ids.WolfDen, new Vector3(-25f, 0f, 25f)), Spawner(5, Ids.WolfDen, new Vector3(-25f, 0f, -25f))));
 
 			Program.Write(StorageNames.Anomalies, "Data", new AnomaliesDescriptions
 			{
