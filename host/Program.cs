@@ -146,7 +146,7 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>The screen: the scene, each shown label's path and text, and the open windows.</summary>
+		/// <summary>The screen: the scene, each shown label's path and text, each shown picture, each lit light, and the open windows.</summary>
 		public static string Show()
 		{
 			StringBuilder screen = new StringBuilder();
@@ -164,6 +164,11 @@ namespace Host
 				{
 					if (texture.enabled && texture.mainTexture != null)
 						screen.Append("picture ").Append(PathOf(go)).Append(": ").Append(texture.mainTexture.name).Append('\n');
+				}
+				foreach (Light light in go.GetComponents<Light>())
+				{
+					if (light.enabled)
+						screen.Append("light ").Append(PathOf(go)).Append('\n');
 				}
 			}
 			foreach (UIWindow window in UIWindowsManager.GetOpenedWindows())

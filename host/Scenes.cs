@@ -24,6 +24,7 @@ namespace Host
 		public static void Register()
 		{
 			Resources.RegisterLayout("UI/Global/HUD", HUDLayout);
+			Resources.RegisterLayout("UI/Windows/MenuSettingsWindow", MenuSettingsLayout);
 			foreach (ShopData shop in ShopsManager.S.ShopsMap.Values)
 			{
 				for (int i = 0; i < shop.ItemsList.size; i++)
@@ -44,6 +45,8 @@ namespace Host
 			Resources.RegisterPrefab("Throwables/Grenade", GrenadeLayout);
 			Resources.RegisterPrefab("Props/Crate", prefab => PropLayout(prefab).AddComponent<BreakableObject>());
 			Resources.RegisterPrefab("Props/Barrel", prefab => PropLayout(prefab).AddComponent<ExplosiveObject>());
+			Resources.RegisterPrefab("Props/Tree", TreeLayout);
+			Resources.RegisterPrefab("Props/Bush", BushLayout);
 			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
 				Resources.RegisterPrefab(monster.PrefabName, MonsterLayout);
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
@@ -56,15 +59,36 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The HUD's buttons that the code reaches by index: the current quest, throwable and
-		/// weapon buttons (index 0) of its selectors.
+		/// The HUD's buttons that the code reaches by index: the current quest button, and the
+		/// throwable and weapon selectors (the current one, index 0, and the list's buttons after
+		/// it); and where its entity indicators circle the screen's centre.
 		/// </summary>
 		static void HUDLayout(GameObject prefab)
 		{
 			HUD hud = prefab.GetComponent<HUD>();
 			hud.QuestButtons = new[] { (UIQuestButton)Engine.AddLayoutChild(prefab, "QuestButton", typeof(UIQuestButton)) };
-			hud.ThrowableButtons = new[] { (UIThrowableButton)Engine.AddLayoutChild(prefab, "ThrowableButton", typeof(UIThrowableButton)) };
-			hud.WeaponButtons = new[] { (UIWeaponButton)Engine.AddLayoutChild(prefab, "WeaponButton", typeof(UIWeaponButton)) };
+			hud.ThrowableButtons = LayoutButtons<UIThrowableButton>(prefab, "ThrowableButton", 4);
+			hud.WeaponButtons = LayoutButtons<UIWeaponButton>(prefab, "WeaponButton", 5);
+			hud.ConstructionIndicatorsFocalPoint = new Vector2(400f, 280f);
+			hud.MobIndicatorsFocalPoint = new Vector2(0f, 200f);
+		}
+
+		/// <summary>A selector's buttons: the current one ("Name"), then "Name1", "Name2" ...</summary>
+		static T[] LayoutButtons<T>(GameObject prefab, string name, int count) where T : Component
+		{
+			T[] buttons = new T[count];
+			for (int i = 0; i < count; i++)
+				buttons[i] = (T)Engine.AddLayoutChild(prefab, i == 0 ? name : name + i, typeof(T));
+			return buttons;
+		}
+
+		/// <summary>The settings as the menu shows them: without the in-game buttons (suicide, return to menu).</summary>
+		static void MenuSettingsLayout(GameObject prefab)
+		{
+			MenuSettingsWindow window = prefab.AddComponent<MenuSettingsWindow>();
+			UnityEngine.Object.DestroyImmediate(window.SuicideButton.gameObject);
+			UnityEngine.Object.DestroyImmediate(window.ReturnToMenuButton.gameObject);
+			window.SuicideButton = window.ReturnToMenuButton = null;
 		}
 
 		/// <summary>A construction: the area around it where the player stands at it (its trigger).</summary>
@@ -97,6 +121,62 @@ namespace Host
 			prefab.layer = ObjectLayer;
 			prefab.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
 			return prefab;
+		}
+
+		/// <summary>
+		/// A tree: a trunk 4 m high that weapons chop (an axe best) and that falls and drops its
+		/// wood when it has no hit points left; the area around it where an equipped axe comes in
+		/// hand; the detector at its foot that finds the ground once it falls; its indicator.
+		/// </summary>
+		static void TreeLayout(GameObject prefab)
+		{
+			CapsuleCollider trunk = prefab.AddComponent<CapsuleCollider>();
+			trunk.center = new Vector3(0f, 2f, 0f);
+			trunk.height = 4f;
+			trunk.radius = 0.3f;
+			prefab.AddComponent<AudioSource>();
+			TreeController tree = EntityLayout<TreeController>(prefab, EntityController.EntityTypes.TREE);
+			tree.AxeWeaponDamageModificator = 2f;
+			tree.DropListID = DropListIdentifiers.S.FindIDByValue("TREE");
+			BoxCollider area = (BoxCollider)Engine.AddLayoutChild(prefab, "ChoppingArea", typeof(BoxCollider));
+			area.isTrigger = true;
+			area.center = new Vector3(0f, 1f, 0f);
+			area.size = new Vector3(5f, 2f, 5f);
+			area.gameObject.AddComponent<TreeChoppingModeTrigger>();
+			BoxCollider detector = (BoxCollider)Engine.AddLayoutChild(prefab, "FallDetector", typeof(BoxCollider));
+			detector.isTrigger = true;
+			detector.center = new Vector3(0f, 0.25f, 0f);
+			detector.gameObject.AddComponent<TreeFallDetector>();
+		}
+
+		/// <summary>
+		/// A berry bush 2 m high: a hit may give its berries (once, then again some game hours
+		/// later), and it vanishes leaving berries when it has no hit points left; its indicator.
+		/// </summary>
+		static void BushLayout(GameObject prefab)
+		{
+			BoxCollider body = prefab.AddComponent<BoxCollider>();
+			body.center = new Vector3(0f, 1f, 0f);
+			body.size = new Vector3(1.5f, 2f, 1.5f);
+			prefab.AddComponent<AudioSource>();
+			FarmingController bush = EntityLayout<FarmingController>(prefab, EntityController.EntityTypes.BUSH);
+			bush.MaxHPrange = new[] { 60f, 70f };
+			bush.HitDropListID = bush.DropListID = DropListIdentifiers.S.FindIDByValue("BUSH");
+			bush.MinDropsCounterResetGameHours = 6;
+			bush.MaxDropsCounterResetGameHours = 12;
+		}
+
+		/// <summary>An entity that melee weapons and axes hit and wear as they hit, with its indicator.</summary>
+		static T EntityLayout<T>(GameObject prefab, EntityController.EntityTypes type) where T : EntityController
+		{
+			T entity = prefab.AddComponent<T>();
+			entity.Type = type;
+			entity.AxeWeaponDamageModificator = entity.MeleeWeaponDamageModificator = entity.UnarmedWeaponDamageModificator = 1f;
+			entity.AxeWeaponDurabilityModificator = entity.MeleeWeaponDurabilityModificator = 1f;
+			EntityIndicator indicator = prefab.AddComponent<EntityIndicator>();
+			UnityEngine.Object.DestroyImmediate(indicator.IgnoreParentRotationCollision.gameObject);
+			indicator.IgnoreParentRotationCollision = null;
+			return entity;
 		}
 
 		/// <summary>
@@ -162,13 +242,17 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The story map, with the helper's area by the shore and the message trigger by the camp site
-		/// that its saved layout holds.
+		/// The story map, with the triggers its saved layout holds (the helper's area by the shore, the
+		/// message by the camp site, the bunker's entrance to its map, the cliff, the supply chest and
+		/// the bunker's map icon), and a tree and a bush south-east of the landing place.
 		/// </summary>
 		static void BuildStoryMap()
 		{
 			BuildMap();
 			new GameObject("SavedLayout").AddComponent<StoryMapLayout>();
+			AddZone<MapLoader>("BunkerEntrance", new Vector3(-40f, 1.5f, -50f), new Vector3(4f, 3f, 2f)).MapName = "adventure_map";
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Props/Tree")).transform.position = new Vector3(10f, 0f, -10f);
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Props/Bush")).transform.position = new Vector3(15f, 0f, -10f);
 		}
 
 		/// <summary>Reads the saved triggers back by their own Load once the world (G) is awake.</summary>
@@ -186,15 +270,64 @@ namespace Host
 					w.Write((byte)Helper.MessageTypes.LIGHTBULB);
 					w.Write(5f);
 				}));
+				// The cliff's edge east of the lake: a fall there is death.
+				new GameObject().AddComponent<Triggers.DeathTrigger>().Load(Record(w =>
+				{
+					w.Write(true);
+					w.Write((byte)0);
+					w.Write("Cliff");
+					w.Write(100f);
+					w.Write(false);
+					w.Write(1 << PlayerLayer);
+					UsefulServer.SerializeVector3(w, new Vector3(90f, 0f, 0f));
+					UsefulServer.SerializeVector3(w, Vector3.zero);
+					w.Write((byte)ColliderType.Box);
+					UsefulServer.SerializeVector3(w, Vector3.zero);
+					UsefulServer.SerializeVector3(w, new Vector3(4f, 10f, 40f));
+				}));
+				// A supply chest at the camp site, opened freely, once, for its drop list.
+				ObjectInteractionTrigger.Load(Record(w =>
+				{
+					w.Write((byte)6);
+					Box(w, "SupplyChest", new Vector3(63f, 0.5f, 0f), new Vector3(1f, 1f, 1f));
+					UsefulServer.SerializeBoolsToByte(w, false, true, true);
+					w.Write(DropListIdentifiers.S.FindIDByValue("SUPPLY_CHEST"));
+					w.Write(-1);
+					w.Write(-1);
+					w.Write(0);
+					w.Write(-1);
+					w.Write(-1);
+					w.Write(false);
+					w.Write(0);
+				}));
+				// The bunker on the map, visited when the player walks near it.
+				MapIconObject.Load(Record(w =>
+				{
+					w.Write((byte)4);
+					NewStringSaver.Save("Bunker", w);
+					UsefulServer.SerializeVector3(w, new Vector3(-40f, 0f, -45f));
+					UsefulServer.SerializeVector3(w, Vector3.zero);
+					w.Write(true);
+					UsefulServer.SerializeVector3(w, new Vector3(20f, 10f, 20f));
+					UsefulServer.SerializeVector3(w, Vector3.zero);
+					w.Write((byte)MapIconObject.MapIconTypes.HOUSE);
+					UsefulServer.SerializeVector2(w, Vector2.one);
+					w.Write(-1);
+				}));
 			}
 		}
 
 		/// <summary>A saved trigger's record (version 1) as its Load reads it.</summary>
 		static BinaryReader Saved(Action<BinaryWriter> write)
 		{
+			return Record(w => { w.Write((byte)1); write(w); });
+		}
+
+		/// <summary>A saved record, to be read back.</summary>
+		static BinaryReader Record(Action<BinaryWriter> write)
+		{
 			MemoryStream stream = new MemoryStream();
 			BinaryWriter writer = new BinaryWriter(stream);
-			writer.Write((byte)1);
 			write(writer);
 			stream.Position = 0;
 			return new BinaryReader(stream);
@@ -234,7 +367,12 @@ namespace Host
 			AddZone<WaterFreeZoneTrigger>("Puddle", new Vector3(57f, 1f, 7f), new Vector3(6f, 2f, 6f));
 			AddZone<SecuritySystemTrigger>("BunkerSecurity", new Vector3(-40f, 1.5f, -40f), new Vector3(10f, 3f, 10f));
 
+			new GameObject("Grid").AddComponent<Grid>();
 			new GameObject("DayController").AddComponent<DayController>();
+			// A lamp by the landing place, lit from evening to morning.
+			GameObject lamp = new GameObject("Lamp");
+			lamp.transform.position = new Vector3(5f, 3f, 5f);
+			lamp.AddComponent<LightSourceController>();
 			new GameObject("OutburstController").AddComponent<OutburstController>();
 			new GameObject("MasterSpawner").AddComponent<MasterSpawner>();
 
@@ -270,6 +408,8 @@ namespace Host
 			mainCamera.tag = "MainCamera";
 			mainCamera.transform.localPosition = new Vector3(0f, 0.8f, 0f);
 			mainCamera.gameObject.AddComponent<CameraKick>();
+			mainCamera.gameObject.AddComponent<Light>().type = LightType.Spot;
+			mainCamera.gameObject.AddComponent<GkFlashlight>();
 			fpsPlayer.mainCamera = mainCamera;
 			fpsPlayer.mainCamTransform = mainCamera.transform;
 			fpsPlayer.WeaponCamera = AddCamera("WeaponCamera", mainCamera.transform);

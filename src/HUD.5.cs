@@ -42,6 +42,7 @@ public partial class HUD : CachedMonoBehaviour
     JumpButton.Visible = false;
     ActiveTaskCheckButton.onPressAction = new Action<UICustomButton, bool>(this.onActiveTaskPress);
     ThrowableButtons[0].onPressAction = new Action<UICustomButton, bool>(this.onCurrentThrowablePress);
+    WeaponButtons[0].onPressAction = new Action<UICustomButton, bool>(this.onCurrentWeaponPress);
     WeaponButtons[0].onClickAction = new Action<UICustomButton>(this.onWeaponSelectorButtonClick);
     WeaponButtons[0].ShowBulletsCount = false;
     FireButton.ShowBulletsCount = true;

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The map of the location (Location, set by the opener) and its fog of war: the world is cut in
 /// square cells, and the cells the player has walked near are discovered for the rest of the game.
+/// Each of the map's icon objects is a note on it, at its place, with its icon and title.
 /// </summary>
 public class MiniMapWindow : UIWindow
 {
@@ -12,6 +13,8 @@ public class MiniMapWindow : UIWindow
 	private const int FOWSize = 64;
 	/// <summary>How many cells around the player's cell a step discovers.</summary>
 	private const int DiscoveryRadius = 1;
+	/// <summary>The map's side on the screen: the fog's whole world fits in it.</summary>
+	private const float MapSize = 512f;
 
 	public static LocationData Location;
 
@@ -21,6 +24,7 @@ public class MiniMapWindow : UIWindow
 	public UILabel HeaderLabel;
 	public UILabel DiscoveryLabel;
 	public UICustomButton CloseButton;
+	public GameObject NotePrefab;
 
 	#region Fog of war
 	/// <summary>Which map of the location the position lies on; a location here has one map (0).</summary>
@@ -68,6 +72,17 @@ public class MiniMapWindow : UIWindow
 		HeaderLabel.text = Location.Title;
 		DiscoveryLabel.text = Locale.Instance.Get("UI/Statistics/FOWDiscoveryPercent") + " " + GetFOWDiscoveryPercent() + "%";
 		CloseButton.onClickAction = onCloseButtonClick;
+		float scale = MapSize / (FOWSize * FOWCellSize);
+		foreach (MapIconObject icon in MapIconObject.MapIconObjects)
+		{
+			UIMiniMapNote note = UI.AddUIObject<UIMiniMapNote>(CachedGameObject, NotePrefab);
+			note.CachedGameObject.name = icon.CachedGameObject.name;
+			Vector3 position = icon.CachedTransform.position;
+			note.CachedTransform.localPosition = new Vector3(position.x * scale, position.z * scale, 0f);
+			note.Icon.spriteName = icon.GetIconName();
+			note.Icon.cachedTransform.localScale = new Vector3(icon.ScaleVector.x, icon.ScaleVector.y, 1f);
+			note.Label.text = Locale.Instance.Get("UI/Map/Icons/" + icon.IconType);
+		}
 	}
 
 	private void onCloseButtonClick(UICustomButton button)

@@ -351,7 +351,10 @@ public class ObjectInteractionTrigger : Construction
         bool[] bits = UsefulServer.DeSerializeBoolsToByte(reader);
         col.isTrigger = bits[0];
 
+        // A loaded trigger has no mesh to outline, so its outline is off before it wakes.
+        go.SetActive(false);
         ObjectInteractionTrigger interactionTrigger = go.AddComponent<ObjectInteractionTrigger>();
+        interactionTrigger.AllowOutline = false;
         interactionTrigger.IsOneShot = bits[1];
         interactionTrigger.showMissingItemMessage = bits[2];
 
@@ -398,6 +401,7 @@ public class ObjectInteractionTrigger : Construction
         }
 
         trs.parent = G.S.GetObjectParent(go);
+        go.SetActive(true);
 
         return interactionTrigger;
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>A clock hanging in the world over a construction, facing the camera: the time TimeRequestCallback answers.</summary>
+/// <summary>A clock hanging in the world over a construction, facing the camera: the time TimeRequestCallback answers, read each frame.</summary>
 public class ThreeDimensionalClock : CachedMonoBehaviour
 {
 	public UILabel TimeLabel;
@@ -28,6 +28,7 @@ public class ThreeDimensionalClock : CachedMonoBehaviour
 
 	private void LateUpdate()
 	{
+		UpdateTime();
 		Camera camera = Camera.main;
 		if (camera != null)
 		{

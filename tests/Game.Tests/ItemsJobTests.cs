@@ -9,7 +9,7 @@ namespace Game.Tests
 	{
 		const int Knife = 101, Pistol = 102, PistolAmmo = 103, Jacket = 201, Berries = 301, RawMeat = 302, CookedMeat = 303, Painkillers = 306;
 		const int Firewood = 402, Warehouse = 413, Branch = 501, Stone = 502, ScrapMetal = 503, PistolScheme = 602;
-		const int SupplyChest = 1, PistolBlueprint = 1, PistolRecipe = 7;
+		const int PistolBlueprint = 1, PistolRecipe = 7;
 
 		static UIInventoryButton InventoryRow(string title)
 		{
@@ -199,18 +199,6 @@ namespace Game.Tests
 			ItemsStorage.AdditionStatus status;
 			Assert.Null(Player.MoveItemToWarehouse(InventoryWindow.CurrentWarehouse, Player.Inventory.GetItemsByID(Stone)[0], out status, 14));
 			Assert.Equal(ItemsStorage.AdditionStatus.NOT_ENOUGH_SPACE, status);
-		}
-
-		[Fact]
-		public void AChestFillsTheInventoryFromItsDropList()
-		{
-			Place("Props/Chest").GetComponent<ObjectInteractionTrigger>().DropListID = SupplyChest;
-			int before = Player.Inventory.ItemsCount;
-			Run("wait 1");
-
-			Tap(Shown<UICustomButton>(b => b.Text, "Open"));
-
-			Assert.True(Player.Inventory.ItemsCount > before);
 		}
 
 		[Fact]

@@ -57,6 +57,17 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void TheMenusSettingsHaveNoInGameButtons()
+		{
+			Engine.LoadScene(Host.Program.FirstScene);
+			string screen = Run("wait 1", "click StatesListView/ItemPrefab4", "wait 1", "show");
+
+			Assert.Contains("window MenuSettingsWindow", screen);
+			Assert.DoesNotContain("Suicide", screen);
+			Assert.DoesNotContain("Return to menu", screen);
+		}
+
+		[Fact]
 		public void NewGameEntersTheFirstMapWithTheDefaultItems()
 		{
 			Engine.LoadScene(Host.Program.FirstScene);

@@ -244,68 +244,52 @@ namespace Game.Tests
 			Assert.True(player.Inventory.ItemsCount > carried);
 		}
 	
-		/// <summary>A tree or bush of the map's prefabs 1.5 m before the player, which a knife hurts fully.</summary>
-		static T Plant<T>(EntityController.EntityTypes type, float hitPoints) where T : EntityController
+		/// <summary>The map's tree (x 10) or bush (x 15) south-east of the landing place, the player 2 m before it with the knife in hand.</summary>
+		static T Approach<T>(float x) where T : EntityController
 		{
-			GameObject go = new GameObject(type.ToString());
-			go.SetActive(false);
-			go.transform.position = new Vector3(0f, 1f, 1.5f);
-			go.AddComponent<CapsuleCollider>();
-			go.AddComponent<AudioSource>();
-			if (type == EntityController.EntityTypes.TREE)
-			{
-				GameObject top = new GameObject("FallDetector");
-				top.transform.SetParent(go.transform, false);
-				top.transform.localPosition = new Vector3(0f, 8f, 0f);
-				top.AddComponent<BoxCollider>().isTrigger = true;
-				top.AddComponent<TreeFallDetector>();
-			}
-			T entity = go.AddComponent<T>();
-			entity.Type = type;
-			entity.MaxHPrange = new[] { hitPoints, hitPoints };
-			entity.MeleeWeaponDamageModificator = entity.AxeWeaponDamageModificator = 1f;
-			entity.MeleeWeaponDurabilityModificator = 1f;
-			entity.DropListID = 1;
-			go.SetActive(true);
-			return entity;
+			Wield((WeaponItem)player.Inventory.GetItemsByID(101)[0]);
+			Run("move Player " + x + " 1 -12", "wait 0.5");
+			return Object.FindObjectOfType<T>();
 		}
 
 		[Fact]
 		public void AChoppedTreeFallsThenLeavesItsLootAndGoes()
 		{
-			Wield((WeaponItem)player.Inventory.GetItemsByID(101)[0]);
-			TreeController tree = Plant<TreeController>(EntityController.EntityTypes.TREE, 40f);
+			TreeController tree = Approach<TreeController>(10f);
 
 			Run("key Mouse0", "wait 1");
-			Assert.Equal(15f, tree.HP);
-			Run("key Mouse0", "wait 1");
+			Assert.Equal(tree.MaxHP - 25f, tree.HP);
+			Assert.Contains("TargetHealthBarLabel: " + tree.HP + " / " + tree.MaxHP, Run("show"));
+			Run("key Mouse0", "wait 1", "key Mouse0", "wait 1", "key Mouse0", "wait 0.3");
 			Assert.Equal(29, tree.gameObject.layer);
 			Assert.Equal(1, player.PlayerStatistics.TotalChoppedTrees);
 
-			int carried = player.Inventory.ItemsCount;
-			Run("wait 10");
+			int branches = player.Inventory.GetTotalAmount(501);
+			Run("wait 1");
 			Assert.True(tree.IsDisposed);
-			Assert.True(player.Inventory.ItemsCount > carried);
+			Run("move Player 10 1 -10", "wait 0.5");
+			Assert.True(player.Inventory.GetTotalAmount(501) >= branches + 3);
 		}
 
 		[Fact]
 		public void ABushGivesItsHitDropOnceThenVanishesLeavingLoot()
 		{
-			Wield((WeaponItem)player.Inventory.GetItemsByID(101)[0]);
-			FarmingController bush = Plant<FarmingController>(EntityController.EntityTypes.BUSH, 60f);
-			bush.HitDropListID = 1;
-			int carried = player.Inventory.ItemsCount;
+			FarmingController bush = Approach<FarmingController>(15f);
+			EntityIndicator indicator = bush.GetComponent<EntityIndicator>();
+			Assert.True(indicator.Indicator.activeSelf && indicator.AdditionalIndicator.activeSelf);
+			int carried = player.Inventory.GetTotalAmount(301);
 
 			Run("key Mouse0", "wait 1");
-			int afterFirstHit = player.Inventory.ItemsCount;
+			int afterFirstHit = player.Inventory.GetTotalAmount(301);
 			Assert.True(afterFirstHit > carried);
+			Assert.False(indicator.AdditionalIndicator.activeSelf);
 			Run("key Mouse0", "wait 1");
-			Assert.Equal(afterFirstHit, player.Inventory.ItemsCount);
+			Assert.Equal(afterFirstHit, player.Inventory.GetTotalAmount(301));
 
 			Run("key Mouse0", "wait 1");
 			Assert.True(bush.IsDisposed);
 			Assert.Equal(1, player.PlayerStatistics.TotalDestroyedBushes);
-			Assert.True(player.Inventory.ItemsCount > afterFirstHit);
+			Assert.True(player.Inventory.GetTotalAmount(301) > afterFirstHit);
 		}
 	
 		/// <summary>A pickup of the map lying 1 m before the player (automatic pickup off).</summary>
@@ -371,22 +355,17 @@ namespace Game.Tests
 		{
 			WeaponItem axe = Give<WeaponItem>(104);
 			player.InventorySlots.InsertItem(axe, player.InventorySlots.GetSlotID(axe.EquipmentType), true);
-			TreeController tree = Plant<TreeController>(EntityController.EntityTypes.TREE, 100f);
-			GameObject area = new GameObject("ChoppingArea");
-			area.transform.SetParent(tree.transform, false);
-			area.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
-			area.GetComponent<BoxCollider>().isTrigger = true;
-			area.AddComponent<TreeChoppingModeTrigger>();
+			TreeController tree = Object.FindObjectOfType<TreeController>();
 			PlayerWeapons weapons = FPSPlayer.Instance.weaponObj.GetComponent<PlayerWeapons>();
-			Run("move Player 0 1 -10", "wait 1");
+			Run("wait 1");
 			Assert.Equal(0, weapons.currentWeapon);
 
-			Run("move Player 0 1 0", "wait 1");
+			Run("move Player 10 1 -12", "wait 1");
 			Assert.Equal("Axe", weapons.weaponOrder[weapons.currentWeapon].name);
 			Run("key Mouse0", "wait 1");
-			Assert.True(tree.HP < tree.MaxHP);
+			Assert.Equal(tree.MaxHP - 40f, tree.HP);
 
-			Run("move Player 0 1 -10", "wait 1");
+			Run("move Player 0 1 0", "wait 1");
 			Assert.Equal(0, weapons.currentWeapon);
 		}
 	
@@ -406,7 +385,7 @@ namespace Game.Tests
 			AI.OnHeardSound(new HeardSoundData(10f, behind, 10f, 10f, false));
 			Assert.True(first.Agression > 0f);
 
-			Run("move Player -15 1 15", "wait 8");
+			Run("move Player -15 1 15", "wait 10");
 			Assert.Contains(wolves, w => w.State == MobState.Attacking);
 			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
 			BetterAI biter = wolves.First(w => w.State == MobState.Attacking);

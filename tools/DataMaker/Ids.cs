@@ -71,12 +71,12 @@ namespace DataMaker
 		#endregion
 
 		#region Loot: drop lists (DropListIdentifiers) of loot groups (LootGroupIdentifiers)
-		public const int SupplyChest = 1;
-		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" } };
-		public const int FoodLoot = 1, ResourceLoot = 2, RareLoot = 3;
+		public const int SupplyChest = 1, TreeDrop = 2, BushDrop = 3;
+		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" }, { TreeDrop, "TREE" }, { BushDrop, "BUSH" } };
+		public const int FoodLoot = 1, ResourceLoot = 2, RareLoot = 3, WoodLoot = 4, BerryLoot = 5;
 		public static readonly Dictionary<int, string> LootGroups = new Dictionary<int, string>
 		{
-			{ FoodLoot, "FOOD" }, { ResourceLoot, "RESOURCES" }, { RareLoot, "RARE" },
+			{ FoodLoot, "FOOD" }, { ResourceLoot, "RESOURCES" }, { RareLoot, "RARE" }, { WoodLoot, "WOOD" }, { BerryLoot, "BERRIES" },
 		};
 		#endregion
 

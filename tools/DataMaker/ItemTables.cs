@@ -51,7 +51,8 @@ namespace DataMaker
 			});
 			Program.Write(StorageNames.DropLists, "Data", new DropListsManager
 			{
-				DropListsMap = { { Ids.SupplyChest, new List<int> { Ids.FoodLoot, Ids.ResourceLoot, Ids.RareLoot } } },
+				DropListsMap = { { Ids.SupplyChest, new List<int> { Ids.FoodLoot, Ids.ResourceLoot, Ids.RareLoot } },
+					{ Ids.TreeDrop, new List<int> { Ids.WoodLoot } }, { Ids.BushDrop, new List<int> { Ids.BerryLoot } } },
 			});
 			Program.Write(StorageNames.LootGroups, "Data", LootGroups());
 			Program.Write(StorageNames.IAP, "Data", Containers());
@@ -234,6 +235,8 @@ namespace DataMaker
 					Variant(Ids.PistolAmmo, 5, 10, 2, LootGroupVariant.SourceTypes.LIMITS),
 					Variant(Ids.PistolScheme, 1, 1, 1), Variant(Ids.SurvivalGuide, 1, 1, 1),
 				} },
+				new LootGroup { ID = Ids.WoodLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Branch, 3, 5, 1) } },
+				new LootGroup { ID = Ids.BerryLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Berries, 1, 3, 1) } },
 			})
 				manager.LootGroupsMap.Add(group.ID, group);
 			return manager;
