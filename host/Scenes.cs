@@ -285,7 +285,7 @@ namespace Host
 					UsefulServer.SerializeVector3(w, Vector3.zero);
 					UsefulServer.SerializeVector3(w, new Vector3(4f, 10f, 40f));
 				}));
-				// A supply chest at the camp site, opened freely, once, for its drop list.
+				// A supply chest at the camp site, opened freely for its drop list.
 				ObjectInteractionTrigger.Load(Record(w =>
 				{
 					w.Write((byte)6);
