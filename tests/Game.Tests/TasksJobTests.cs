@@ -140,7 +140,6 @@ namespace Game.Tests
 			Engine.LoadScene(Host.Program.FirstScene);
 			Engine.Frame();
 			Run("click StatesListView/ItemPrefab1", "click LeftButton", "wait 5");
-			new GameObject("Grid").AddComponent<Grid>();
 			Player player = GameClient.player;
 			ContractsBoard board = player.tasksManager.contractsBoard;
 			Assert.Contains("LocationButton/TitleLabel: Wasteland\n", Run("click CompassButton", "wait 1", "show"));
