@@ -41,6 +41,7 @@ namespace Host
 			foreach (ArtifactItem artifact in ArtifactsDescriptions.S.ArtifactsMap.Values)
 				Resources.RegisterPrefab("Pickups/" + artifact.PrefabName, prefab => PickupLayout<ArtifactPickup>(prefab));
 			Resources.RegisterPrefab("Pickups/LootBag", prefab => PickupLayout<LootPickup>(prefab));
+			Resources.RegisterPrefab("Pickups/PlayerBag", PlayerBagLayout);
 			Resources.RegisterPrefab("Throwables/Grenade", GrenadeLayout);
 			Resources.RegisterPrefab("Props/Crate", prefab => PropLayout(prefab).AddComponent<BreakableObject>());
 			Resources.RegisterPrefab("Props/Barrel", prefab => PropLayout(prefab).AddComponent<ExplosiveObject>());
@@ -81,6 +82,13 @@ namespace Host
 		{
 			prefab.AddComponent<CapsuleCollider>().radius = 0.2f;
 			prefab.AddComponent<T>();
+		}
+
+		/// <summary>The bag of a dead player's items: the area that gives them back when the player walks in.</summary>
+		static void PlayerBagLayout(GameObject prefab)
+		{
+			prefab.AddComponent<BoxCollider>().isTrigger = true;
+			prefab.AddComponent<PlayerBag>();
 		}
 
 		/// <summary>A thrown grenade: its body and sound, and the flight that ends in its blast.</summary>
@@ -258,6 +266,7 @@ namespace Host
 			fpsPlayer.zoom = KeyCode.Mouse1;
 			fpsPlayer.reload = KeyCode.R;
 			fpsPlayer.use = KeyCode.E;
+			fpsPlayer.PlayerBagPrefab = Resources.Load<GameObject>("Pickups/PlayerBag");
 
 			GameObject eyes = new GameObject("Eyes");
 			eyes.transform.SetParent(player.transform, false);

@@ -2560,6 +2560,13 @@ public class FPSPlayer : CachedMonoBehaviour
 			{
 				GlobalPlayerData.S.ResetPurchasedForSkillPointsIAPContainers(GlobalPlayerData.S.CurrentGameMode);
 				GameClient.player.PlayerData.IsInPurgatory = true; // Survival compatibility
+
+				// The carried items stay in a bag where the player died, to be found in the next life.
+				DroppedItemsStorage droppedInventory = dropInventoryItems();
+				if (droppedInventory != null)
+				{
+					saveDroppedInventory(droppedInventory, GetDroppedInventoryFileName(droppedInventory.ServerID));
+				}
 			}
 
 
@@ -2622,7 +2629,12 @@ public class FPSPlayer : CachedMonoBehaviour
 
 			DeathWindow.OnClosed = () =>
 			{
-				GameClient.player.RestartGame(true);
+				// The bags left on the map outlive the restart until their recovery time is up.
+				List<TaskData> bagTasks = new List<TaskData>();
+				GameClient.player.tasksManager.GetTasks(TaskTypes.RECOVER_INVENTORY, BaseTaskData.States.ACTIVE, GameClient.player.LoadedLocationID, ref bagTasks);
+				GameClient.player.RestartGame(false);
+				GameClient.player.tasksManager.Tasks.AddRange(bagTasks);
+				GameClient.S.LoadScene(GameClient.PURGATORY_SCENE);
 			};
 		}
 
@@ -3038,7 +3050,7 @@ public class FPSPlayer : CachedMonoBehaviour
 		// Returns the first of 256 indices without a file, or 256 when all are taken.
 		for (; result < 256; ++result)
 		{
-			String fileName = NativePlugin.GetDocumentsDirectory() + GetDroppedInventoryFileName(result);
+			String fileName = NativePlugin.GetDocumentsDirectory() + Useful.GetGameSaveFolder(GlobalPlayerData.S.CurrentGameMode, GlobalPlayerData.S.CurrentMapID) + GetDroppedInventoryFileName(result);
 
 			if (!Useful.IsFileExists(fileName))
 			{

@@ -12,12 +12,18 @@ public class GameClient : MonoBehaviour
 {
 	public const string PURGATORY_SCENE = "purgatory";
 	private const string CHECKPOINT_FILE = "checkpoint.bin";
-	private const byte VERSION = 0;
+	private const byte VERSION = 1;
 
 	public static GameClient S { get; private set; }
 
 	/// <summary>The current game's player (the mode and map of GlobalPlayerData).</summary>
 	public static Player player;
+
+	/// <summary>
+	/// The loaded save's special objects (Player.SaveSpecialObjects' record), kept until the map's
+	/// world exists to hold them (LoadSpecialObjects).
+	/// </summary>
+	private byte[] specialObjectsData;
 
 	public static bool HasPlayer
 	{
@@ -215,6 +221,20 @@ public class GameClient : MonoBehaviour
 			player.CurrentMap = map.SceneName;
 		}
 		player.GivePlayerDefaultItems(player.LoadedLocationID);
+		specialObjectsData = null;
+	}
+
+	/// <summary>
+	/// Puts the loaded save's special objects in the map's world; the spawner calls it once the
+	/// world exists.
+	/// </summary>
+	public void LoadSpecialObjects()
+	{
+		if (specialObjectsData != null)
+		{
+			player.LoadSpecialObjects(new BinaryReader(new MemoryStream(specialObjectsData)));
+			specialObjectsData = null;
+		}
 	}
 	#endregion
 
@@ -246,6 +266,15 @@ public class GameClient : MonoBehaviour
 		{
 			writer.Write(pair.Key);
 			UsefulServer.SerializeVector3(writer, pair.Value);
+		}
+
+		if (specialObjectsData != null)
+		{
+			writer.Write(specialObjectsData);
+		}
+		else
+		{
+			player.SaveSpecialObjects(writer);
 		}
 	}
 
@@ -284,6 +313,9 @@ public class GameClient : MonoBehaviour
 			int taskID = reader.ReadInt32();
 			player.DroppedStorages.Add(taskID, UsefulServer.DeSerializeVector3(reader));
 		}
+
+		// Version 1 ends with the special objects.
+		specialObjectsData = loadedVersion >= 1 ? reader.ReadBytes((int)(reader.BaseStream.Length - reader.BaseStream.Position)) : null;
 		return true;
 	}
 	#endregion

@@ -86,6 +86,8 @@ public class MasterSpawner : CachedMonoBehaviour, ISerializable
 		}
 		lastHour = (int)DayController.S.CurrentHour;
 		SpawnRandomizerServer.SetUpMarkers();
+		// The player's constructions come back once the world is there to hold them.
+		GameClient.S.LoadSpecialObjects();
 
 		// The world is in place: the level's loading is over.
 		if (LoadingScreenController.Instance != null)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -32,6 +33,16 @@ public class PlayerBag : CachedMonoBehaviour
 		}
 		DroppedInventory.Clear();
 		player.DroppedStorages.Remove(DroppedInventory.ServerID);
+		// Its recovery task is done: reported (its message) and dropped, so the bag is not laid out again.
+		List<TaskData> tasks = new List<TaskData>();
+		player.tasksManager.GetTasks(TaskTypes.RECOVER_INVENTORY, BaseTaskData.States.ACTIVE, player.LoadedLocationID, ref tasks);
+		TaskData task = tasks.Find(t => t.UserIndex == DroppedInventory.ServerID);
+		if (task != null)
+		{
+			task.State = BaseTaskData.States.COMPLETED;
+			player.tasksManager.ReportCompletedTask(task);
+			player.tasksManager.RevokeTask(task);
+		}
 		FPSPlayer.Instance.OnPickedDroppedItems();
 		Destroy(CachedGameObject);
 	}

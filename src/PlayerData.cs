@@ -255,7 +255,8 @@ public class PlayerData : ISerializable
 	{
 		get
 		{
-			if (FPSPlayer.Instance != null)
+			// A dead body's health is not the next life's.
+			if (FPSPlayer.Instance != null && !FPSPlayer.Instance.IsDead)
 			{
 				return FPSPlayer.Instance.hitPoints;
 			}
