@@ -39,6 +39,24 @@ namespace Game.Tests
 			return go.GetComponent<T>();
 		}
 
+		static void NewSurvivalGameWithFiveStones()
+		{
+			GlobalPlayerData.S.UnlockGameMode(GameModes.SURVIVAL);
+			NewGame(1);
+			player.Inventory.AddClonedItem(ShopsManager.S.GetAnyShopItem(502).Clone(), 5);
+		}
+
+		/// <summary>The bunker's security system kills who stays in it (its area spans 10 m around -40, -40).</summary>
+		static void DieInTheBunker(string place = "-40 1 -40")
+		{
+			Run("move Player " + place, "wait 61");
+		}
+
+		static void GoOnAfterDeath()
+		{
+			Run("click DeathWindow/ActionButton", "wait 5", "click Purgatory/ContinueButton", "wait 5");
+		}
+
 		[Fact]
 		public void BuiltConstructionsStandAgainWithTheirStateAfterQuitAndContinue()
 		{
@@ -66,15 +84,12 @@ namespace Game.Tests
 		[Fact]
 		public void ASurvivalDeathLeavesABagWhereThePlayerDiedThatGivesTheItemsBack()
 		{
-			GlobalPlayerData.S.UnlockGameMode(GameModes.SURVIVAL);
-			NewGame(1);
-			player.Inventory.AddClonedItem(ShopsManager.S.GetAnyShopItem(502).Clone(), 5);
+			NewSurvivalGameWithFiveStones();
 
-			// The bunker's security system kills who stays in it.
-			Run("move Player -40 1 -40", "wait 61");
+			DieInTheBunker();
 			Assert.True(FPSPlayer.Instance.IsDead);
 			Vector3 deathPlace = FPSPlayer.Instance.CachedTransform.position;
-			Run("click DeathWindow/ActionButton", "wait 5", "click Purgatory/ContinueButton", "wait 5");
+			GoOnAfterDeath();
 			// The helper's word on death.
 			Run("click UIInfoBox/ActionButton", "wait 1");
 			Assert.Equal(0, player.Inventory.GetTotalAmount(502));
@@ -87,6 +102,25 @@ namespace Game.Tests
 			Assert.True(bag == null);
 			Assert.Contains("You found your lost bag.", Run("show"));
 			Assert.DoesNotContain(player.tasksManager.Tasks, t => t.Type == TaskTypes.RECOVER_INVENTORY);
+		}
+
+		[Fact]
+		public void EachDeathLeavesItsOwnBag()
+		{
+			NewSurvivalGameWithFiveStones();
+			DieInTheBunker();
+			GoOnAfterDeath();
+			Run("click UIInfoBox/ActionButton", "wait 1");
+			player.Inventory.AddClonedItem(ShopsManager.S.GetAnyShopItem(501).Clone(), 7);
+			DieInTheBunker("-36 1 -36");
+			Assert.True(FPSPlayer.Instance.IsDead);
+			GoOnAfterDeath();
+
+			Run("move Player -40 1 -40", "wait 1");
+			Assert.Equal(5, player.Inventory.GetTotalAmount(502));
+			Assert.Equal(0, player.Inventory.GetTotalAmount(501));
+			Run("move Player -36 1 -36", "wait 1");
+			Assert.Equal(7, player.Inventory.GetTotalAmount(501));
 		}
 	}
 }
