@@ -660,10 +660,13 @@ public class PlayerData : ISerializable
 	{
 		get
 		{
+			// Completed quests leave the current ones, so they are counted by their descriptions.
 			int completed = 0;
-			foreach (QuestTaskData quest in player.tasksManager.QuestTasks)
+			foreach (int questID in CompletedQuestTaskIDs)
 			{
-				if (quest.IsTutorialQuest && CompletedQuestTaskIDs.Contains(quest.ID))
+				QuestTaskDescriptor quest = QuestTasksSettings.S.GetQuestDescriptor(questID);
+				MapDescription map = quest != null ? MapsDescriptions.S.GetMapByID(quest.MapID) : null;
+				if (quest != null && quest.IsTutorialQuest && map != null && map.Mode == GlobalPlayerData.S.CurrentGameMode)
 				{
 					completed++;
 				}
