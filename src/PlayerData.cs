@@ -255,7 +255,8 @@ public class PlayerData : ISerializable
 	{
 		get
 		{
-			if (FPSPlayer.Instance != null)
+			// A dead body's health is not the next life's.
+			if (FPSPlayer.Instance != null && !FPSPlayer.Instance.IsDead)
 			{
 				return FPSPlayer.Instance.hitPoints;
 			}
@@ -659,11 +660,13 @@ public class PlayerData : ISerializable
 	{
 		get
 		{
+			// Completed quests leave the current ones, so they are counted by their descriptions.
 			int completed = 0;
-			foreach (int questTaskID in CompletedQuestTaskIDs)
+			foreach (int questID in CompletedQuestTaskIDs)
 			{
-				QuestTaskDescriptor descriptor = QuestTasksSettings.S.GetQuestDescriptor(questTaskID);
-				if (descriptor != null && descriptor.IsTutorialQuest)
+				QuestTaskDescriptor quest = QuestTasksSettings.S.GetQuestDescriptor(questID);
+				MapDescription map = quest != null ? MapsDescriptions.S.GetMapByID(quest.MapID) : null;
+				if (quest != null && quest.IsTutorialQuest && map != null && map.Mode == GlobalPlayerData.S.CurrentGameMode)
 				{
 					completed++;
 				}

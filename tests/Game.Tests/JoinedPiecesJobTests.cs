@@ -126,7 +126,8 @@ namespace Game.Tests
 			wolf.Clicker.ClickSounds = new[] { Resources.Load<AudioClip>("Sounds/Click") };
 			System.Func<bool> noticeShown = () => Object.FindObjectsOfType<UIDebuffButton>().Any(b => b.Visible && b.MobController == wolf.transform);
 
-			Run("move Player -15 1 15", "wait 0.5");
+			Vector3 seen = wolf.transform.position + wolf.transform.forward * 6f;
+			Run(System.FormattableString.Invariant($"move Player {seen.x} 1 {seen.z}"), "wait 0.5");
 			Assert.True(noticeShown());
 
 			Run("wait 8");

@@ -143,6 +143,9 @@ namespace Game.Tests
 		public void DebuffsActOverTimeAndEnd()
 		{
 			Player player = StartStoryGame();
+			// The den's wolves would come for a player who stays in place for a minute.
+			foreach (BetterAI wolf in Object.FindObjectsOfType<BetterAI>())
+				Object.Destroy(wolf.gameObject);
 			PlayerData data = player.PlayerData;
 			FPSPlayer fps = FPSPlayer.Instance;
 			AllDebuffParameters bleeding = DebuffsDescriptions.S.Descriptions[1];

@@ -14,19 +14,33 @@ namespace Game.Tests
 		const int Firewood = 402, Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504, CookedMeat = 303;
 
 		/// <summary>
-		/// The tutorial's two quests done (firewood, then a cooked meal), their messages read and the
-		/// level-up seen; the den's wolves, who would come for a player who stays at work, gone.
+		/// The tutorial's two quests done (firewood, then a cooked meal) and their messages read; the
+		/// den's wolves, who would come for a player who stays at work, gone.
 		/// </summary>
 		static void FinishTutorial()
 		{
 			foreach (BetterAI wolf in Object.FindObjectsOfType<BetterAI>())
 				Object.Destroy(wolf.gameObject);
 			PickUp(Firewood, 2);
-			Run("wait 1", "click UIInfoBox/ActionButton", "wait 1", "click UIInfoBox/ActionButton", "wait 1");
+			ReadMessages();
 			PickUp(CookedMeat, 1);
-			Run("wait 1", "click UIInfoBox/ActionButton", "wait 1", "click UIInfoBox/ActionButton", "wait 1", "click UIInfoBox/ActionButton", "wait 1",
-				"click LevelUpWindow/CloseButton", "wait 1");
+			ReadMessages();
 			Assert.True(Player.PlayerData.IsTutorialOver);
+		}
+
+		/// <summary>The messages and windows that quests open, each read (tapped away) as it comes, till none comes for three seconds.</summary>
+		static void ReadMessages()
+		{
+			for (int quiet = 0; quiet < 3; )
+			{
+				string screen = Run("wait 1", "show");
+				if (screen.Contains("window UIInfoBox\n"))
+					Run("click UIInfoBox/ActionButton");
+				else if (screen.Contains("window LevelUpWindow\n"))
+					Run("click LevelUpWindow/CloseButton");
+				else
+					quiet++;
+			}
 		}
 
 		/// <summary>The Store opened on the tab of that icon.</summary>
