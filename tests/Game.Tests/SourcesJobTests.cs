@@ -237,7 +237,7 @@ namespace Game.Tests
 		public void TheVipServicesAreBoughtForSkillPointsAndLast()
 		{
 			FinishTutorial();
-			GlobalPlayerData.S.SkillPoints = 8;
+			GlobalPlayerData.S.SkillPoints = 6;
 			OpenStoreTab("IAP");
 			Tap(Shown<UIShopItem>(r => r.TitleLabel.text, "Evacuation for a day").ActionButton);
 			Run("wait 1", "click UIMessageBox/RightButton", "wait 1");
@@ -253,6 +253,9 @@ namespace Game.Tests
 				vip.CheckIfExpired();
 				Assert.False(vip.HasExpired);
 			}
+			// The evacuation goes on the belt, where a tap uses it.
+			Item evacuation = Player.Inventory.GetItems(Item.Types.VIP, (int)VIPItem.VIPTypes.Evacuate).Single();
+			Assert.Contains(Enumerable.Range(0, 7), i => Player.InventorySlots.GetItemForSlot((int)InventorySlots.ItemSlotsEquipmentIndex.BELT_ITEM_1 + i) == evacuation);
 		}
 
 		[Fact]

@@ -129,8 +129,10 @@ namespace DataMaker
 				Shop(Ids.Bank,
 					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false },
 					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.Plasm, IconName = "plasm", SpecialType = SpecialItem.Types.PLASM, IsSellable = false },
-					// A VIP service lasts 24 hours of play from the moment it is had (an expiring item starts expiring as it is stored).
-					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Evacuate) { ID = Ids.Evacuation, IconName = "vip_evacuation", IsSellable = false, Expires = true, ExpirationDuration = 86400f },
+					// A VIP service lasts 24 hours of play from the moment it is had (an expiring item starts expiring as it is stored);
+					// the evacuation is used from the belt.
+					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Evacuate) { ID = Ids.Evacuation, IconName = "vip_evacuation", EquipmentType = Item.EquipmentTypes.BELT_ITEM,
+						IsSellable = false, Expires = true, ExpirationDuration = 86400f },
 					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Resurrect) { ID = Ids.Resurrection, IconName = "vip_resurrection", IsSellable = false, Expires = true, ExpirationDuration = 86400f }));
 		}
 
@@ -300,9 +302,9 @@ namespace DataMaker
 							new IAPContainer { EntityID = Ids.PistolAmmo, Amount = 20 },
 						} } },
 					{ Ids.EvacuationPass, new IAPContainer { ID = Ids.EvacuationPass, EntityID = Ids.Evacuation, Amount = 1, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
-						CostInSkillPoints = 3, IconName = "vip_evacuation", SupportedGameModes = AllModes() } },
+						CostInSkillPoints = 2, IconName = "vip_evacuation", SupportedGameModes = AllModes() } },
 					{ Ids.ResurrectionPass, new IAPContainer { ID = Ids.ResurrectionPass, EntityID = Ids.Resurrection, Amount = 1, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
-						CostInSkillPoints = 5, IconName = "vip_resurrection", SupportedGameModes = AllModes() } },
+						CostInSkillPoints = 4, IconName = "vip_resurrection", SupportedGameModes = AllModes() } },
 				},
 			};
 		}
