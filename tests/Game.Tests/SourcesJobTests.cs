@@ -129,8 +129,9 @@ namespace Game.Tests
 		public void TheAnvilHammersAGrenadeInTheQuickTimeWindowAndMakesASilencer()
 		{
 			FinishTutorial();
-			PickUp(ScrapMetal, 5);
+			PickUp(ScrapMetal, 4);
 			PickUp(Stone, 1);
+			PickUp(Cloth, 1);
 			PlaceStation(Anvil);
 			Run("move Player 0 1 2", "wait 0.5");
 			OpenStoreTab("anvil");
@@ -158,7 +159,7 @@ namespace Game.Tests
 			Craft("Sleeping bag");
 			Run("wait 1", "click CraftCancelButton", "wait 1");
 			int back = Player.Inventory.GetTotalAmount(Cloth) + Player.Inventory.GetTotalAmount(Branch);
-			Assert.InRange(back, 1, 4);
+			Assert.InRange(back, 1, 5);
 			Assert.Null(Player.Inventory.GetItemsByID(SleepingBag));
 
 			PickUp(Cloth, 3 - Player.Inventory.GetTotalAmount(Cloth));

@@ -227,9 +227,9 @@ namespace DataMaker
 				new RecipeData { ID = Ids.GrenadeRecipe, Type = RecipeData.Types.ANVIL, ResultingItemID = Ids.Grenade, BaseCraftTime = 20f, IsQTESupported = true,
 					RequiredIngredientsMap = { { Ids.ScrapMetal, 2 }, { Ids.Stone, 1 } } },
 				new RecipeData { ID = Ids.SilencerRecipe, Type = RecipeData.Types.ANVIL, ResultingItemID = Ids.PistolSilencer, BaseCraftTime = 15f,
-					RequiredIngredientsMap = { { Ids.ScrapMetal, 3 } } },
-				// Half of what a cancelled sleeping bag took comes back.
-				new RecipeData { ID = Ids.SleepingBagRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.SleepingBag, BaseCraftTime = 15f, IngredientsRecoveryProbability = 50,
+					RequiredIngredientsMap = { { Ids.ScrapMetal, 2 }, { Ids.Cloth, 1 } } },
+				// Three quarters of what a cancelled sleeping bag took come back.
+				new RecipeData { ID = Ids.SleepingBagRecipe, Type = RecipeData.Types.DEFAULT, ResultingItemID = Ids.SleepingBag, BaseCraftTime = 15f, IngredientsRecoveryProbability = 75,
 					RequiredIngredientsMap = { { Ids.Cloth, 3 }, { Ids.Branch, 2 } } },
 			})
 			{
