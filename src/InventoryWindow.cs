@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The player's inventory: a button per stack of items of one kind (and, with a warehouse open,
 /// the warehouse's stacks beside them). A button's action equips or unequips its item; dragging a
-/// button equips its item, moves it to or from the warehouse, or takes it out of its slot.
+/// button equips its item, moves it to or from the warehouse, or takes it out of its slot. Its
+/// laboratory button opens the laboratory in its place.
 /// </summary>
 public class InventoryWindow : UIWindow
 {
@@ -29,6 +30,7 @@ public class InventoryWindow : UIWindow
 	public UIControlsGroup WarehouseGroup;
 	public GameObject ItemButtonPrefab;
 	public UICustomButton CloseButton;
+	public UICustomButton LaboratoryButton;
 
 	private readonly BetterList<UIInventoryButton> buttonsList = new BetterList<UIInventoryButton>();
 	private UIControl draggedControl;
@@ -40,6 +42,8 @@ public class InventoryWindow : UIWindow
 		base.Awake();
 		HeaderLabel.text = Locale.Instance.Get("UI/Inventory/Header");
 		CloseButton.onClickAction = onCloseButtonClick;
+		LaboratoryButton.Text = Locale.Instance.Get("UI/Laboratory/Header");
+		LaboratoryButton.onClickAction = onLaboratoryButtonClick;
 		UICamera.RegisterGlobalEventCallback(onGlobalEvent);
 		GameClient.player.Inventory.onChange += refresh;
 		refresh();
@@ -213,6 +217,13 @@ public class InventoryWindow : UIWindow
 	private void onCloseButtonClick(UICustomButton button)
 	{
 		Close(AnimationTypes.TOP);
+	}
+
+	/// <summary>The laboratory takes the inventory's place.</summary>
+	private void onLaboratoryButtonClick(UICustomButton button)
+	{
+		Close(AnimationTypes.TOP);
+		UIWindowsManager.OpenWindow<LaboratoryWindow>(AnimationTypes.FADE_AND_SCALE, null, false);
 	}
 	#endregion
 }

@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Tells about an item (CurrentItem, set by the opener): its icon, title, information and
 /// characteristics, and what its recipe (CurrentItemRecipe) needs when a recipe is given or
-/// ForceRecipe is set. OnClosed (one-shot) runs once it has closed; the other settings last for
-/// one opening.
+/// ForceRecipe is set. A weapon of the player's own opens its modifiers (WeaponInfoWindow).
+/// OnClosed (one-shot) runs once it has closed; the other settings last for one opening.
 /// </summary>
 public class ItemInfoWindow : UIWindow
 {
@@ -24,6 +25,7 @@ public class ItemInfoWindow : UIWindow
 	public UIControlsGroup CharacteristicsGroup;
 	public GameObject CharacteristicPrefab;
 	public UICustomButton CloseButton;
+	public UICustomButton ModifiersButton;
 
 	private BetterList<ItemCharacteristic> characteristicsList = new BetterList<ItemCharacteristic>();
 
@@ -46,6 +48,11 @@ public class ItemInfoWindow : UIWindow
 		}
 		CharacteristicsGroup.Reposition(true);
 		CloseButton.onClickAction = onCloseButtonClick;
+		// A weapon of the player's own shows its modifiers in the weapon info window.
+		List<Item> owned = GameClient.player.Inventory.GetItemsByID(CurrentItem.ID);
+		ModifiersButton.Visible = CurrentItem.Type == Item.Types.WEAPON && owned != null && owned.Contains(CurrentItem);
+		ModifiersButton.Text = locale.Get("UI/ItemInfo/Modifiers");
+		ModifiersButton.onClickAction = onModifiersButtonClick;
 	}
 
 	protected override void OnDestroy()
@@ -61,6 +68,12 @@ public class ItemInfoWindow : UIWindow
 	private void onCloseButtonClick(UICustomButton button)
 	{
 		Close(AnimationTypes.FADE_AND_SCALE);
+	}
+
+	private void onModifiersButtonClick(UICustomButton button)
+	{
+		WeaponInfoWindow.CurrentWeaponItem = (WeaponItem)CurrentItem;
+		UIWindowsManager.OpenWindow<WeaponInfoWindow>(AnimationTypes.FADE_AND_SCALE);
 	}
 
 	public override void Close(AnimationTypes animationType)

@@ -580,6 +580,10 @@ public class PlayerData : ISerializable
 	public void AddPlasm(int amount)
 	{
 		CurrentPlasm += HowManyPlasmaPointsWillBeActuallyAdded(amount);
+		if (HUD.Instance != null)
+		{
+			HUD.Instance.OnPlasmaAmountChange(CurrentPlasm);
+		}
 	}
 
 	/// <summary>

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A weapon (CurrentWeaponItem, set by the opener) and the player's weapon modifiers, a row per
-/// kind: a row's action installs its modifier on the weapon or removes it, and dragging a row
+/// A weapon (CurrentWeaponItem, set by the opener) with its own modifiers and the player's, a row
+/// per kind: a row's action installs its modifier on the weapon or removes it, and dragging a row
 /// installs it.
 /// </summary>
 public class WeaponInfoWindow : UIWindow
@@ -88,21 +88,17 @@ public class WeaponInfoWindow : UIWindow
 	{
 		modifiersList.IsLocked = true;
 		modifiersList.Clear();
+		// The weapon's own modifiers come first, so that their rows offer removal.
+		foreach (WeaponModifierItem.Types type in System.Enum.GetValues(typeof(WeaponModifierItem.Types)))
+		{
+			addModifier(CurrentWeaponItem.GetModifier(type));
+		}
 		List<Item> modifiers = GameClient.player.Inventory.GetItemsByType(Item.Types.WEAPON_MODIFIER);
 		if (modifiers != null)
 		{
 			foreach (Item item in modifiers)
 			{
-				WeaponModifierItem modifier = (WeaponModifierItem)item;
-				WeaponInfoModifiersListConfigurator configurator = modifiersList.GetItemByID(modifier.ID);
-				if (configurator == null)
-				{
-					configurator = new WeaponInfoModifiersListConfigurator();
-					configurator.UniqueID = modifier.ID;
-					configurator.Owner = this;
-					modifiersList.Add(configurator);
-				}
-				configurator.ModificatorsStack.Add(modifier);
+				addModifier((WeaponModifierItem)item);
 			}
 		}
 		modifiersList.IsLocked = false;
@@ -110,6 +106,24 @@ public class WeaponInfoWindow : UIWindow
 		{
 			modifiersList.ControlsList.buffer[i].onCheckAction = onModifierCheck;
 		}
+	}
+
+	/// <summary>Adds the modifier to the row of its kind (a row per item ID).</summary>
+	private void addModifier(WeaponModifierItem modifier)
+	{
+		if (modifier == null)
+		{
+			return;
+		}
+		WeaponInfoModifiersListConfigurator configurator = modifiersList.GetItemByID(modifier.ID);
+		if (configurator == null)
+		{
+			configurator = new WeaponInfoModifiersListConfigurator();
+			configurator.UniqueID = modifier.ID;
+			configurator.Owner = this;
+			modifiersList.Add(configurator);
+		}
+		configurator.ModificatorsStack.Add(modifier);
 	}
 
 	private void onModifierCheck(UICheckButton button)
