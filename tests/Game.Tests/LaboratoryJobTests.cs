@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A weapon's modifiers, the artifact laboratory and plasm (issue 18), from a new story game.
+	/// </summary>
+	public class LaboratoryJobTests : StoryGameTest
+	{
+		const int Knife = 101, MoonStone = 701;
+
+		static string Screen() { return Run("show"); }
+
+		/// <summary>The inventory's laboratory button opens the laboratory in its place.</summary>
+		static void OpenLaboratory()
+		{
+			Run("click InventoryButton", "wait 1", "click LaboratoryButton", "wait 1");
+		}
+
+		[Fact]
+		public void AWeaponsInfoOpensItsModifiersWhichADragInstallsAndTheActionRemoves()
+		{
+			WeaponModifierItem sight = new WeaponModifierItem(Item.Types.WEAPON_MODIFIER) { ID = 950, ModifierType = WeaponModifierItem.Types.SIGHT, Amount = 1 };
+			Player.Inventory.AddItem(sight);
+			WeaponItem knife = (WeaponItem)Player.Inventory.GetItemsByID(Knife)[0];
+			Run("click InventoryButton", "wait 1");
+			Tap(Shown<UIInventoryButton>(b => b.TitleLabel.text, "Knife").InfoButton);
+			Run("click ItemInfoWindow/ModifiersButton", "wait 1");
+			Assert.Contains("WeaponInfoWindow/TitleLabel: Knife", Screen());
+			Assert.Contains("ModifiersListView/ItemPrefab0/ActionButton/Label: Install modifier", Screen());
+
+			Run("drag ModifiersListView/ItemPrefab0 50 0");
+			Assert.Equal(950, knife.GetModifier(WeaponModifierItem.Types.SIGHT).ID);
+			Assert.Null(Player.Inventory.GetItemsByID(950));
+			Assert.Contains("ModifiersListView/ItemPrefab0/ActionButton/Label: Remove modifier", Screen());
+
+			Run("click ModifiersListView/ItemPrefab0/ActionButton");
+			Assert.Null(knife.GetModifier(WeaponModifierItem.Types.SIGHT));
+			Assert.Equal(1, Player.Inventory.GetTotalAmount(950));
+			Assert.Contains("ModifiersListView/ItemPrefab0/ActionButton/Label: Install modifier", Screen());
+		}
+
+		[Fact]
+		public void TheLaboratoryActivatesSpeedsUpAndTransmutesArtifactsForTheirPrices()
+		{
+			Player.PickupArtifact(MoonStone, status => { });
+			Player.PickupArtifact(MoonStone, status => { });
+			Player.PlayerData.AddMoney(Item.CurrencyTypes.Ingame, 700);
+			Player.PlayerData.AddMoney(Item.CurrencyTypes.Real, 50);
+			OpenLaboratory();
+			Assert.Contains("LaboratoryWindow/MoneyLabel: Money: 700  Crystals: 50", Screen());
+			Assert.Contains("ArtifactButtonPrefab#1/ActionButton/Label: Activate for 50 money", Screen());
+
+			Run("click ArtifactButtonPrefab#1/ActionButton");
+			ArtifactItem activated = (ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone)[0];
+			Assert.Equal(ArtifactItem.States.BEING_ACTIVATED, activated.State);
+			Assert.Equal(1, Player.Inventory.GetTotalAmount(MoonStone));
+			Assert.Contains("Money: 650  Crystals: 50", Screen());
+			Assert.Contains("ArtifactButtonPrefab#2/ActionButton/Label: Speed up for 50 crystals (10 min left)", Screen());
+
+			Run("click ArtifactButtonPrefab#2/ActionButton");
+			Assert.Null(Player.Warehouse.GetItemsByID(MoonStone));
+			Assert.Equal(ArtifactItem.States.ACTIVE, ((ArtifactItem)Player.Inventory.GetItemsByID(MoonStone)[1]).State);
+			Assert.Contains("Money: 650  Crystals: 0", Screen());
+
+			Run("click ArtifactsGroup/ArtifactButtonPrefab#1", "click ArtifactsGroup/ArtifactButtonPrefab#2");
+			Assert.Contains("TransmuteButton/Label: Transmute for 600 money", Screen());
+			Run("click TransmuteButton");
+			Assert.Null(Player.Inventory.GetItemsByID(MoonStone));
+			ArtifactItem transmuted = (ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone)[0];
+			Assert.Equal(ArtifactItem.States.BEING_ACTIVATED, transmuted.State);
+			Assert.Equal(10f, transmuted.Stats[ArtifactStatName.STAMINA]);
+			Assert.Contains("Money: 50  Crystals: 0", Screen());
+		}
+
+		[Fact]
+		public void TheLaboratoryRefusesWhatThePlayerCannotPayAndAnActivationEndsInItsTime()
+		{
+			Player.PickupArtifact(MoonStone, status => { });
+			OpenLaboratory();
+			Run("click ArtifactButtonPrefab/ActionButton");
+			Assert.Contains("UIMessageBox/MessageLabel: Not enough money.", Screen());
+			Assert.Null(Player.Warehouse.GetItemsByID(MoonStone));
+
+			Run("click UIMessageBox/LeftButton", "wait 1");
+			Player.PlayerData.AddMoney(Item.CurrencyTypes.Ingame, 50);
+			Run("click ArtifactButtonPrefab/ActionButton", "click ArtifactButtonPrefab/ActionButton");
+			Assert.Contains("UIMessageBox/MessageLabel: Not enough crystals.", Screen());
+			ArtifactItem activated = (ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone)[0];
+
+			Run("click UIMessageBox/LeftButton", "click LaboratoryWindow/CloseButton", "wait 1");
+			activated.ActivationTime = DateTime.UtcNow.AddSeconds(-1);
+			OpenLaboratory();
+			Assert.Null(Player.Warehouse.GetItemsByID(MoonStone));
+			Assert.Equal(ArtifactItem.States.ACTIVE, ((ArtifactItem)Player.Inventory.GetItemsByID(MoonStone)[0]).State);
+		}
+
+		[Fact]
+		public void PlasmPickedUpShowsOnTheHUDAndTheLaboratoryExchangesItForMoney()
+		{
+			SpecialItem plasm = new SpecialItem(Item.Types.SPECIAL) { ID = 951, SpecialType = SpecialItem.Types.PLASM, Amount = 120 };
+			GameObject pickup = new GameObject("Plasm");
+			pickup.transform.position = FPSPlayer.Instance.CachedTransform.position;
+			pickup.AddComponent<PickupObject>().SetItemData(plasm);
+			Run("wait 1");
+			Assert.Equal(120, Player.PlayerData.CurrentPlasm);
+			Assert.Contains("HUD/PlasmaAmountLabel: Plasma 120", Screen());
+
+			OpenLaboratory();
+			Run("click ExchangeForMoneyButton");
+			Assert.Equal(0, Player.PlayerData.CurrentPlasm);
+			Assert.Contains("Money: 120  Crystals: 0", Screen());
+			Assert.Contains("ExchangeForMoneyButton/Label: Exchange 0 plasma for money", Screen());
+		}
+	}
+}
