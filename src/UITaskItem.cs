@@ -99,7 +99,7 @@ public class UITaskItem : UIControl
 
 	private bool canBeTaken()
 	{
-		return currentTask != null || (currentQuestTask != null && !currentQuestTask.IsTaken);
+		return (currentTask != null && !GameClient.player.tasksManager.Tasks.Contains(currentTask)) || (currentQuestTask != null && !currentQuestTask.IsTaken);
 	}
 
 	private void onTakeButtonClick(UICustomButton button)
@@ -111,6 +111,8 @@ public class UITaskItem : UIControl
 		else if (currentQuestTask != null)
 		{
 			GameClient.player.TakeQuestTask(currentQuestTask, TasksWindow.Location.ID);
+			if (HUD.Instance != null)
+				HUD.Instance.OnTakeContract(currentQuestTask);
 		}
 		Owner.Refresh();
 	}
