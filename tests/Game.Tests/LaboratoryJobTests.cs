@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +10,7 @@ namespace Game.Tests
 	/// </summary>
 	public class LaboratoryJobTests : StoryGameTest
 	{
-		const int Knife = 101, MoonStone = 701;
+		const int Knife = 101, Silencer = 107, MoonStone = 701;
 
 		static string Screen() { return Run("show"); }
 
@@ -22,8 +23,7 @@ namespace Game.Tests
 		[Fact]
 		public void AWeaponsInfoOpensItsModifiersWhichADragInstallsAndTheActionRemoves()
 		{
-			WeaponModifierItem sight = new WeaponModifierItem(Item.Types.WEAPON_MODIFIER) { ID = 950, ModifierType = WeaponModifierItem.Types.SIGHT, Amount = 1 };
-			Player.Inventory.AddItem(sight);
+			PickUp(Silencer, 1);
 			WeaponItem knife = (WeaponItem)Player.Inventory.GetItemsByID(Knife)[0];
 			Run("click InventoryButton", "wait 1");
 			Tap(Shown<UIInventoryButton>(b => b.TitleLabel.text, "Knife").InfoButton);
@@ -32,13 +32,13 @@ namespace Game.Tests
 			Assert.Contains("ModifiersListView/ItemPrefab0/ActionButton/Label: Install modifier", Screen());
 
 			Run("drag ModifiersListView/ItemPrefab0 50 0");
-			Assert.Equal(950, knife.GetModifier(WeaponModifierItem.Types.SIGHT).ID);
-			Assert.Null(Player.Inventory.GetItemsByID(950));
+			Assert.Equal(Silencer, knife.GetModifier(WeaponModifierItem.Types.SILENCER).ID);
+			Assert.Null(Player.Inventory.GetItemsByID(Silencer));
 			Assert.Contains("ModifiersListView/ItemPrefab0/ActionButton/Label: Remove modifier", Screen());
 
 			Run("click ModifiersListView/ItemPrefab0/ActionButton");
-			Assert.Null(knife.GetModifier(WeaponModifierItem.Types.SIGHT));
-			Assert.Equal(1, Player.Inventory.GetTotalAmount(950));
+			Assert.Null(knife.GetModifier(WeaponModifierItem.Types.SILENCER));
+			Assert.Equal(1, Player.Inventory.GetTotalAmount(Silencer));
 			Assert.Contains("ModifiersListView/ItemPrefab0/ActionButton/Label: Install modifier", Screen());
 		}
 
@@ -98,20 +98,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlasmPickedUpShowsOnTheHUDAndTheLaboratoryExchangesItForMoney()
+		public void PlasmCollectedInTheAnomalyFieldShowsOnTheHUDAndTheLaboratoryExchangesItForMoney()
 		{
-			SpecialItem plasm = new SpecialItem(Item.Types.SPECIAL) { ID = 951, SpecialType = SpecialItem.Types.PLASM, Amount = 120 };
-			GameObject pickup = new GameObject("Plasm");
-			pickup.transform.position = FPSPlayer.Instance.CachedTransform.position;
-			pickup.AddComponent<PickupObject>().SetItemData(plasm);
-			Run("wait 1");
-			Assert.Equal(120, Player.PlayerData.CurrentPlasm);
-			Assert.Contains("HUD/PlasmaAmountLabel: Plasma 120", Screen());
+			LootPickup cache = UnityEngine.Object.FindObjectsOfType<LootPickup>().Single(p => p.transform.position.x > 10f && p.transform.position.z < -10f);
+			Vector3 place = cache.transform.position;
+			Run(string.Format("move Player {0} 1 {1}", place.x, place.z), "wait 1");
+			int plasm = Player.PlayerData.CurrentPlasm;
+			Assert.InRange(plasm, 60, 80);
+			Assert.Contains("HUD/PlasmaAmountLabel: Plasma " + plasm, Screen());
 
 			OpenLaboratory();
 			Run("click ExchangeForMoneyButton");
 			Assert.Equal(0, Player.PlayerData.CurrentPlasm);
-			Assert.Contains("Money: 120  Crystals: 0", Screen());
+			Assert.Contains("Money: " + plasm + "  Crystals: 0", Screen());
 			Assert.Contains("ExchangeForMoneyButton/Label: Exchange 0 plasma for money", Screen());
 		}
 	}

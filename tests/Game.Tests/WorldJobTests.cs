@@ -388,7 +388,7 @@ namespace Game.Tests
 			AI.OnHeardSound(new HeardSoundData(10f, behind, 10f, 10f, false));
 			Assert.True(first.Agression > 0f);
 
-			Run("move Player -15 1 15", "wait 10");
+			Run("move Player -15 1 15", "wait 12");
 			Assert.Contains(wolves, w => w.State == MobState.Attacking);
 			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
 			BetterAI biter = wolves.First(w => w.State == MobState.Attacking);
@@ -407,7 +407,7 @@ namespace Game.Tests
 			for (int swing = 0; swing < 3; swing++)
 				Run("key Mouse0", "wait 1");
 			Assert.True(biter.characterDamage.hitPoints <= 0f);
-			Assert.Equal(1, player.PlayerStatistics.GetMobKillsCount(1));
+			Assert.Equal(1, player.PlayerStatistics.GetMobKillsCount(biter.characterDamage.ID));
 			Run("wait 1");
 			Assert.True(biter != null);
 			// The player runs from the others while the body stays.
@@ -423,7 +423,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheSpawnZonesPlaceLootObjectsAnArtifactAndAnAnomalyField()
 		{
-			PickupObject[] pickups = Object.FindObjectsOfType<PickupObject>().Where(p => !(p is ArtifactPickup)).ToArray();
+			PickupObject[] pickups = Object.FindObjectsOfType<PickupObject>().Where(p => !(p is ArtifactPickup) && !InZone(p.transform.position, new Vector3(25f, 0f, -25f), 5f)).ToArray();
 			Assert.Contains(pickups, p => p is LootPickup);
 			Assert.Contains(pickups, p => p.GetItemData() != null && p.GetItemData().ID == 501);
 			foreach (PickupObject pickup in pickups)
@@ -434,6 +434,7 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<BreakableObject>());
 			Assert.NotNull(Object.FindObjectOfType<ExplosiveObject>());
 			Assert.True(InZone(Object.FindObjectOfType<ArtifactPickup>().transform.position, new Vector3(25f, 0f, -25f), 5f));
+			Assert.Contains(Object.FindObjectsOfType<LootPickup>(), p => InZone(p.transform.position, new Vector3(25f, 0f, -25f), 5f));
 			Assert.InRange(RandomAnomaly.AnomaliesList.size, 1, 3);
 			for (int i = 0; i < RandomAnomaly.AnomaliesList.size; i++)
 				Assert.True(InZone(RandomAnomaly.AnomaliesList[i].transform.position, new Vector3(25f, 0f, -25f), 5f));

@@ -27,6 +27,7 @@ namespace DataMaker
 
 		#region Items (ItemIdentifiers): weapons 1xx, wear 2xx, consumables 3xx, constructions 4xx, resources 5xx, books and blueprints 6xx, artifacts 7xx, special 9xx
 		public const int Knife = 101, Pistol = 102, PistolAmmo = 103, Axe = 104, FishingRod = 105, Grenade = 106;
+		public const int PistolSilencer = 107;
 		public const int Jacket = 201, Backpack = 202, SleepingBag = 203;
 		public const int Berries = 301, RawMeat = 302, CookedMeat = 303, Water = 304, Bandage = 305, Painkillers = 306, RawFish = 307;
 		public const int Campfire = 401, Firewood = 402, Sanctuary = 403;
@@ -36,9 +37,11 @@ namespace DataMaker
 		public const int SurvivalGuide = 601, PistolScheme = 602;
 		public const int MoonStone = 701;
 		public const int SkillPoints = 901;
+		public const int Plasm = 904, Crystals = 905;
 		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
 		{
 			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" }, { Axe, "AXE" }, { FishingRod, "FISHING_ROD" }, { Grenade, "GRENADE" },
+			{ PistolSilencer, "PISTOL_SILENCER" },
 			{ Jacket, "JACKET" }, { Backpack, "BACKPACK" }, { SleepingBag, "SLEEPING_BAG" },
 			{ Berries, "BERRIES" }, { RawMeat, "RAW_MEAT" }, { CookedMeat, "COOKED_MEAT" }, { Water, "WATER" }, { Bandage, "BANDAGE" }, { Painkillers, "PAINKILLERS" }, { RawFish, "RAW_FISH" },
 			{ Campfire, "CAMPFIRE" }, { Firewood, "FIREWOOD" }, { Sanctuary, "SANCTUARY" },
@@ -48,6 +51,7 @@ namespace DataMaker
 			{ SurvivalGuide, "SURVIVAL_GUIDE" }, { PistolScheme, "PISTOL_SCHEME" },
 			{ MoonStone, "MOON_STONE" },
 			{ SkillPoints, "SKILL_POINTS" },
+			{ Plasm, "PLASM" }, { Crystals, "CRYSTALS" },
 		};
 		#endregion
 
@@ -72,19 +76,24 @@ namespace DataMaker
 
 		#region Loot: drop lists (DropListIdentifiers) of loot groups (LootGroupIdentifiers)
 		public const int SupplyChest = 1, TreeDrop = 2, BushDrop = 3;
-		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" }, { TreeDrop, "TREE" }, { BushDrop, "BUSH" } };
+		public const int AnomalyCache = 4;
+		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" }, { TreeDrop, "TREE" }, { BushDrop, "BUSH" }, { AnomalyCache, "ANOMALY_CACHE" } };
 		public const int FoodLoot = 1, ResourceLoot = 2, RareLoot = 3, WoodLoot = 4, BerryLoot = 5;
+		public const int PlasmLoot = 6, ModifierLoot = 7;
 		public static readonly Dictionary<int, string> LootGroups = new Dictionary<int, string>
 		{
 			{ FoodLoot, "FOOD" }, { ResourceLoot, "RESOURCES" }, { RareLoot, "RARE" }, { WoodLoot, "WOOD" }, { BerryLoot, "BERRIES" },
+			{ PlasmLoot, "PLASM" }, { ModifierLoot, "MODIFIERS" },
 		};
 		#endregion
 
 		#region In-app purchase containers (IAPIdentifiers: the store's good IDs)
 		public const int SkillPointsPack = 1, StarterKit = 2;
+		public const int CrystalsPack = 5;
 		public static readonly Dictionary<int, string> IAP = new Dictionary<int, string>
 		{
 			{ SkillPointsPack, "skill_points_10" }, { StarterKit, "starter_kit" },
+			{ CrystalsPack, "crystals" },
 		};
 		#endregion
 

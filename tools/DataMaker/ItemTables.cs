@@ -52,7 +52,9 @@ namespace DataMaker
 			Program.Write(StorageNames.DropLists, "Data", new DropListsManager
 			{
 				DropListsMap = { { Ids.SupplyChest, new List<int> { Ids.FoodLoot, Ids.ResourceLoot, Ids.RareLoot } },
-					{ Ids.TreeDrop, new List<int> { Ids.WoodLoot } }, { Ids.BushDrop, new List<int> { Ids.BerryLoot } } },
+					{ Ids.TreeDrop, new List<int> { Ids.WoodLoot } }, { Ids.BushDrop, new List<int> { Ids.BerryLoot } },
+					// What the anomaly field gives besides its artifact: plasm and a weapon modifier.
+					{ Ids.AnomalyCache, new List<int> { Ids.PlasmLoot, Ids.ModifierLoot } } },
 			});
 			Program.Write(StorageNames.LootGroups, "Data", LootGroups());
 			Program.Write(StorageNames.IAP, "Data", Containers());
@@ -73,7 +75,9 @@ namespace DataMaker
 						Weight = 800, BasePrice = 25, BaseCost = 1, WeaponType = WeaponItem.Types.FISHING_ROD, DurabilityPerAttack = 0.01f },
 					new ThrowableItem(Item.Types.THROWABLE) { ID = Ids.Grenade, IconName = "grenade", PrefabName = "Throwables/Grenade", Weight = 400, BasePrice = 30,
 						IsStackable = true, AlwaysStacks = true, ExplosionRadius = 6f, ExplosionDamage = 80f, Range = 15f },
-					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true, AlwaysStacks = true }),
+					new AmmoItem(Item.Types.AMMO) { ID = Ids.PistolAmmo, IconName = "pistol_ammo", PrefabName = "Pickups/PistolAmmo", Weight = 10, BasePrice = 1, IsStackable = true, AlwaysStacks = true },
+					new WeaponModifierItem(Item.Types.WEAPON_MODIFIER) { ID = Ids.PistolSilencer, IconName = "pistol_silencer", PrefabName = "Pickups/PistolSilencer", Weight = 150, BasePrice = 40,
+						ModifierType = WeaponModifierItem.Types.SILENCER }),
 				Shop(Ids.EquipmentShop,
 					new ArmorItem(Item.Types.ARMOR) { ID = Ids.Jacket, IconName = "jacket", EquipmentType = Item.EquipmentTypes.VEST, Weight = 1500, BasePrice = 60, BaseCost = 2,
 						DurabilityPerTakenDamage = 0.01f, Resistances = { new Resistance(DamageType.PHYSICAL, 10), new Resistance(DamageType.TERMAL, 15) } },
@@ -125,7 +129,9 @@ namespace DataMaker
 						SkillPoints = 1, LinkedRecipeIDs = { Ids.AmmoRecipe } },
 					new BlueprintItem(Item.Types.BLUEPRINT) { ID = Ids.PistolScheme, IconName = "scheme", PrefabName = "Pickups/Scheme", Weight = 10, BasePrice = 30 }),
 				Shop(Ids.Bank,
-					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false }));
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.SkillPoints, IconName = "skill_points", SpecialType = SpecialItem.Types.SKILL_POINTS, IsSellable = false },
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.Plasm, IconName = "plasm", SpecialType = SpecialItem.Types.PLASM, IsSellable = false },
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.Crystals, IconName = "crystals", SpecialType = SpecialItem.Types.HARD_CURRENCY, IsSellable = false }));
 		}
 
 		static ShopsManager Manager(params ShopData[] shops)
@@ -237,6 +243,8 @@ namespace DataMaker
 				} },
 				new LootGroup { ID = Ids.WoodLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Branch, 3, 5, 1) } },
 				new LootGroup { ID = Ids.BerryLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Berries, 1, 3, 1) } },
+				new LootGroup { ID = Ids.PlasmLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Plasm, 60, 80, 1) } },
+				new LootGroup { ID = Ids.ModifierLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.PistolSilencer, 1, 1, 1) } },
 			})
 				manager.LootGroupsMap.Add(group.ID, group);
 			return manager;
@@ -263,6 +271,9 @@ namespace DataMaker
 							new IAPContainer { EntityID = Ids.CookedMeat, Amount = 3 }, new IAPContainer { EntityID = Ids.Bandage, Amount = 2 },
 							new IAPContainer { EntityID = Ids.PistolAmmo, Amount = 20 },
 						} } },
+					// Crystals, which speed up an artifact's activation in the laboratory.
+					{ Ids.CrystalsPack, new IAPContainer { ID = Ids.CrystalsPack, EntityID = Ids.Crystals, Amount = 50, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
+						CostInSkillPoints = 2, IconName = "crystals", SupportedGameModes = AllModes() } },
 				},
 			};
 		}

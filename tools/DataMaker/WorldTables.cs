@@ -50,6 +50,7 @@ namespace DataMaker
 					{ Ids.AnomalyField, new SpawnZonesDescriptions.Zone { IsStatic = true, Entries =
 					{
 						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 100f, 1, 1),
+						Entry(ObjectType.DROPLIST, Ids.AnomalyCache, 100f, 1, 1),
 					} } },
 				},
 			});
