@@ -4,7 +4,8 @@ using UnityEngine;
 /// The player's inventory: a button per stack of items of one kind (and, with a warehouse open,
 /// the warehouse's stacks beside them). A button's action equips or unequips its item; dragging a
 /// button equips its item, moves it to or from the warehouse, or takes it out of its slot; the
-/// equipment slots show what is equipped, and a drag out of a slot takes it off.
+/// equipment slots show what is equipped, and a drag out of a slot takes it off. Its laboratory
+/// button opens the laboratory in its place.
 /// </summary>
 public class InventoryWindow : UIWindow
 {
@@ -34,6 +35,7 @@ public class InventoryWindow : UIWindow
 	public UISlotButton[] SlotButtons = new UISlotButton[0];
 	/// <summary>The amount of an item that goes between the inventory and the warehouse, rising and fading.</summary>
 	public GameObject AnimatedItemPrefab;
+	public UICustomButton LaboratoryButton;
 
 	private readonly BetterList<UIInventoryButton> buttonsList = new BetterList<UIInventoryButton>();
 	private UIControl draggedControl;
@@ -46,6 +48,8 @@ public class InventoryWindow : UIWindow
 		base.Awake();
 		HeaderLabel.text = Locale.Instance.Get("UI/Inventory/Header");
 		CloseButton.onClickAction = onCloseButtonClick;
+		LaboratoryButton.Text = Locale.Instance.Get("UI/Laboratory/Header");
+		LaboratoryButton.onClickAction = onLaboratoryButtonClick;
 		UICamera.RegisterGlobalEventCallback(onGlobalEvent);
 		GameClient.player.Inventory.onChange += refresh;
 		refresh();
@@ -235,6 +239,13 @@ public class InventoryWindow : UIWindow
 	private void onCloseButtonClick(UICustomButton button)
 	{
 		Close(AnimationTypes.TOP);
+	}
+
+	/// <summary>The laboratory takes the inventory's place.</summary>
+	private void onLaboratoryButtonClick(UICustomButton button)
+	{
+		Close(AnimationTypes.TOP);
+		UIWindowsManager.OpenWindow<LaboratoryWindow>(AnimationTypes.FADE_AND_SCALE, null, false);
 	}
 	#endregion
 }

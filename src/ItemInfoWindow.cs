@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Tells about an item (CurrentItem, set by the opener): its icon, title, information and
 /// characteristics, and what its recipe (CurrentItemRecipe) needs when a recipe is given or
-/// ForceRecipe is set: a row for each ingredient and for the construction it is made at. OnClosed
-/// (one-shot) runs once it has closed; the other settings last for one opening.
+/// ForceRecipe is set: a row for each ingredient and for the construction it is made at. A weapon
+/// of the player's own opens its modifiers (WeaponInfoWindow). OnClosed (one-shot) runs once it
+/// has closed; the other settings last for one opening.
 /// </summary>
 public class ItemInfoWindow : UIWindow
 {
@@ -27,6 +28,7 @@ public class ItemInfoWindow : UIWindow
 	public UIControlsGroup RequirementsGroup;
 	public GameObject RequirementPrefab;
 	public UICustomButton CloseButton;
+	public UICustomButton ModifiersButton;
 
 	private BetterList<ItemCharacteristic> characteristicsList = new BetterList<ItemCharacteristic>();
 
@@ -51,6 +53,11 @@ public class ItemInfoWindow : UIWindow
 		if (CurrentItemRecipe != null)
 			addRequirements(CurrentItemRecipe);
 		CloseButton.onClickAction = onCloseButtonClick;
+		// A weapon of the player's own shows its modifiers in the weapon info window.
+		List<Item> owned = GameClient.player.Inventory.GetItemsByID(CurrentItem.ID);
+		ModifiersButton.Visible = CurrentItem.Type == Item.Types.WEAPON && owned != null && owned.Contains(CurrentItem);
+		ModifiersButton.Text = locale.Get("UI/ItemInfo/Modifiers");
+		ModifiersButton.onClickAction = onModifiersButtonClick;
 	}
 
 	/// <summary>
@@ -129,6 +136,12 @@ public class ItemInfoWindow : UIWindow
 	private void onCloseButtonClick(UICustomButton button)
 	{
 		Close(AnimationTypes.FADE_AND_SCALE);
+	}
+
+	private void onModifiersButtonClick(UICustomButton button)
+	{
+		WeaponInfoWindow.CurrentWeaponItem = (WeaponItem)CurrentItem;
+		UIWindowsManager.OpenWindow<WeaponInfoWindow>(AnimationTypes.FADE_AND_SCALE);
 	}
 
 	public override void Close(AnimationTypes animationType)

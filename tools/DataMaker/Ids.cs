@@ -37,7 +37,7 @@ namespace DataMaker
 		public const int SurvivalGuide = 601, PistolScheme = 602;
 		public const int MoonStone = 701;
 		public const int SkillPoints = 901;
-		public const int Evacuation = 902, Resurrection = 903, Plasm = 904;
+		public const int Evacuation = 902, Resurrection = 903, Plasm = 904, Crystals = 905;
 		public static readonly Dictionary<int, string> Items = new Dictionary<int, string>
 		{
 			{ Knife, "KNIFE" }, { Pistol, "PISTOL" }, { PistolAmmo, "PISTOL_AMMO" }, { Axe, "AXE" }, { FishingRod, "FISHING_ROD" }, { Grenade, "GRENADE" },
@@ -51,7 +51,7 @@ namespace DataMaker
 			{ SurvivalGuide, "SURVIVAL_GUIDE" }, { PistolScheme, "PISTOL_SCHEME" },
 			{ MoonStone, "MOON_STONE" },
 			{ SkillPoints, "SKILL_POINTS" },
-			{ Evacuation, "VIP_EVACUATION" }, { Resurrection, "VIP_RESURRECTION" }, { Plasm, "PLASM" },
+			{ Evacuation, "VIP_EVACUATION" }, { Resurrection, "VIP_RESURRECTION" }, { Plasm, "PLASM" }, { Crystals, "CRYSTALS" },
 		};
 		#endregion
 
@@ -82,20 +82,25 @@ namespace DataMaker
 
 		#region Loot: drop lists (DropListIdentifiers) of loot groups (LootGroupIdentifiers)
 		public const int SupplyChest = 1, TreeDrop = 2, BushDrop = 3;
-		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" }, { TreeDrop, "TREE" }, { BushDrop, "BUSH" } };
+		public const int AnomalyCache = 4;
+		public static readonly Dictionary<int, string> DropLists = new Dictionary<int, string> { { SupplyChest, "SUPPLY_CHEST" }, { TreeDrop, "TREE" }, { BushDrop, "BUSH" }, { AnomalyCache, "ANOMALY_CACHE" } };
 		public const int FoodLoot = 1, ResourceLoot = 2, RareLoot = 3, WoodLoot = 4, BerryLoot = 5;
+		public const int PlasmLoot = 6, ModifierLoot = 7;
 		public static readonly Dictionary<int, string> LootGroups = new Dictionary<int, string>
 		{
 			{ FoodLoot, "FOOD" }, { ResourceLoot, "RESOURCES" }, { RareLoot, "RARE" }, { WoodLoot, "WOOD" }, { BerryLoot, "BERRIES" },
+			{ PlasmLoot, "PLASM" }, { ModifierLoot, "MODIFIERS" },
 		};
 		#endregion
 
 		#region In-app purchase containers (IAPIdentifiers: the store's good IDs)
 		public const int SkillPointsPack = 1, StarterKit = 2, EvacuationPass = 3, ResurrectionPass = 4;
+		public const int CrystalsPack = 5;
 		public static readonly Dictionary<int, string> IAP = new Dictionary<int, string>
 		{
 			{ SkillPointsPack, "skill_points_10" }, { StarterKit, "starter_kit" },
 			{ EvacuationPass, "vip_evacuation" }, { ResurrectionPass, "vip_resurrection" },
+			{ CrystalsPack, "crystals" },
 		};
 		#endregion
 

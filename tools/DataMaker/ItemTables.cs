@@ -52,7 +52,9 @@ namespace DataMaker
 			Program.Write(StorageNames.DropLists, "Data", new DropListsManager
 			{
 				DropListsMap = { { Ids.SupplyChest, new List<int> { Ids.FoodLoot, Ids.ResourceLoot, Ids.RareLoot } },
-					{ Ids.TreeDrop, new List<int> { Ids.WoodLoot } }, { Ids.BushDrop, new List<int> { Ids.BerryLoot } } },
+					{ Ids.TreeDrop, new List<int> { Ids.WoodLoot } }, { Ids.BushDrop, new List<int> { Ids.BerryLoot } },
+					// What the anomaly field gives besides its artifact: plasm and a weapon modifier.
+					{ Ids.AnomalyCache, new List<int> { Ids.PlasmLoot, Ids.ModifierLoot } } },
 			});
 			Program.Write(StorageNames.LootGroups, "Data", LootGroups());
 			Program.Write(StorageNames.IAP, "Data", Containers());
@@ -133,7 +135,8 @@ namespace DataMaker
 					// the evacuation is used from the belt.
 					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Evacuate) { ID = Ids.Evacuation, IconName = "vip_evacuation", EquipmentType = Item.EquipmentTypes.BELT_ITEM,
 						IsSellable = false, Expires = true, ExpirationDuration = 86400f },
-					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Resurrect) { ID = Ids.Resurrection, IconName = "vip_resurrection", IsSellable = false, Expires = true, ExpirationDuration = 86400f }));
+					new VIPItem(Item.Types.VIP, (int)VIPItem.VIPTypes.Resurrect) { ID = Ids.Resurrection, IconName = "vip_resurrection", IsSellable = false, Expires = true, ExpirationDuration = 86400f },
+					new SpecialItem(Item.Types.SPECIAL) { ID = Ids.Crystals, IconName = "crystals", SpecialType = SpecialItem.Types.HARD_CURRENCY, IsSellable = false }));
 		}
 
 		static ShopsManager Manager(params ShopData[] shops)
@@ -275,6 +278,8 @@ namespace DataMaker
 				} },
 				new LootGroup { ID = Ids.WoodLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Branch, 3, 5, 1) } },
 				new LootGroup { ID = Ids.BerryLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Berries, 1, 3, 1) } },
+				new LootGroup { ID = Ids.PlasmLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.Plasm, 60, 80, 1) } },
+				new LootGroup { ID = Ids.ModifierLoot, DropAmountRange = new[] { 1, 1 }, Variants = { Variant(Ids.PistolSilencer, 1, 1, 1) } },
 			})
 				manager.LootGroupsMap.Add(group.ID, group);
 			return manager;
@@ -305,6 +310,9 @@ namespace DataMaker
 						CostInSkillPoints = 2, IconName = "vip_evacuation", SupportedGameModes = AllModes() } },
 					{ Ids.ResurrectionPass, new IAPContainer { ID = Ids.ResurrectionPass, EntityID = Ids.Resurrection, Amount = 1, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
 						CostInSkillPoints = 4, IconName = "vip_resurrection", SupportedGameModes = AllModes() } },
+					// Crystals, which speed up an artifact's activation in the laboratory.
+					{ Ids.CrystalsPack, new IAPContainer { ID = Ids.CrystalsPack, EntityID = Ids.Crystals, Amount = 50, CurrencyType = IAPContainer.CurrencyTypes.SKILL_POINTS,
+						CostInSkillPoints = 2, IconName = "crystals", SupportedGameModes = AllModes() } },
 				},
 			};
 		}
