@@ -22,15 +22,7 @@ public class StoryModeSkillsWindow : UIWindow
 		base.Awake();
 		HeaderLabel.text = Locale.Instance.Get("UI/StoryModeSkills/Header");
 		CloseButton.onClickAction = onCloseButtonClick;
-		foreach (Skill skill in PlayerSkills.S.SkillsList)
-		{
-			if (GlobalPlayerData.S.IsSkillLearned(skill.ID))
-				continue;
-			UIPurgatorySkillItem skillItem = UI.AddUIObject<UIPurgatorySkillItem>(SkillsGroup.CachedGameObject, SkillPrefab);
-			skillItem.CurrentSkill = skill;
-			skillItemsList.Add(skillItem);
-		}
-		SkillsGroup.Reposition(true);
+		UIPurgatorySkillItem.AddTilesOfSkillsToLearn(SkillsGroup, SkillPrefab, skillItemsList);
 		refreshSkillPoints();
 	}
 
@@ -44,12 +36,7 @@ public class StoryModeSkillsWindow : UIWindow
 		GlobalPlayerData.S.SaveData();
 		skillItem.Visible = false;
 		SkillsGroup.Reposition(false);
-		for (int i = 0; i < skillItemsList.size; i++)
-		{
-			UIPurgatorySkillItem item = skillItemsList.buffer[i];
-			if (item.Visible)
-				item.CurrentSkill = item.CurrentSkill;
-		}
+		UIPurgatorySkillItem.RefreshShown(skillItemsList);
 		refreshSkillPoints();
 	}
 

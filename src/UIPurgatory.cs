@@ -27,14 +27,7 @@ public class UIPurgatory : CachedMonoBehaviour
 		StoreButton.onClickAction = onStoreButtonClick;
 		// A tile for each skill still to learn, as the story mode's skills window lists them, and
 		// one for each offer of the player's day.
-		foreach (Skill skill in PlayerSkills.S.SkillsList)
-		{
-			if (GlobalPlayerData.S.IsSkillLearned(skill.ID))
-				continue;
-			UIPurgatorySkillItem skillItem = UI.AddUIObject<UIPurgatorySkillItem>(SkillsGroup.CachedGameObject, SkillPrefab);
-			skillItem.CurrentSkill = skill;
-			skillItemsList.Add(skillItem);
-		}
+		UIPurgatorySkillItem.AddTilesOfSkillsToLearn(SkillsGroup, SkillPrefab, skillItemsList);
 		DayData day = DayBonusesData.S[GameClient.player.PlayerData.Day];
 		if (day != null)
 		{
@@ -45,7 +38,6 @@ public class UIPurgatory : CachedMonoBehaviour
 				shopItemsList.Add(shopItem);
 			}
 		}
-		SkillsGroup.Reposition(true);
 		ShopItemsGroup.Reposition(true);
 	}
 
@@ -123,12 +115,7 @@ public class UIPurgatory : CachedMonoBehaviour
 	/// <summary>The tiles show again what the skill points left afford (they weigh it only when assigned).</summary>
 	private void refreshTiles()
 	{
-		for (int i = 0; i < skillItemsList.size; i++)
-		{
-			UIPurgatorySkillItem item = skillItemsList.buffer[i];
-			if (item.Visible)
-				item.CurrentSkill = item.CurrentSkill;
-		}
+		UIPurgatorySkillItem.RefreshShown(skillItemsList);
 		for (int i = 0; i < shopItemsList.size; i++)
 		{
 			shopItemsList.buffer[i].Data = shopItemsList.buffer[i].Data;

@@ -143,4 +143,28 @@ public class UIPurgatorySkillItem : UIControl
 
 		UITexturesManager.Unload(DynamicTexture);
 	}
+
+	/// <summary>Adds to the group a tile for each skill still to learn (the purgatory and the story mode's skills window list them so).</summary>
+	public static void AddTilesOfSkillsToLearn(UIControlsGroup group, GameObject prefab, BetterList<UIPurgatorySkillItem> tiles)
+	{
+		foreach (Skill skill in PlayerSkills.S.SkillsList)
+		{
+			if (GlobalPlayerData.S.IsSkillLearned(skill.ID))
+				continue;
+			UIPurgatorySkillItem tile = UI.AddUIObject<UIPurgatorySkillItem>(group.CachedGameObject, prefab);
+			tile.CurrentSkill = skill;
+			tiles.Add(tile);
+		}
+		group.Reposition(true);
+	}
+
+	/// <summary>The shown tiles weigh again what the skill points left afford (a tile weighs it only when its skill is set).</summary>
+	public static void RefreshShown(BetterList<UIPurgatorySkillItem> tiles)
+	{
+		for (int i = 0; i < tiles.size; i++)
+		{
+			if (tiles.buffer[i].Visible)
+				tiles.buffer[i].CurrentSkill = tiles.buffer[i].CurrentSkill;
+		}
+	}
 }
