@@ -299,7 +299,7 @@ public partial class HUD : CachedMonoBehaviour
 			case UICraftShortcutButton.SpecialTypes.BUILD_CANCEL_BUTTON:
 			// The loop ends only once the placeholder's ItemsCount reaches zero.
 			while( nearestPlaceholderTrigger.Placeholder.ItemsCount > 0 )
-				player.Inventory.AddItem( nearestPlaceholderTrigger.Placeholder[0] );
+				player.Inventory.AddItem( nearestPlaceholderTrigger.Placeholder[0], true );
 			GameObject.Destroy( nearestPlaceholderTrigger.CachedGameObject );
 			break;
 

@@ -35,7 +35,7 @@ public class StoryModeSkillsWindow : UIWindow
 		}
 		GlobalPlayerData.S.SaveData();
 		skillItem.Visible = false;
-		SkillsGroup.Reposition(false);
+		UIPurgatorySkillItem.AddTilesOfSkillsToLearn(SkillsGroup, SkillPrefab, skillItemsList);
 		UIPurgatorySkillItem.RefreshShown(skillItemsList);
 		refreshSkillPoints();
 	}

@@ -107,7 +107,7 @@ public class UIPurgatory : CachedMonoBehaviour
 		{
 			GlobalPlayerData.S.SaveData();
 			skillItem.Visible = false;
-			SkillsGroup.Reposition(false);
+			UIPurgatorySkillItem.AddTilesOfSkillsToLearn(SkillsGroup, SkillPrefab, skillItemsList);
 			refreshTiles();
 		}
 	}

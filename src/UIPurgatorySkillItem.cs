@@ -144,18 +144,32 @@ public class UIPurgatorySkillItem : UIControl
 		UITexturesManager.Unload(DynamicTexture);
 	}
 
-	/// <summary>Adds to the group a tile for each skill still to learn (the purgatory and the story mode's skills window list them so).</summary>
+	/// <summary>
+	/// Adds to the group a tile for each skill the player can learn now and that has none yet (the
+	/// purgatory and the story mode's skills window list them so): a rank shows once the rank
+	/// before it is learned.
+	/// </summary>
 	public static void AddTilesOfSkillsToLearn(UIControlsGroup group, GameObject prefab, BetterList<UIPurgatorySkillItem> tiles)
 	{
 		foreach (Skill skill in PlayerSkills.S.SkillsList)
 		{
-			if (GlobalPlayerData.S.IsSkillLearned(skill.ID))
+			if (GlobalPlayerData.S.IsSkillLearned(skill.ID) || skill.IsLocked(GameClient.player) || hasTile(tiles, skill))
 				continue;
 			UIPurgatorySkillItem tile = UI.AddUIObject<UIPurgatorySkillItem>(group.CachedGameObject, prefab);
 			tile.CurrentSkill = skill;
 			tiles.Add(tile);
 		}
 		group.Reposition(true);
+	}
+
+	private static bool hasTile(BetterList<UIPurgatorySkillItem> tiles, Skill skill)
+	{
+		for (int i = 0; i < tiles.size; i++)
+		{
+			if (tiles.buffer[i].CurrentSkill == skill)
+				return true;
+		}
+		return false;
 	}
 
 	/// <summary>The shown tiles weigh again what the skill points left afford (a tile weighs it only when its skill is set).</summary>

@@ -67,6 +67,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePurgatoryOffersTheSkillsThatCanBeLearnedAndARanksNextOnceItIsLearned()
+		{
+			StartStoryGame();
+			DieIntoTheBase();
+			System.Func<int[]> shown = () => Object.FindObjectsOfType<UIPurgatorySkillItem>().Where(t => t.Visible).Select(t => t.CurrentSkill.ID).OrderBy(id => id).ToArray();
+			// Strength and health rank II (2 and 4) wait for their rank I.
+			Assert.Equal(new[] { 1, 3, 5, 6 }, shown());
+
+			TapPurchase(Object.FindObjectsOfType<UIPurgatorySkillItem>().First(t => t.CurrentSkill.ID == 1));
+			Assert.True(GlobalPlayerData.S.IsSkillLearned(1));
+			Assert.Equal(new[] { 2, 3, 5, 6 }, shown());
+		}
+
+		[Fact]
 		public void TheBaseShopSellsForMoneyAndRefusesWithoutEnough()
 		{
 			Player player = StartStoryGame();

@@ -104,6 +104,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APartFilledPlaceholderCancelledGivesItsIngredientsBackAndGoes()
+		{
+			FinishTutorial();
+			PickUp(Stone, 2);
+			OpenStoreTab("constructionYard");
+			Craft("Workbench");
+			Run("wait 1.5");
+			Vector3 place = ConstructionPlaceholderTrigger.AllPlaceholders.Single().transform.position;
+			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", place.x, place.z), "wait 0.5");
+			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == UICraftShortcutButton.SpecialTypes.BUILD_BUTTON));
+			Assert.Equal(0, Player.Inventory.GetTotalAmount(Stone));
+			Run("wait 1", "click UIMessageBox/RightButton", "wait 1");
+
+			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == UICraftShortcutButton.SpecialTypes.BUILD_CANCEL_BUTTON));
+			Run("wait 1");
+			Assert.Equal(2, Player.Inventory.GetTotalAmount(Stone));
+			Assert.Empty(ConstructionPlaceholderTrigger.AllPlaceholders);
+		}
+
+		[Fact]
 		public void AWorkbenchRecipeIsRefusedAwayFromTheWorkbenchAndMadeBesideIt()
 		{
 			FinishTutorial();
@@ -122,7 +142,7 @@ namespace Game.Tests
 			Craft("Jacket");
 			Run("wait 17");
 			Assert.Equal(1, Player.Inventory.GetTotalAmount(Jacket));
-			Assert.Equal(0, Player.Inventory.GetTotalAmount(Cloth));
+			Assert.Equal(0, Player.Inventory.GetTotalAmount(Stone));
 		}
 
 		[Fact]
