@@ -32,7 +32,8 @@ namespace Host
 				for (int i = 0; i < shop.ItemsList.size; i++)
 				{
 					if (shop.ItemsList[i].PrefabName.StartsWith("Constructions/"))
-						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, shop.ItemsList[i].Type == Item.Types.SANCTUARY ? ShelterLayout : ConstructionLayout);
+						Resources.RegisterLayout(shop.ItemsList[i].PrefabName, shop.ItemsList[i].Type == Item.Types.SANCTUARY ? ShelterLayout
+							: shop.ItemsList[i].Type == Item.Types.SPAWN_CONSTRUCT ? GardenLayout : ConstructionLayout);
 				}
 			}
 			// Pickups as the spawners and loot drops load them ("Pickups/" + the item's prefab name).
@@ -51,7 +52,7 @@ namespace Host
 			Resources.RegisterPrefab("Props/Tree", TreeLayout);
 			Resources.RegisterPrefab("Props/Bush", BushLayout);
 			foreach (MonstersDescriptions.Monster monster in MonstersDescriptions.S.Descriptions.Values)
-				Resources.RegisterPrefab(monster.PrefabName, MonsterLayout);
+				Resources.RegisterPrefab(monster.PrefabName, monster.PrefabName == "Monsters/Wolf" ? ClickerLayout : MonsterLayout);
 			Engine.RegisterScene(Program.FirstScene, BuildStart);
 			Engine.RegisterScene(GameClient.PURGATORY_SCENE, BuildPurgatory);
 			foreach (MapDescription map in MapsDescriptions.S.Descriptions.Values)
@@ -139,6 +140,13 @@ namespace Host
 		{
 			ConstructionLayout(prefab);
 			prefab.AddComponent<Sanctuary>().OffersSurgeProtection = true;
+		}
+
+		/// <summary>The garden: a construction that grows berries, as the bushes' drop list gives them, each spawn period.</summary>
+		static void GardenLayout(GameObject prefab)
+		{
+			ConstructionLayout(prefab);
+			prefab.AddComponent<SpawnerConstruct>().DropListID = DropListIdentifiers.S.FindIDByValue("BUSH");
 		}
 
 		/// <summary>An item lying on the ground: its small body and its pickup.</summary>
@@ -247,6 +255,15 @@ namespace Host
 			ai.HasDeathAnim = true;
 			ai.VisionProperties.eyeHeight = 1f;
 			prefab.AddComponent<MobAnimation>();
+		}
+
+		/// <summary>A creature that clicks when it notices the player (the HUD shows the click for as long as it lasts).</summary>
+		static void ClickerLayout(GameObject prefab)
+		{
+			MonsterLayout(prefab);
+			AIHelpers.AIClickerControls clicker = prefab.GetComponent<BetterAI>().Clicker;
+			clicker.IsClicker = true;
+			clicker.ClickSounds = new[] { Resources.Load<AudioClip>("Sounds/Click") };
 		}
 
 		/// <summary>

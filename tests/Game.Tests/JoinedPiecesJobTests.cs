@@ -121,9 +121,8 @@ namespace Game.Tests
 		[Fact]
 		public void AClickersClickShowsItsNoticeOnTheHudForAsLongAsTheSoundLasts()
 		{
+			// The map's wolves click.
 			BetterAI wolf = Object.FindObjectsOfType<BetterAI>()[0];
-			wolf.Clicker.IsClicker = true;
-			wolf.Clicker.ClickSounds = new[] { Resources.Load<AudioClip>("Sounds/Click") };
 			System.Func<bool> noticeShown = () => Object.FindObjectsOfType<UIDebuffButton>().Any(b => b.Visible && b.MobController == wolf.transform);
 
 			Vector3 seen = wolf.transform.position + wolf.transform.forward * 6f;

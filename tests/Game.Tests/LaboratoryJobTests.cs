@@ -51,28 +51,28 @@ namespace Game.Tests
 			Player.PlayerData.AddMoney(Item.CurrencyTypes.Real, 50);
 			OpenLaboratory();
 			Assert.Contains("LaboratoryWindow/MoneyLabel: Money: 700  Crystals: 50", Screen());
-			Assert.Contains("ArtifactButtonPrefab#1/ActionButton/Label: Activate for 50 money", Screen());
+			Assert.Contains("ArtifactButtonPrefab#1/ActionButton/Label: Activate for 20 money", Screen());
 
 			Run("click ArtifactButtonPrefab#1/ActionButton");
 			ArtifactItem activated = (ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone)[0];
 			Assert.Equal(ArtifactItem.States.BEING_ACTIVATED, activated.State);
 			Assert.Equal(1, Player.Inventory.GetTotalAmount(MoonStone));
-			Assert.Contains("Money: 650  Crystals: 50", Screen());
-			Assert.Contains("ArtifactButtonPrefab#2/ActionButton/Label: Speed up for 50 crystals (10 min left)", Screen());
+			Assert.Contains("Money: 680  Crystals: 50", Screen());
+			Assert.Contains("ArtifactButtonPrefab#2/ActionButton/Label: Speed up for 20 crystals (10 min left)", Screen());
 
 			Run("click ArtifactButtonPrefab#2/ActionButton");
 			Assert.Null(Player.Warehouse.GetItemsByID(MoonStone));
 			Assert.Equal(ArtifactItem.States.ACTIVE, ((ArtifactItem)Player.Inventory.GetItemsByID(MoonStone)[1]).State);
-			Assert.Contains("Money: 650  Crystals: 0", Screen());
+			Assert.Contains("Money: 680  Crystals: 30", Screen());
 
 			Run("click ArtifactsGroup/ArtifactButtonPrefab#1", "click ArtifactsGroup/ArtifactButtonPrefab#2");
-			Assert.Contains("TransmuteButton/Label: Transmute for 600 money", Screen());
+			Assert.Contains("TransmuteButton/Label: Transmute for 40 money", Screen());
 			Run("click TransmuteButton");
 			Assert.Null(Player.Inventory.GetItemsByID(MoonStone));
 			ArtifactItem transmuted = (ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone)[0];
 			Assert.Equal(ArtifactItem.States.BEING_ACTIVATED, transmuted.State);
 			Assert.Equal(10f, transmuted.Stats[ArtifactStatName.STAMINA]);
-			Assert.Contains("Money: 50  Crystals: 0", Screen());
+			Assert.Contains("Money: 640  Crystals: 30", Screen());
 		}
 
 		[Fact]
@@ -85,7 +85,7 @@ namespace Game.Tests
 			Assert.Null(Player.Warehouse.GetItemsByID(MoonStone));
 
 			Run("click UIMessageBox/LeftButton", "wait 1");
-			Player.PlayerData.AddMoney(Item.CurrencyTypes.Ingame, 50);
+			Player.PlayerData.AddMoney(Item.CurrencyTypes.Ingame, 20);
 			Run("click ArtifactButtonPrefab/ActionButton", "click ArtifactButtonPrefab/ActionButton");
 			Assert.Contains("UIMessageBox/MessageLabel: Not enough crystals.", Screen());
 			ArtifactItem activated = (ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone)[0];
@@ -95,6 +95,25 @@ namespace Game.Tests
 			OpenLaboratory();
 			Assert.Null(Player.Warehouse.GetItemsByID(MoonStone));
 			Assert.Equal(ArtifactItem.States.ACTIVE, ((ArtifactItem)Player.Inventory.GetItemsByID(MoonStone)[0]).State);
+		}
+
+		[Fact]
+		public void TheAnomalyFieldsStonesAndPlasmPayForAnActivationAndATransmutation()
+		{
+			foreach (PickupObject pickup in UnityEngine.Object.FindObjectsOfType<PickupObject>().Where(p => p.transform.position.x > 10f && p.transform.position.z < -10f).ToArray())
+				Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", pickup.transform.position.x, pickup.transform.position.z), "wait 1");
+			Assert.Equal(3, Player.Inventory.GetTotalAmount(MoonStone));
+			int plasm = Player.PlayerData.CurrentPlasm;
+			OpenLaboratory();
+			Run("click ArtifactsGroup/ArtifactButtonPrefab#1", "click ArtifactsGroup/ArtifactButtonPrefab#2", "click TransmuteButton");
+			Assert.Contains("UIMessageBox/MessageLabel: Not enough money.", Screen());
+
+			Run("click UIMessageBox/LeftButton", "click ExchangeForMoneyButton", "click ArtifactButtonPrefab#1/ActionButton");
+			Assert.Equal(ArtifactItem.States.BEING_ACTIVATED, ((ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone).Single()).State);
+			Run("click ArtifactsGroup/ArtifactButtonPrefab#1", "click ArtifactsGroup/ArtifactButtonPrefab#2", "click TransmuteButton");
+			Assert.Null(Player.Inventory.GetItemsByID(MoonStone));
+			Assert.Equal(2, Player.Warehouse.GetItemsByID(MoonStone).Count);
+			Assert.Contains("Money: " + (plasm - 60) + "  Crystals: 0", Screen());
 		}
 
 		[Fact]

@@ -239,26 +239,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ASleepingBagSkipsHoursOnceInAWhile()
+		public void ASleepingBagPutOnTheBeltFromTheInventorySkipsHoursOnceInAWhile()
 		{
 			Player player = StartStoryGame();
 			PlayerData data = player.PlayerData;
-			Item bag = ShopsManager.S.GetAnyShopItem(203).Clone();
-			player.Inventory.AddItem(bag);
+			// As the base's day offer gives it: into the inventory, not onto the belt.
+			player.Inventory.AddItem(ShopsManager.S.GetAnyShopItem(203).Clone(), true);
+			Run("click InventoryButton", "wait 1");
+			ClickLabeled("InventoryWindow", "Add item to belt");
+			Run("click InventoryWindow/CloseButton", "wait 1");
 			FPSPlayer.Instance.hitPoints = 50f;
 			data.ChangeMorale(-50f);
 			float before = DayController.S.CurrentFullTime;
 
-			Assert.True(player.UseItem(bag));
-			Assert.Equal(before + 8 * 60f, DayController.S.CurrentFullTime, 0);
+			Run("click SlotButtonPrefab#3");
+			Assert.InRange(DayController.S.CurrentFullTime - before, 8 * 60f, 8 * 60f + 1f);
 			Assert.Equal(80f, FPSPlayer.Instance.hitPoints, 1);
 			Assert.Equal(70f, data.Morale, 1);
 			Assert.Equal(80f, data.Satiation, 1);
 			Assert.Equal(8, player.PlayerStatistics.TotalSleepHours);
 
-			Run("wait 3");
-			Assert.False(player.UseItem(bag));
-			Run("wait 1");
+			Run("wait 3", "click SlotButtonPrefab#3", "wait 1");
 			Assert.Contains("MessageLabel: You can sleep again in 11 h 5", Screen());
 		}
 

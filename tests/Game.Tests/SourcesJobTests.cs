@@ -11,7 +11,7 @@ namespace Game.Tests
 	public class SourcesJobTests : StoryGameTest
 	{
 		const int Jacket = 201, SleepingBag = 203, Grenade = 106, Silencer = 107, Workbench = 404, Anvil = 405;
-		const int Firewood = 402, Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504, CookedMeat = 303;
+		const int Berries = 301, Firewood = 402, Branch = 501, Stone = 502, ScrapMetal = 503, Cloth = 504, CookedMeat = 303;
 
 		/// <summary>
 		/// The tutorial's two quests done (firewood, then a cooked meal) and their messages read; the
@@ -66,6 +66,24 @@ namespace Game.Tests
 			Run("wait 0.5");
 		}
 
+		/// <summary>The construction of that title placed from the construction tab, and the player at its placeholder.</summary>
+		static void PlacePlaceholder(string title)
+		{
+			OpenStoreTab("constructionYard");
+			Craft(title);
+			Run("wait 1.5");
+			// A turret's place is chosen by hand, then confirmed.
+			if (PlaceholderPlacementController.Instance != null)
+				Run("click ConfirmPlacementButton", "wait 0.5");
+			Vector3 place = ConstructionPlaceholderTrigger.AllPlaceholders.Single().transform.position;
+			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", place.x, place.z), "wait 0.5");
+		}
+
+		static void TapShortcut(UICraftShortcutButton.SpecialTypes type)
+		{
+			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == type));
+		}
+
 		[Theory]
 		[InlineData(8, 404)]
 		[InlineData(9, 405)]
@@ -86,16 +104,8 @@ namespace Game.Tests
 			foreach (var ingredient in recipe.RequiredIngredientsMap)
 				PickUp(ingredient.Key, ingredient.Value);
 			int[] had = recipe.RequiredIngredientsMap.Keys.Select(Player.Inventory.GetTotalAmount).ToArray();
-			OpenStoreTab("constructionYard");
-
-			Craft(ShopsManager.S.GetAnyShopItem(itemID).Title);
-			Run("wait 1.5");
-			// A turret's place is chosen by hand, then confirmed.
-			if (PlaceholderPlacementController.Instance != null)
-				Run("click ConfirmPlacementButton", "wait 0.5");
-			Vector3 place = ConstructionPlaceholderTrigger.AllPlaceholders.Single().transform.position;
-			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", place.x, place.z), "wait 0.5");
-			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == UICraftShortcutButton.SpecialTypes.BUILD_BUTTON));
+			PlacePlaceholder(ShopsManager.S.GetAnyShopItem(itemID).Title);
+			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
 			Run("wait " + (recipe.ActualCraftTime + 1f));
 
 			Assert.Contains(Object.FindObjectsOfType<Construction>(), c => c.ItemID == itemID);
@@ -108,19 +118,36 @@ namespace Game.Tests
 		{
 			FinishTutorial();
 			PickUp(Stone, 2);
-			OpenStoreTab("constructionYard");
-			Craft("Workbench");
-			Run("wait 1.5");
-			Vector3 place = ConstructionPlaceholderTrigger.AllPlaceholders.Single().transform.position;
-			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", place.x, place.z), "wait 0.5");
-			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == UICraftShortcutButton.SpecialTypes.BUILD_BUTTON));
+			PlacePlaceholder("Workbench");
+			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
 			Assert.Equal(0, Player.Inventory.GetTotalAmount(Stone));
 			Run("wait 1", "click UIMessageBox/RightButton", "wait 1");
 
-			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == UICraftShortcutButton.SpecialTypes.BUILD_CANCEL_BUTTON));
+			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_CANCEL_BUTTON);
 			Run("wait 1");
 			Assert.Equal(2, Player.Inventory.GetTotalAmount(Stone));
 			Assert.Empty(ConstructionPlaceholderTrigger.AllPlaceholders);
+		}
+
+		[Fact]
+		public void ABuiltGardenYieldsBerriesToThePlayerInItOnceItsPeriodEnds()
+		{
+			FinishTutorial();
+			RecipeData recipe = RecipesManager.S[19];
+			foreach (var ingredient in recipe.RequiredIngredientsMap)
+				PickUp(ingredient.Key, ingredient.Value);
+			PlacePlaceholder("Garden bed");
+			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
+			Run("wait " + (recipe.ActualCraftTime + 1f));
+			SpawnerConstruct garden = Object.FindObjectOfType<SpawnerConstruct>();
+			int berries = Player.Inventory.GetTotalAmount(Berries);
+
+			Run("wait 15");
+			Assert.Equal(berries, Player.Inventory.GetTotalAmount(Berries));
+			// The player sleeps in it through the rest of its period.
+			DayController.S.SleepHours(Mathf.CeilToInt((garden.SpawnPeriod - 15f) * 24f / DayController.S.DayLength));
+			Run("wait 0.5");
+			Assert.True(Player.Inventory.GetTotalAmount(Berries) > berries);
 		}
 
 		[Fact]
@@ -167,6 +194,34 @@ namespace Game.Tests
 			Run("wait 17");
 			Assert.Equal(WeaponModifierItem.Types.SILENCER, ((WeaponModifierItem)Player.Inventory.GetItemsByID(Silencer).Single()).ModifierType);
 			Assert.Equal(0, Player.Inventory.GetTotalAmount(ScrapMetal));
+		}
+
+		/// <summary>A wolf of the map's kind standing on the ground that far before the player's eyes.</summary>
+		static CharacterDamage WolfBefore(float distance)
+		{
+			Transform eyes = FPSPlayer.Instance.mainCamTransform;
+			GameObject wolf = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Monsters/Wolf"));
+			Vector3 place = eyes.position + eyes.forward * distance;
+			wolf.transform.position = new Vector3(place.x, 0f, place.z);
+			return wolf.GetComponent<CharacterDamage>();
+		}
+
+		[Fact]
+		public void OnceTheTutorialIsOverAGrenadeIsThrownFromTheHudAndHurtsWhatIsNear()
+		{
+			Assert.False(HUD.Instance.ThrowableButtons[0].Visible);
+			FinishTutorial();
+			PickUp(Grenade, 1);
+			Assert.Contains("HUD/ThrowableButton/Icon: grenade\n", Run("show"));
+			CharacterDamage near = WolfBefore(13f), far = WolfBefore(25f);
+			Run("click ThrowableButton", "wait 0.1");
+			Assert.Equal(0, Player.Inventory.GetTotalAmount(Grenade));
+			Assert.Equal(60f, near.hitPoints);
+
+			Run("wait 3");
+			Assert.True(near.hitPoints < 60f);
+			Assert.Equal(60f, far.hitPoints);
+			Assert.Equal(Player.PlayerData.MaxHP, Player.PlayerData.HP);
 		}
 
 		[Fact]

@@ -236,17 +236,6 @@ namespace Game.Tests
 			Assert.True(tent.IsActivated);
 		}
 
-		[Fact]
-		public void ASpawnerConstructReadiesBatchesThePlayerCollectsBySteppingIn()
-		{
-			SpawnerConstruct garden = Place<SpawnerConstruct>(415);
-			garden.DropListID = 1;
-			garden.SpawnPeriod = 10f;
-			int carried = player.Inventory.ItemsCount;
-			Run("wait 11", "move Player 0 1 2", "wait 0.5");
-			Assert.True(player.Inventory.ItemsCount > carried);
-		}
-	
 		/// <summary>The map's tree (x 10) or bush (x 15) south-east of the landing place, the player 2 m before it with the knife in hand.</summary>
 		static T Approach<T>(float x) where T : EntityController
 		{
@@ -390,7 +379,10 @@ namespace Game.Tests
 
 			// The player comes up 5 m before the uneasy wolf's eyes (where the den's wolves wander depends on the map's spawns).
 			Vector3 before = first.transform.position + first.transform.forward * 5f;
-			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", before.x, before.z), "wait 12");
+			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "move Player {0} 1 {1}", before.x, before.z));
+			// Till the first bite: the pack's second biter would soon kill a player who waits longer.
+			for (int second = 0; second < 12 && player.PlayerData.HP >= player.PlayerData.MaxHP; second++)
+				Run("wait 1");
 			Assert.Contains(wolves, w => w.State == MobState.Attacking);
 			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
 			BetterAI biter = wolves.First(w => w.State == MobState.Attacking);
@@ -486,24 +478,6 @@ namespace Game.Tests
 			Assert.True(farCrate != null);
 			Assert.True(creature.hitPoints < 100f);
 			Assert.True(player.PlayerData.HP < player.PlayerData.MaxHP);
-		}
-	
-		[Fact]
-		public void AThrownGrenadeFliesWhereThePlayerAimsExplodesAndHurtsWhatIsNear()
-		{
-			CharacterDamage near = Creature(13f), far = Creature(25f);
-			near.gameObject.layer = far.gameObject.layer = 13;
-			HUD.Instance.ThrowableButtons[0].CurrentItem = Give<ThrowableItem>(106);
-
-			HUD.Instance.ThrowThrowable();
-			Assert.Equal(0, player.Inventory.GetTotalAmount(106));
-			Run("wait 0.1");
-			Assert.Equal(100f, near.hitPoints);
-
-			Run("wait 3");
-			Assert.True(near.hitPoints < 100f);
-			Assert.Equal(100f, far.hitPoints);
-			Assert.Equal(player.PlayerData.MaxHP, player.PlayerData.HP);
 		}
 	
 		/// <summary>

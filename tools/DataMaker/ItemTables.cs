@@ -83,7 +83,7 @@ namespace DataMaker
 						DurabilityPerTakenDamage = 0.01f, Resistances = { new Resistance(DamageType.PHYSICAL, 10), new Resistance(DamageType.TERMAL, 15) } },
 					new BackpackItem(Item.Types.BACKPACK) { ID = Ids.Backpack, IconName = "backpack", EquipmentType = Item.EquipmentTypes.BACKPACK, Weight = 500, BasePrice = 40,
 						WeightLimit = 10000, IsDefault = true },
-					new SleepingBagItem(Item.Types.SLEEPING_BAG) { ID = Ids.SleepingBag, IconName = "sleeping_bag", Weight = 1200, BasePrice = 30, DurabilityPerUse = 0.1f,
+					new SleepingBagItem(Item.Types.SLEEPING_BAG) { ID = Ids.SleepingBag, IconName = "sleeping_bag", EquipmentType = Item.EquipmentTypes.BELT_ITEM, Weight = 1200, BasePrice = 30, DurabilityPerUse = 0.1f,
 						SleepingHours = 8, HitPointsRecovery = 30f, MaxHitPointsRecovery = 100f, MoraleRecovery = 20f, SatiationReduction = 20f, MinSatiationReduction = 10f },
 					new FoodItem(Item.Types.FOOD) { ID = Ids.Berries, IconName = "berries", PrefabName = "Pickups/Berries", EquipmentType = Item.EquipmentTypes.BELT_ITEM, Weight = 100, BasePrice = 2, IsStackable = true, AlwaysStacks = true,
 						MyEffects = Effects(Effect(DebuffType.SATIATION, -8f, 4f)) },
@@ -163,10 +163,11 @@ namespace DataMaker
 			return shop;
 		}
 
+		/// <summary>A Moon stone's activation (20) and a transmutation of two (their BasePrice, 40) are paid by the anomaly field's plasm.</summary>
 		static ArtifactsDescriptions Artifacts()
 		{
 			ArtifactItem moonStone = new ArtifactItem(Item.Types.ARTIFACT) { ID = Ids.MoonStone, IconName = "moon_stone", PrefabName = "MoonStone",
-				EquipmentType = Item.EquipmentTypes.ARTIFACT, Weight = 200, BasePrice = 300, BaseCost = 5, Amount = 1, ActivationPeriod = 600f, ActivationCost = 50,
+				EquipmentType = Item.EquipmentTypes.ARTIFACT, Weight = 200, BasePrice = 20, BaseCost = 5, Amount = 1, ActivationPeriod = 600f, ActivationCost = 20,
 				Stats = { { ArtifactStatName.STAMINA, 5f }, { ArtifactStatName.RESISTRADIATION, 10f } } };
 			return new ArtifactsDescriptions { ArtifactsMap = { { moonStone.ID, moonStone } } };
 		}

@@ -132,7 +132,9 @@ namespace DataMaker
 						UnlockedRecipeIDsList = { Ids.CookedMeatRecipe, Ids.BandageRecipe }, ExperienceReward = 100, SkillPointsReward = 1,
 						RewardItemsList = { Items(Ids.RawMeat, 2) } },
 					new QuestTaskDescriptor { ID = Ids.SurviveDays, MapID = Ids.StoryMap, TaskType = TaskTypes.SURVIVE, TargetObjectsCount = 3, Difficulty = 1,
-						IsPrimaryQuest = true, IsFinalPrimaryQuest = true, RequiredQuestIDsList = { Ids.CookMeat }, ExperienceReward = 200, SkillPointsReward = 2 },
+						IsPrimaryQuest = true, IsFinalPrimaryQuest = true, RequiredQuestIDsList = { Ids.CookMeat }, ExperienceReward = 200, SkillPointsReward = 2,
+						// Taken once the tutorial is over, when the anvil's grenades can be made.
+						UnlockedActionType = QuestTaskDescriptor.UnlockedActionTypes.ALLOW_THROWABLE_WEAPONS },
 					new QuestTaskDescriptor { ID = Ids.SalvageBunker, MapID = Ids.AdventureMap, TaskType = TaskTypes.FIND_ITEM, TargetID = Ids.ScrapMetal, TargetObjectsCount = 5,
 						Difficulty = 1, IsPrimaryQuest = true, IsFinalPrimaryQuest = true, ExperienceReward = 100 },
 				},

@@ -47,9 +47,10 @@ namespace DataMaker
 						Prop("Props/Crate"), Prop("Props/Barrel"),
 					} } },
 					{ Ids.WolfDen, new SpawnZonesDescriptions.Zone { Entries = { Entry(ObjectType.MOBGROUP, Ids.WolfPack, 100f, 1, 1), Entry(ObjectType.MOBGROUP, Ids.Boars, 50f, 1, 1) } } },
+					// Three Moon stones: one to activate (ten minutes of the device's clock) and two to transmute.
 					{ Ids.AnomalyField, new SpawnZonesDescriptions.Zone { IsStatic = true, Entries =
 					{
-						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 100f, 1, 1),
+						Entry(ObjectType.ANOMALY, Ids.RadiationField, 100f, 1, 1), Entry(ObjectType.ARTIFACT, Ids.MoonStone, 100f, 3, 3),
 						Entry(ObjectType.DROPLIST, Ids.AnomalyCache, 100f, 1, 1),
 					} } },
 					// The building materials of the constructions and the stations' recipes, again each morning.
