@@ -84,6 +84,14 @@ namespace Game.Tests
 			Tap(Object.FindObjectsOfType<UICraftShortcutButton>().First(b => b.Visible && b.SpecialType == type));
 		}
 
+		/// <summary>The recipe's construction, of that title, placed from the construction tab and built, its ingredients taken from the inventory.</summary>
+		static void Build(RecipeData recipe, string title)
+		{
+			PlacePlaceholder(title);
+			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
+			Run("wait " + (recipe.ActualCraftTime + 1f));
+		}
+
 		[Theory]
 		[InlineData(8, 404)]
 		[InlineData(9, 405)]
@@ -104,9 +112,7 @@ namespace Game.Tests
 			foreach (var ingredient in recipe.RequiredIngredientsMap)
 				PickUp(ingredient.Key, ingredient.Value);
 			int[] had = recipe.RequiredIngredientsMap.Keys.Select(Player.Inventory.GetTotalAmount).ToArray();
-			PlacePlaceholder(ShopsManager.S.GetAnyShopItem(itemID).Title);
-			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
-			Run("wait " + (recipe.ActualCraftTime + 1f));
+			Build(recipe, ShopsManager.S.GetAnyShopItem(itemID).Title);
 
 			Assert.Contains(Object.FindObjectsOfType<Construction>(), c => c.ItemID == itemID);
 			Assert.Empty(ConstructionPlaceholderTrigger.AllPlaceholders);
@@ -136,9 +142,7 @@ namespace Game.Tests
 			RecipeData recipe = RecipesManager.S[19];
 			foreach (var ingredient in recipe.RequiredIngredientsMap)
 				PickUp(ingredient.Key, ingredient.Value);
-			PlacePlaceholder("Garden bed");
-			TapShortcut(UICraftShortcutButton.SpecialTypes.BUILD_BUTTON);
-			Run("wait " + (recipe.ActualCraftTime + 1f));
+			Build(recipe, "Garden bed");
 			SpawnerConstruct garden = Object.FindObjectOfType<SpawnerConstruct>();
 			int berries = Player.Inventory.GetTotalAmount(Berries);
 
@@ -169,7 +173,7 @@ namespace Game.Tests
 			Craft("Jacket");
 			Run("wait 17");
 			Assert.Equal(1, Player.Inventory.GetTotalAmount(Jacket));
-			Assert.Equal(0, Player.Inventory.GetTotalAmount(Stone));
+			Assert.Equal(0, Player.Inventory.GetTotalAmount(Cloth));
 		}
 
 		[Fact]
