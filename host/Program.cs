@@ -221,14 +221,14 @@ namespace Host
 			return null;
 		}
 
-		/// <summary>Active, and not inside a control that is hidden.</summary>
+		/// <summary>Active, and not inside a control that is hidden. Reads the controls that are there (GetComponent would add one to a placeholder).</summary>
 		static bool IsShown(GameObject go)
 		{
 			if (!go.activeInHierarchy)
 				return false;
 			for (Transform t = go.transform; t != null; t = t.parent)
 			{
-				UIControl control = t.GetComponent<UIControl>();
+				UIControl control = t.GetComponents<UIControl>().FirstOrDefault();
 				if (control != null && !control.Visible)
 					return false;
 			}

@@ -108,7 +108,7 @@ namespace Game.Tests
 			Run("click ArtifactsGroup/ArtifactButtonPrefab#1", "click ArtifactsGroup/ArtifactButtonPrefab#2", "click TransmuteButton");
 			Assert.Contains("UIMessageBox/MessageLabel: Not enough money.", Screen());
 
-			Run("click UIMessageBox/LeftButton", "click ExchangeForMoneyButton", "click ArtifactButtonPrefab#1/ActionButton");
+			Run("click UIMessageBox/LeftButton", "click ArtifactButtonPrefab#1", "click ExchangeForMoneyButton", "click ArtifactButtonPrefab#1/ActionButton");
 			Assert.Equal(ArtifactItem.States.BEING_ACTIVATED, ((ArtifactItem)Player.Warehouse.GetItemsByID(MoonStone).Single()).State);
 			Run("click ArtifactsGroup/ArtifactButtonPrefab#1", "click ArtifactsGroup/ArtifactButtonPrefab#2", "click TransmuteButton");
 			Assert.Null(Player.Inventory.GetItemsByID(MoonStone));
