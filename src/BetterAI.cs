@@ -1083,6 +1083,7 @@ public class BetterAI : CachedMonoBehaviour
         // Removal keeps the static queries from visiting destroyed mobs; they still check for a
         // null transform.
         NPCsList.Remove(this);
+        BetterAI.MobStatesCounter[(int)this.mobState]--;
     }
 
     public void StopMoving()
