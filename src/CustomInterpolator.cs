@@ -115,6 +115,7 @@ public class CustomInterpolator
 			startTime = Time.time;
 		}
 		IsActive = true;
+		bPaused = false;
 		Value = StartValue;
 	}
 
@@ -190,11 +191,11 @@ public class CustomInterpolator
 			// StartValue instead of being scaled.
 			if ( TargetValue == StartValue ) // circle
 			{
-				Value = StartValue + curve.Evaluate( time + timeDelta );
+				Value = StartValue + curve.Evaluate( time );
 			}
 			else
 			{
-				Value = StartValue + curve.Evaluate( time + timeDelta ) * ( TargetValue - StartValue );
+				Value = StartValue + curve.Evaluate( time ) * ( TargetValue - StartValue );
 			}
 		}
 		else
@@ -205,7 +206,7 @@ public class CustomInterpolator
 
 		// Once the end is reached the value snaps to exactly TargetValue and the interpolator
 		// deactivates.
-		if ( ( curve == null && ( IsTargetReached || time > Duration ) ) || ( curve != null && time >= curveDuration ) )
+		if ( ( curve == null && ( IsTargetReached || time > Duration ) ) || ( curve != null && time >= 1.0f ) )
 		{
 			Value = TargetValue;
 			IsActive = false;
