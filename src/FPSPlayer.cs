@@ -1249,7 +1249,7 @@ public class FPSPlayer : CachedMonoBehaviour
 
 			if (curTime >= nextMoralUpdateTime)
 			{
-				bool moraleConsumptionPossible = Useful.GetCurrentMapType() == MapTypes.PRIMARY || settings.STORY2IsMoraleHidden;
+				bool moraleConsumptionPossible = Useful.GetCurrentMapType() == MapTypes.PRIMARY || !settings.STORY2IsMoraleHidden;
 
 				// The first pass only schedules; consumption starts when nextMoralUpdateTime
 				// already holds a real time.
