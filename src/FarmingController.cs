@@ -121,6 +121,13 @@ public class FarmingController: EntityController
         else
             dropsCount = 0;
 
+        // The reset deadline is not stored, so an exhausted counter gets a new one on restore.
+        if (dropsCount >= DropsCountOnHit && MinDropsCounterResetGameHours > 0)
+        {
+            int hours = MinDropsCounterResetGameHours == MaxDropsCounterResetGameHours ? MinDropsCounterResetGameHours : Random.Range(MinDropsCounterResetGameHours, MaxDropsCounterResetGameHours + 1);
+            dropsCountResetTime = Time.time + DayController.GHoursToRSeconds(hours);
+        }
+
         // A restored object must not finish a vanish left over from before caching.
         vanishingTime = 0;
     }
