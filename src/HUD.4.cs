@@ -260,7 +260,7 @@ public partial class HUD : CachedMonoBehaviour
 			// Left edge of the first weapon button before scaling. After the loop this is compared
 			// with the new left edge to find how far the debuffs group must move.
 			float initialPosX = WeaponButtons[0].CachedTransform.localPosition.x - leftButtonSprite.width/2;
-			float weaponButtonWidthDeltaHalf = WeaponButtons[0].GetScaleWidthDelta(fontBasedMenuButtonsScale);
+			float weaponButtonWidthDeltaHalf = Mathf.Round(WeaponButtons[0].GetScaleWidthDelta(fontBasedMenuButtonsScale)*0.5f);
 			float sizeDeltaHeight = 0f;
 			
 			for(int i = 0; i < WeaponButtons.Length; i++)
