@@ -36,6 +36,7 @@ public class MessageTrigger : CachedMonoBehaviour
         {
             if (this.canMessageBeShown())
             {
+                this.bShowMessage = false;
                 this.showMessage();
             }
             else

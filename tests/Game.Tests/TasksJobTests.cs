@@ -200,5 +200,15 @@ namespace Game.Tests
 			Run("wait 6", "move Player 0 1 0", "wait 1", "move Player 60 1 0", "wait 1");
 			Assert.DoesNotContain("InfoMessageLabel", Screen());
 		}
+
+		[Fact]
+		public void AMessageTriggerEnteredWhileAMessageIsShownShowsOnceWhenEnteredAgain()
+		{
+			StartStoryGame();
+			Run("move Player 60 1 0", "wait 1", "move Player 0 1 0", "wait 7", "move Player 60 1 0", "wait 1");
+			Assert.Contains("InfoMessageLabel: An old camp site. Someone lived here.\n", Screen());
+			Run("wait 6");
+			Assert.DoesNotContain("InfoMessageLabel", Screen());
+		}
 	}
 }
