@@ -154,7 +154,7 @@ public class ItemsStorage : ISerializable
 	}
 
 	/// <summary>
-	/// Adds an item that is already a copy (it is stored as it is unless it joins a stack).
+	/// Adds an item that is already a copy (it is stored as it is, in no slot, unless it joins a stack).
 	/// </summary>
 	public AdditionStatus AddClonedItem(Item item, int amount)
 	{
@@ -162,6 +162,7 @@ public class ItemsStorage : ISerializable
 		if (added <= 0)
 			return AdditionStatus.NOT_ENOUGH_SPACE;
 
+		item.SlotID = 0;
 		store(item, added);
 		return added < amount ? AdditionStatus.ADDED_PARTIALLY : AdditionStatus.ADDED;
 	}

@@ -1358,8 +1358,11 @@ public class Player
 
             // Cancelling drops every pending craft of this recipe at once, not just one entry.
             CraftedItemsMap.Remove(recipeID);
-            // This releases the movement block taken when a blocking craft started.
-            PlayerData.MovementBlocksCount--;
+            // This releases the movement blocks taken when blocking crafts started.
+            if (recipeData.IsBlockingCraft)
+            {
+                PlayerData.MovementBlocksCount -= tempData.size;
+            }
         }
     }
 
@@ -3338,6 +3341,8 @@ public class Player
                 continue;
             }
 
+            forcedItemGroups.Clear();
+
             if (SpawnRandomizerID >= 0)
             {
                 for (int extraIndex = 0; extraIndex < extraItems.Count; extraIndex++)
@@ -4052,7 +4057,10 @@ public class Player
         for (int index = Inventory.ItemsCount - 1; index >= 0; index--)
         {
             Item item = Inventory[index];
-            droppedStorage.AddItem(item, true);
+            if (item.SlotID == 0 && item.Type != Item.Types.VIP)
+            {
+                droppedStorage.AddItem(item, true);
+            }
         }
 
         tasksManager.AddTask(recoverInventoryTask);
