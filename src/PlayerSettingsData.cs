@@ -56,7 +56,7 @@ public class PlayerSettingsData : ISerializable
 		// The GPU name is lowercased and trimmed first, so entries in the device sets must be
 		// stored in that form to match.
 		if (GameSettings.S.AndroidHiEndDevicesGPUNamesSet.Contains(gpuName)) {
-			IsRetinaGraphicsQuality = true;
+			GraphicsQuality = GraphicsQualityTypes.HIGH;
 			
 			Debug.Log("Hi-End device -> using high graphics quality by default");
 		}
