@@ -449,8 +449,9 @@ public class QTEController : CachedMonoBehaviour
             {
                 case QTEModes.BUTTON_MASHING:
                 case QTEModes.ADVANCED_BUTTON_MASHING:
-                    // In button modes any click outside the action and cancel buttons is a miss.
-                    if(eventType == UICamera.UIEventType.ON_CLICK && go != Instance.ActionButton.CachedGameObject && go != Instance.QTECancelButton.CachedGameObject && !Instance.bActionProcessed)
+                    // In button modes any click outside the action and cancel buttons during an
+                    // active phase is a miss.
+                    if(eventType == UICamera.UIEventType.ON_CLICK && Instance.state == QTEStates.ACTIVE_PHASE && go != Instance.ActionButton.CachedGameObject && go != Instance.QTECancelButton.CachedGameObject && !Instance.bActionProcessed)
                     {
                         //not it!
                         onFailedAction();
