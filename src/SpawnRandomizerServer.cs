@@ -137,8 +137,10 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
 
         writer.Write(version);
 
-        // An unknown zone id aborts after only the base data has been written, so this record
-        // stops short of what Load expects to read.
+        writer.Write(SelectedZone);
+
+        // An unknown zone id aborts after the base data and the zone id have been written, which
+        // is where Load stops reading such a record.
         if (SelectedZone != -1 && !SpawnZonesDescriptions.S.Descriptions.ContainsKey(SelectedZone))
         {
 
@@ -147,7 +149,6 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
 
         }
 
-        writer.Write(SelectedZone);
         writer.Write(RequiredQuestTaskID);
         writer.Write(RemovalQuestID);
 
@@ -1218,7 +1219,7 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
         int seed = 0;
         // Static zones replay the same layout each time by seeding Random with StaticSeed; the
         // caller's seed is kept so it can be restored once generation ends.
-        if (SpawnZonesDescriptions.S.Descriptions[SelectedZone].IsStatic && IsSetStatic)
+        if (SpawnZonesDescriptions.S.Descriptions.ContainsKey(SelectedZone) && SpawnZonesDescriptions.S.Descriptions[SelectedZone].IsStatic && IsSetStatic)
         {
             IsStatic = true;
             seed = UnityEngine.Random.seed;
@@ -1355,9 +1356,10 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
 
                         int chunkc = 0;
 
-                        // With a forced placement the loop runs past ActiveChunks, so curChunk may
-                        // be null. The condition below short-circuits before curChunk is read.
-                        for (int c = 0; (c < ActiveChunks.size && SpawnLimit > 0 || doNotCareAboutSpaceSpawn) && !IsProcessed; c++)
+                        // With a forced placement the loop may run once with no active chunk, so
+                        // curChunk may be null. The condition below short-circuits before curChunk
+                        // is read.
+                        for (int c = 0; (c < ActiveChunks.size && SpawnLimit > 0 || doNotCareAboutSpaceSpawn && c == 0) && !IsProcessed; c++)
                         {
                             TwoInts curChunk = null;
 
@@ -1445,6 +1447,11 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
             for(int k=0; createdGO == null && k < objToSpawn.Positions.Count; k ++)
             {
                 createdGO = TryInstantiateStreamingOjbect(objToSpawn, objToSpawn.Positions[k], objToSpawn.Rotations[k], !doNotCareAboutSpaceSpawn);
+            }
+
+            if (createdGO == null)
+            {
+                RemoveCountedItem(objToSpawn);
             }
 
             if (createdGO != null)
@@ -1905,7 +1912,7 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
         for (int i = 0; i < DelayedActions.size; i++)
         {
             StreamingDelayedObject Delayed = DelayedActions[i];
-            if (Delayed.obj.Xs[0] == x && Delayed.obj.Zs[0] == z)
+            if (!Delayed.ToDestroy && Delayed.obj.myObj != null && Delayed.obj.Xs[0] == x && Delayed.obj.Zs[0] == z)
             {
                 LockedTransforms.Remove(Delayed.obj.myObj.transform);
 
@@ -1965,7 +1972,12 @@ public class SpawnRandomizerServer : BaseSpawnZoneServer {
         for (int i = 0; i < DelayedActions.size; i++)
         {
             StreamingDelayedObject Delayed = DelayedActions[i];
-            if (Delayed.obj != null && Delayed.obj.myObj != null)
+            if (Delayed.obj != null && Delayed.obj.myObj != null && Delayed.ToDestroy)
+            {
+                LockedTransforms.Remove(Delayed.obj.myObj.transform);
+                GameObject.Destroy(Delayed.obj.myObj);
+            }
+            else if (Delayed.obj != null && Delayed.obj.myObj != null)
             {
                 LockedTransforms.Remove(Delayed.obj.myObj.transform);
 
