@@ -324,10 +324,10 @@ public class Throwable : CachedMonoBehaviour
 				// Height is ignored, so the falloff uses flat distance only.
 				objPos.y = explosionPos.y;
 				
-				// The squared distance is divided by the radius rather than its square, so the
-				// falloff is 1 - sqrt(d*d / R). Example: R = 4 and d = 1 gives 1 - sqrt(0.25) =
-				// 0.5.
-				float normalizedDamageOverDistance = 1f - Mathf.Clamp01(Mathf.Sqrt((objPos - explosionPos).sqrMagnitude / ExplosionRadius));
+				// The squared distance is divided by the squared radius, so the
+				// falloff is 1 - sqrt(d*d / (R*R)). Example: R = 4 and d = 1 gives 1 - sqrt(0.0625) =
+				// 0.75.
+				float normalizedDamageOverDistance = 1f - Mathf.Clamp01(Mathf.Sqrt((objPos - explosionPos).sqrMagnitude / (ExplosionRadius * ExplosionRadius)));
 				float damage = ExplosionDamage * normalizedDamageOverDistance;
 				bool bApplyImpulse = true;
 				
