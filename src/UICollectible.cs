@@ -47,8 +47,9 @@ public class UICollectible : UIControl
     {
         set
         {
-            // DynamicTexture is used without a null check here, unlike the Visible setter.
-            DynamicTexture.depth = value;
+            // DynamicTexture may be absent here, as in the Visible setter.
+            if (DynamicTexture != null)
+                DynamicTexture.depth = value;
             Label.depth = value;
         }
     }
