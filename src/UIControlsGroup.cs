@@ -85,7 +85,7 @@ public class UIControlsGroup : UIWidgetContainer
                 xStart = IsHorizontal ? 0f : Mathf.Round(dx*0.5f);
                 break;
             case Alignment.RIGHT:
-                xStart = IsHorizontal ? Mathf.Round((nCol + 1)*dx + nCol*Padding.x) : -Mathf.Round(dx*0.5f);
+                xStart = IsHorizontal ? -Mathf.Round(dx) : -Mathf.Round(dx*0.5f);
                 break;
         }
         float x = xStart;
