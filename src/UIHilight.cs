@@ -26,6 +26,12 @@ public class UIHilight : CachedMonoBehaviour {
 		
 		bool linkControlToTop = false;
 		
+		if( Instance != null ) {
+			GameObject oldGo = Instance.CachedGameObject;
+			Instance.onSelfDestruct();
+			DestroyImmediate( oldGo );
+		}
+		
 		linkedControl = null;
 		
 		switch( hilightedElementType ) {
