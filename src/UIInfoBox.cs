@@ -15,6 +15,7 @@ public class UIInfoBox : UIWindow
 	private float						buttonsWidthOffset;
 	private float						xDefaultActionButtonPos;
 	private float						xDefaultRightActionButtonPos;
+	private bool						rightActionButtonScaled;
 
 	private static UIInfoBoxSettings	settings;
 
@@ -203,11 +204,15 @@ public class UIInfoBox : UIWindow
 			float fScaleFactor = iPhoneResolutionScaleFactor;
 
 			UI.RepositionX(ActionButton, ActionButton.CachedTransform.localPosition.x - widthOffset + buttonsWidthOffset);
-			UILabel label = RightActionButton.GetLabel((int)UICustomButton.StateButtonPhases.ENABLED);
-			label.fontSize = Mathf.RoundToInt(label.fontSize * fScaleFactor);
-			label.width = Mathf.RoundToInt(label.width * fScaleFactor);
-			label.height = Mathf.RoundToInt(label.height * fScaleFactor);
-			RightActionButton.ScaleContents(fScaleFactor, fScaleFactor);
+			if (!rightActionButtonScaled)
+			{
+				UILabel label = RightActionButton.GetLabel((int)UICustomButton.StateButtonPhases.ENABLED);
+				label.fontSize = Mathf.RoundToInt(label.fontSize * fScaleFactor);
+				label.width = Mathf.RoundToInt(label.width * fScaleFactor);
+				label.height = Mathf.RoundToInt(label.height * fScaleFactor);
+				RightActionButton.ScaleContents(fScaleFactor, fScaleFactor);
+				rightActionButtonScaled = true;
+			}
 			UI.RepositionXY(RightActionButton, RightActionButton.CachedTransform.localPosition.x + widthOffset - buttonsWidthOffset, ActionButton.CachedTransform.localPosition.y);
 		}
 	}
