@@ -87,7 +87,7 @@ public class UIPopupLabel : CachedMonoBehaviour
 				UI.RepositionX(Label, DynamicIcon.cachedTransform.localPosition.x + IconOffset + halfIconW);
 				break;
 			case IconAlignTypes.RIGHT:
-				UI.RepositionX(DynamicIcon, (iconsWidth * 0.5f) + halfIconW);
+				UI.RepositionX(DynamicIcon, (iconsWidth * 0.5f) - halfIconW);
 				UI.RepositionX(Label, DynamicIcon.cachedTransform.localPosition.x - IconOffset - halfIconW);
 				break;
 		}
