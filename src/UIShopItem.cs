@@ -269,8 +269,8 @@ public class UIShopItem : UIControl
 					
 					bool collectiblesInfoInvisible = false;
 					
-					bool hasRequiredConstruction = Recipe != null && GameClient.player.HasPlayerBuiltRequiredConstruction(Recipe, false);
-					bool isAtRequiredValkyrie = hasRequiredConstruction && Recipe != null && GameClient.player.IsPlayerNearRequiredConstruction(Recipe);
+					bool hasRequiredConstruction = Recipe == null || GameClient.player.HasPlayerBuiltRequiredConstruction(Recipe, false);
+					bool isAtRequiredValkyrie = hasRequiredConstruction && (Recipe == null || GameClient.player.IsPlayerNearRequiredConstruction(Recipe));
 					// An item is unavailable when the player is not at the required construction
 					// or lacks ingredients; the ingredient check also decides whether ingredient
 					// counts are hidden.
@@ -408,7 +408,7 @@ public class UIShopItem : UIControl
 				bool inactiveActionButton = bRecipeIsUnavailable || (bItemIsUnavailable && Recipe != null && Recipe.Type != RecipeData.Types.CONSTRUCTION);
 				
 				actionButtonLabel.color = inactiveActionButton ? Color.red : Color.white;
-				ActionButton.IsClickable = !bRecipeIsUnavailable;
+				ActionButton.IsClickable = !bRecipeIsUnavailable && (currentItem == null || ActionButton.IsClickable);
 				
 				if (inactiveActionButton)
 					ActionButton.Phase = ImpossibleCraftActionButtonPhase;

@@ -89,6 +89,8 @@ namespace Game.Tests
 			Assert.Contains("ShopWindow/HeaderLabel: Weapons", shop);
 			Assert.Contains("ItemPrefab0/TitleLabel: Knife\n", shop);
 			Assert.Contains("ItemPrefab0/ActionButton/OverlayLabel: 40\n", shop);
+			// A plain shop item (no recipe) is not drawn as unavailable.
+			Assert.False(Object.FindObjectsOfType<UIShopItem>().First(r => r.TitleLabel.text == "Knife").UnavailableStateOverlay.Visible);
 			int knives = player.Inventory.GetTotalAmount(101);
 
 			Run("click ItemPrefab0/ActionButton", "wait 1");
