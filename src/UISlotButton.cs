@@ -110,7 +110,7 @@ public class UISlotButton : UICheckButton
 				break;
 				
 				case Item.EquipmentTypes.LIGHT_WEAPON:
-					description = Locale.Instance.Get("UI/LightWeapon");
+					description = Locale.Instance.Get("UI/Slots/LightWeapon");
 				break;
 				
 				case Item.EquipmentTypes.OTHER:
