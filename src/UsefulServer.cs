@@ -73,7 +73,7 @@ public static class UsefulServer
 		var version = reader.ReadByte();
 	    var numKeys = reader.ReadInt32();
 		if (numKeys == 0)
-			return new AnimationCurve();
+			return new AnimationCurve {preWrapMode = (WrapMode)reader.ReadByte(), postWrapMode = (WrapMode)reader.ReadByte()};
 		Keyframe[] keys = new Keyframe[numKeys];
 		for (int i = 0; i < numKeys; i++)
 		{
