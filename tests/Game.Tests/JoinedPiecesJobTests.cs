@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The jobs of first-commit controls and handlers that nothing used to create or call (issue 19),
+	/// The jobs of first-commit controls and handlers that nothing used to create or call,
 	/// played from a new story game.
 	/// </summary>
 	public class JoinedPiecesJobTests : StoryGameTest

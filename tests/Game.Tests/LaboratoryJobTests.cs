@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// A weapon's modifiers, the artifact laboratory and plasm (issue 18), from a new story game.
+	/// A weapon's modifiers, the artifact laboratory and plasm, from a new story game.
 	/// </summary>
 	public class LaboratoryJobTests : StoryGameTest
 	{

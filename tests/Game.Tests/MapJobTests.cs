@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The jobs of what the story map and the HUD's layout hold (issue 13): the mini map, the weapon
+	/// The jobs of what the story map and the HUD's layout hold: the mini map, the weapon
 	/// list, the settings' return to the menu, the map's triggers, its lights and the HUD's indicators.
 	/// </summary>
 	public class MapJobTests : StoryGameTest

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>What a game keeps of the world between runs and lives (issue 15).</summary>
+	/// <summary>What a game keeps of the world between runs and lives.</summary>
 	public class SavedWorldJobTests : GameTest
 	{
 		static Player player { get { return GameClient.player; } }

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Each item, recipe and offer a job needs is had in play (issue 14): from a new story game,
+	/// Each item, recipe and offer a job needs is had in play: from a new story game,
 	/// its tutorial done as a new user does it.
 	/// </summary>
 	public class SourcesJobTests : StoryGameTest

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The start's commands reach what a player reaches (issue 12).</summary>
+	/// <summary>The start's commands reach what a player reaches.</summary>
 	public class StartCommandsTests : StoryGameTest
 	{
 		static string Line(string screen, string containing)

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The world's jobs (issue 8) after a new story game, as the start plays them.
+	/// The world's jobs after a new story game, as the start plays them.
 	/// </summary>
 	public class WorldJobTests : GameTest
 	{

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace DataMaker
 {
 	/// <summary>
-	/// Items, shops, artifacts, recipes, blueprints, loot and in-app purchase containers (issue 4).
+	/// Items, shops, artifacts, recipes, blueprints, loot and in-app purchase containers.
 	/// </summary>
 	public static class ItemTables
 	{

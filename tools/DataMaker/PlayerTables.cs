@@ -4,7 +4,7 @@ using Debuffs;
 namespace DataMaker
 {
 	/// <summary>
-	/// Characters, skills, levels, day bonuses and debuff descriptions (issue 5).
+	/// Characters, skills, levels, day bonuses and debuff descriptions.
 	/// </summary>
 	public static class PlayerTables
 	{

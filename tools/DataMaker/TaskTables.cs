@@ -4,7 +4,7 @@ namespace DataMaker
 {
 	/// <summary>
 	/// Maps and locations, quests, global tasks, the challenge, the helper's messages, NPCs and the
-	/// contracts generator (issue 6).
+	/// contracts generator.
 	/// </summary>
 	public static class TaskTables
 	{

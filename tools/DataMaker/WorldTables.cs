@@ -7,7 +7,7 @@ using UnityEngine;
 namespace DataMaker
 {
 	/// <summary>
-	/// Creatures, spawn zones and an anomaly field (issue 8).
+	/// Creatures, spawn zones and an anomaly field.
 	/// </summary>
 	public static class WorldTables
 	{
