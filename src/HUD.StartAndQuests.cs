@@ -12,20 +12,20 @@ public partial class HUD : CachedMonoBehaviour
     // construction and not paused.
     if (player.PlayerData.MovementBlocksCount > 0)
     {
-      bool flag = false;
+      bool bBlockingCraftFound = false;
       foreach (KeyValuePair<int, BetterList<CraftedItemData>> keyValuePair in player.CraftedItemsMap)
       {
         RecipeData recipeData = recipesManager[keyValuePair.Key];
         if (recipeData.IsBlockingCraft)
         {
           CraftController.AddToScene(recipeData, null);
-          flag = true;
+          bBlockingCraftFound = true;
           break;
         }
       }
       // Placeholders are checked only when no blocking crafted item was found, so the two sources
       // never both open a controller.
-      if (!flag)
+      if (!bBlockingCraftFound)
       {
         for (int i = 0; i < ConstructionPlaceholderTrigger.AllPlaceholders.Count; i++)
         {
@@ -172,30 +172,30 @@ public partial class HUD : CachedMonoBehaviour
     // Areas are authored for a 1024x768 layout and stretched by the difference. Example: an active
     // width of 1280 gives a difference of 256 and a half of 128. The joystick area then moves 256
     // left and grows 128 wider. An odd difference loses its remainder in the half.
-    int num = UIRoot.Root.activeWidth - 1024;
-    int num2 = UIRoot.Root.activeHeight - 768;
-    int num3 = num / 2;
-    int num4 = num2 / 2;
-    this.JoystickMovementArea.x = this.defaultJoystickMovementArea.x - (float)num;
-    this.JoystickMovementArea.width = this.defaultJoystickMovementArea.width + (float)num3;
-    this.JoystickMovementArea.y = this.defaultJoystickMovementArea.y - (float)num2;
-    this.JoystickMovementArea.height = this.defaultJoystickMovementArea.height + (float)num4;
-    this.HealthBarArea.x = this.defaultHealthBarArea.x - (float)num3;
-    this.HealthBarArea.width = this.defaultHealthBarArea.width + (float)num;
-    this.HealthBarArea.y = this.defaultHealthBarArea.y - (float)num2;
-    this.HealthBarArea.height = this.defaultHealthBarArea.height + (float)num4;
-    this.ThrowablesActiveArea.x = this.defaultThrowablesActiveArea.x - (float)num;
-    this.ThrowablesActiveArea.width = this.defaultThrowablesActiveArea.width + (float)num3;
-    this.ThrowablesActiveArea.y = this.defaultThrowablesActiveArea.y - (float)num2;
-    this.ThrowablesActiveArea.height = this.defaultThrowablesActiveArea.height + (float)num4;
+    int widthDifference = UIRoot.Root.activeWidth - 1024;
+    int heightDifference = UIRoot.Root.activeHeight - 768;
+    int halfWidthDifference = widthDifference / 2;
+    int halfHeightDifference = heightDifference / 2;
+    this.JoystickMovementArea.x = this.defaultJoystickMovementArea.x - (float)widthDifference;
+    this.JoystickMovementArea.width = this.defaultJoystickMovementArea.width + (float)halfWidthDifference;
+    this.JoystickMovementArea.y = this.defaultJoystickMovementArea.y - (float)heightDifference;
+    this.JoystickMovementArea.height = this.defaultJoystickMovementArea.height + (float)halfHeightDifference;
+    this.HealthBarArea.x = this.defaultHealthBarArea.x - (float)halfWidthDifference;
+    this.HealthBarArea.width = this.defaultHealthBarArea.width + (float)widthDifference;
+    this.HealthBarArea.y = this.defaultHealthBarArea.y - (float)heightDifference;
+    this.HealthBarArea.height = this.defaultHealthBarArea.height + (float)halfHeightDifference;
+    this.ThrowablesActiveArea.x = this.defaultThrowablesActiveArea.x - (float)widthDifference;
+    this.ThrowablesActiveArea.width = this.defaultThrowablesActiveArea.width + (float)halfWidthDifference;
+    this.ThrowablesActiveArea.y = this.defaultThrowablesActiveArea.y - (float)heightDifference;
+    this.ThrowablesActiveArea.height = this.defaultThrowablesActiveArea.height + (float)halfHeightDifference;
   }
 
   private int getQuestsCount()
   {
-    QuestTaskData questTaskData = null;
-    QuestTaskData questTaskData2 = null;
-    QuestTaskData questTaskData3 = null;
-    return this.getQuests(out questTaskData, out questTaskData2, out questTaskData3);
+    QuestTaskData primaryQuest = null;
+    QuestTaskData optionalQuest = null;
+    QuestTaskData contract = null;
+    return this.getQuests(out primaryQuest, out optionalQuest, out contract);
   }
 
   /// <summary>
@@ -205,21 +205,21 @@ public partial class HUD : CachedMonoBehaviour
   private void getQuests(ref BetterList<QuestTaskData> questsList, BaseTaskData exception = null)
   {
     questsList.Clear();
-    QuestTaskData questTaskData = null;
-    QuestTaskData questTaskData2 = null;
-    QuestTaskData questTaskData3 = null;
-    this.getQuests(out questTaskData, out questTaskData2, out questTaskData3);
-    if (questTaskData != null && questTaskData != exception)
+    QuestTaskData primaryQuest = null;
+    QuestTaskData optionalQuest = null;
+    QuestTaskData contract = null;
+    this.getQuests(out primaryQuest, out optionalQuest, out contract);
+    if (primaryQuest != null && primaryQuest != exception)
     {
-      questsList.Add(questTaskData);
+      questsList.Add(primaryQuest);
     }
-    if (questTaskData2 != null && questTaskData2 != exception)
+    if (optionalQuest != null && optionalQuest != exception)
     {
-      questsList.Add(questTaskData2);
+      questsList.Add(optionalQuest);
     }
-    if (questTaskData3 != null && questTaskData3 != exception)
+    if (contract != null && contract != exception)
     {
-      questsList.Add(questTaskData3);
+      questsList.Add(contract);
     }
   }
 
@@ -230,7 +230,7 @@ public partial class HUD : CachedMonoBehaviour
   /// </summary>
   private int getQuests(out QuestTaskData primaryQuest, out QuestTaskData optionalQuest, out QuestTaskData contract)
   {
-    int num = 0;
+    int questsCount = 0;
     primaryQuest = null;
     optionalQuest = null;
     contract = null;
@@ -257,17 +257,17 @@ public partial class HUD : CachedMonoBehaviour
     }
     if (primaryQuest != null)
     {
-      num++;
+      questsCount++;
     }
     if (optionalQuest != null)
     {
-      num++;
+      questsCount++;
     }
     if (contract != null)
     {
-      num++;
+      questsCount++;
     }
-    return num;
+    return questsCount;
   }
 
   public void OnTakeContract(QuestTaskData questTask)
@@ -333,9 +333,9 @@ public partial class HUD : CachedMonoBehaviour
       TaskDetailsBackground.Phase = ActiveTaskProgressBackground.Phase;
       // The keyword controls get a depth of panel depth * 1000 + label depth + 1, which puts them
       // just above the description. Example: panel 5 and label 12 give 5013.
-      int num = MainPanel.depth * 1000 + TaskDetailsDescriptionLabel.depth + 1;
+      int keywordControlsDepth = MainPanel.depth * 1000 + TaskDetailsDescriptionLabel.depth + 1;
       TaskDetailsDescriptionLabel.text = this.activeTask.GetEnhancedDescription(TaskDetailsDescriptionLabel, player.LoadedLocationID, ref this.offsetsList);
-      UI.SynchronizeKeywordCollisions(TaskDetailsDescriptionLabel.cachedTransform.parent.gameObject, MobKeywordPrefab, num, ref this.offsetsList, ref this.keywordControlsList);
+      UI.SynchronizeKeywordCollisions(TaskDetailsDescriptionLabel.cachedTransform.parent.gameObject, MobKeywordPrefab, keywordControlsDepth, ref this.offsetsList, ref this.keywordControlsList);
       UI.SetTaskGradientColor(this.activeTask, TaskDetailsGradient);
       this.updateTaskProgress();
       if (!this.activeTask.IsDescriptionShown)
@@ -399,15 +399,15 @@ public partial class HUD : CachedMonoBehaviour
 
   private void selectOptimalQuest(bool bForceSelection = false)
   {
-    QuestTaskData questTaskData = null;
-    QuestTaskData questTaskData2 = null;
-    QuestTaskData questTaskData3 = null;
-    this.getQuests(out questTaskData, out questTaskData2, out questTaskData3);
+    QuestTaskData primaryQuest = null;
+    QuestTaskData optionalQuest = null;
+    QuestTaskData contract = null;
+    this.getQuests(out primaryQuest, out optionalQuest, out contract);
     // The priority is primary, then optional, then contract.
-    QuestTaskData selectedQuestTask = questTaskData ?? questTaskData2;
+    QuestTaskData selectedQuestTask = primaryQuest ?? optionalQuest;
     if (selectedQuestTask == null)
     {
-      selectedQuestTask = questTaskData3;
+      selectedQuestTask = contract;
     }
     // With bForceSelection, a null result is still applied. This clears the active task and stores
     // -1 as the selected ID.
@@ -486,7 +486,7 @@ public partial class HUD : CachedMonoBehaviour
           tasksButtonInterpolator.Start();
         }
         HashSet<int> unlockedRecipeIDsSet = settings.GetUnlockedRecipeIDsSet();
-        bool flag = false;
+        bool bLearnedNewRecipes = false;
         foreach (KeyValuePair<int, RecipeData> keyValuePair in recipesManager.RecipesMap)
         {
           // A popup is counted only for recipes linked to this quest that the player can access
@@ -500,35 +500,35 @@ public partial class HUD : CachedMonoBehaviour
             }
             if (itemByID.Type != Item.Types.BOOK || !((BookItem)itemByID).IsVirtual)
             {
-              flag = true;
+              bLearnedNewRecipes = true;
             }
           }
         }
-        string text = this.locale.Get("UI/LearnedNewRecipes", null);
+        string learnedRecipesMessage = this.locale.Get("UI/LearnedNewRecipes", null);
         // The check against an already shown or queued popup keeps the same text from stacking
         // when several quests unlock at once.
-        if (flag && !this.IsPopupMessageShownOrQueued(text))
+        if (bLearnedNewRecipes && !this.IsPopupMessageShownOrQueued(learnedRecipesMessage))
         {
-          this.ShowPopupMessage(HUD.PopupMessageAnimationTypes.LEARNED_RECIPE, text, 3f, this.uiColors.AvailableRecipeReportColor, string.Empty, string.Empty, string.Empty, string.Empty, UIPopupLabel.IconAlignTypes.LEFT, true);
+          this.ShowPopupMessage(HUD.PopupMessageAnimationTypes.LEARNED_RECIPE, learnedRecipesMessage, 3f, this.uiColors.AvailableRecipeReportColor, string.Empty, string.Empty, string.Empty, string.Empty, UIPopupLabel.IconAlignTypes.LEFT, true);
         }
         if (quest != null)
         {
-          string text2 = string.Empty;
+          string unlockedActionMessageKey = string.Empty;
           QuestTaskDescriptor.UnlockedActionTypes unlockedActionType = quest.UnlockedActionType;
           if (unlockedActionType != QuestTaskDescriptor.UnlockedActionTypes.ALLOW_INVENTORY_ACCESS)
           {
             if (unlockedActionType == QuestTaskDescriptor.UnlockedActionTypes.ALLOW_THROWABLE_WEAPONS)
             {
-              text2 = "UI/Tutorial/ThrowableWeaponsBecameAvailableMessage";
+              unlockedActionMessageKey = "UI/Tutorial/ThrowableWeaponsBecameAvailableMessage";
             }
           }
           else
           {
-            text2 = "UI/Tutorial/InventoryBecameAvailableMessage";
+            unlockedActionMessageKey = "UI/Tutorial/InventoryBecameAvailableMessage";
           }
-          if (text2.Length > 0)
+          if (unlockedActionMessageKey.Length > 0)
           {
-            this.ShowPopupMessage(this.locale.Get(text2, null), 3f, this.uiColors.AvailableRecipeReportColor, string.Empty, string.Empty, string.Empty, string.Empty, UIPopupLabel.IconAlignTypes.LEFT, true);
+            this.ShowPopupMessage(this.locale.Get(unlockedActionMessageKey, null), 3f, this.uiColors.AvailableRecipeReportColor, string.Empty, string.Empty, string.Empty, string.Empty, UIPopupLabel.IconAlignTypes.LEFT, true);
           }
         }
       }));
@@ -570,10 +570,10 @@ public partial class HUD : CachedMonoBehaviour
     if (this.activeTask != null)
     {
       BaseTaskData baseTaskData = this.activeTask;
-      bool flag = baseTaskData.IsProgressRequired();
+      bool bProgressRequired = baseTaskData.IsProgressRequired();
       ActiveTaskCompletionIcon.Visible = (baseTaskData.State == BaseTaskData.States.COMPLETED);
-      ActiveTaskProgressBackground.Visible = (ActiveTaskCompletionIcon.Visible || flag);
-      ActiveTaskProgressLabel.Visible = (!ActiveTaskCompletionIcon.Visible && flag);
+      ActiveTaskProgressBackground.Visible = (ActiveTaskCompletionIcon.Visible || bProgressRequired);
+      ActiveTaskProgressLabel.Visible = (!ActiveTaskCompletionIcon.Visible && bProgressRequired);
       // Hidden progress overrides the earlier visibility. Only the completion icon may still show
       // its background.
       if (baseTaskData.IsProgressHidden)
@@ -591,34 +591,34 @@ public partial class HUD : CachedMonoBehaviour
         }
         else if (baseTaskData.Type == TaskTypes.LEARN_RECIPE)
         {
-          float num = 0f;
-          int num2 = -1;
-          // Only the first research recipe linked to the task is used. If there is none, num2
+          float remainingTime = 0f;
+          int researchRecipeID = -1;
+          // Only the first research recipe linked to the task is used. If there is none, researchRecipeID
           // stays -1.
           foreach (KeyValuePair<int, RecipeData> keyValuePair in recipesManager.RecipesMap)
           {
             if (keyValuePair.Value.IsResearch && keyValuePair.Value.LinkedQuestIDs.Contains(baseTaskData.ID))
             {
-              num2 = keyValuePair.Key;
+              researchRecipeID = keyValuePair.Key;
               break;
             }
           }
-          RecipeData recipeData = recipesManager[num2];
-          float num3 = (recipeData != null) ? recipeData.ActualCraftTime : 0f;
-          foreach (KeyValuePair<int, BetterList<CraftedItemData>> keyValuePair2 in this.player.CraftedItemsMap)
+          RecipeData recipeData = recipesManager[researchRecipeID];
+          float craftTime = (recipeData != null) ? recipeData.ActualCraftTime : 0f;
+          foreach (KeyValuePair<int, BetterList<CraftedItemData>> craftedItems in this.player.CraftedItemsMap)
           {
-            for (int i = 0; i < keyValuePair2.Value.size; i++)
+            for (int i = 0; i < craftedItems.Value.size; i++)
             {
-              CraftedItemData craftedItemData = keyValuePair2.Value.buffer[i];
-              if (craftedItemData.RecipeID == num2)
+              CraftedItemData craftedItemData = craftedItems.Value.buffer[i];
+              if (craftedItemData.RecipeID == researchRecipeID)
               {
                 // Remaining times are summed over every running craft of that recipe. Example: a
                 // craft time of 60 that started at 100 gives 30 seconds at time 130.
-                num += craftedItemData.CraftStartTime + num3 - Time.time;
+                remainingTime += craftedItemData.CraftStartTime + craftTime - Time.time;
               }
             }
           }
-          ActiveTaskProgressLabel.text = DayController.RSecondsToString(num);
+          ActiveTaskProgressLabel.text = DayController.RSecondsToString(remainingTime);
         }
         else
         {
@@ -683,17 +683,17 @@ public partial class HUD : CachedMonoBehaviour
             return;
           }
           UIInfoBox.Instance.MessageLabel.text = questMessage;
-          bool flag = false;
+          bool bCustomIconLoaded = false;
           if (descriptor.MessageIconPath.Length > 0)
           {
             string customIconPostfix = "/" + descriptor.MessageIconPath;
             if (customIconPostfix.Length > 0)
             {
               UI.LoadDynamicTexture(UIInfoBox.Instance.DynamicTexture, customIconPostfix);
-              flag = true;
+              bCustomIconLoaded = true;
             }
           }
-          if (!flag)
+          if (!bCustomIconLoaded)
           {
             UI.LoadInfoTexture(UIInfoBox.Instance.DynamicTexture, settings.MessageType);
           }
