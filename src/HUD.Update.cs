@@ -92,10 +92,10 @@ public partial class HUD : CachedMonoBehaviour
 		}
 		// Set when a security system countdown owns the outburst label, so the outburst code below
 		// leaves that label alone.
-		bool flag = false;
+		bool bSecurityCountdownShown = false;
 		if (SecuritySystemTrigger.ActiveSecuritySystem != null)
 		{
-			flag = true;
+			bSecurityCountdownShown = true;
 			this.OutburstCountdownLabel.text = DayController.RSecondsToString(SecuritySystemTrigger.ActiveSecuritySystem.TTL);
 			this.OutburstCountdownLabel.Visible = true;
 		}
@@ -108,8 +108,8 @@ public partial class HUD : CachedMonoBehaviour
 			this.ObserverLabel.Visible = FPSPlayer.IsObserverMode;
 			if (FPSPlayer.IsObserverMode)
 			{
-				float num = this.player.PlayerData.ObserverModeEndTime - Time.time;
-				this.ObserverLabel.text = DayController.RSecondsToString(num);
+				float observerSecondsLeft = this.player.PlayerData.ObserverModeEndTime - Time.time;
+				this.ObserverLabel.text = DayController.RSecondsToString(observerSecondsLeft);
 			}
 			this.updateAnomalyOutburst();
 			this.outburstRefreshTime = Time.time + 0.1f;
@@ -119,25 +119,25 @@ public partial class HUD : CachedMonoBehaviour
 			}
 			else
 			{
-				string text = this.locale.Get("UI/HUD/TimeTillAnomalyOutburst", null);
+				string warningText = this.locale.Get("UI/HUD/TimeTillAnomalyOutburst", null);
 				// Seconds till the outburst are turned into in-game days, then the fractions into
 				// hours and minutes. With a 1200 s day and 1500 s left: 1.25 days gives 1 day,
 				// 0.25 * 24 = 6 hours, 0 minutes.
-				float num2 = OutburstController.S.SecondsTillOutburst / DayController.S.DayLength;
-				int num3 = Mathf.FloorToInt(num2);
+				float unitsLeft = OutburstController.S.SecondsTillOutburst / DayController.S.DayLength;
+				int wholeUnitsLeft = Mathf.FloorToInt(unitsLeft);
 				// Zero parts are replaced with an empty string, so the text never shows "0 Days"
 				// and the like.
-				text = text.Replace("{d}", (num3 <= 0) ? string.Empty : (" " + num3 + " " + this.locale.Get("UI/HUD/Days", null)));
-				num2 = (num2 - (float)num3) * 24f;
-				num3 = Mathf.FloorToInt(num2);
-				text = text.Replace("{h}", (num3 <= 0) ? string.Empty : (" " + num3 + " " + this.locale.Get("UI/HUD/Hours", null)));
-				num2 = (num2 - (float)num3) * 60f;
-				num3 = Mathf.FloorToInt(num2);
-				text = text.Replace("{m}", (num3 <= 0) ? string.Empty : (" " + num3 + " " + this.locale.Get("UI/HUD/Minutes", null)));
-				this.AnomalyOutburstWarningLabel.text = text;
+				warningText = warningText.Replace("{d}", (wholeUnitsLeft <= 0) ? string.Empty : (" " + wholeUnitsLeft + " " + this.locale.Get("UI/HUD/Days", null)));
+				unitsLeft = (unitsLeft - wholeUnitsLeft) * 24f;
+				wholeUnitsLeft = Mathf.FloorToInt(unitsLeft);
+				warningText = warningText.Replace("{h}", (wholeUnitsLeft <= 0) ? string.Empty : (" " + wholeUnitsLeft + " " + this.locale.Get("UI/HUD/Hours", null)));
+				unitsLeft = (unitsLeft - wholeUnitsLeft) * 60f;
+				wholeUnitsLeft = Mathf.FloorToInt(unitsLeft);
+				warningText = warningText.Replace("{m}", (wholeUnitsLeft <= 0) ? string.Empty : (" " + wholeUnitsLeft + " " + this.locale.Get("UI/HUD/Minutes", null)));
+				this.AnomalyOutburstWarningLabel.text = warningText;
 				this.AnomalyOutburstWarningLabel.Visible = !FPSPlayer.IsObserverMode;
 			}
-			if (!flag)
+			if (!bSecurityCountdownShown)
 			{
 				if (!OutburstController.isInstantiated() || !OutburstController.S.IsStarted || !OutburstController.S.IsInOutburst)
 				{
@@ -148,12 +148,12 @@ public partial class HUD : CachedMonoBehaviour
 					this.OutburstCountdownLabel.Visible = (OutburstController.S.OutburstSecondsLeft >= 0f);
 					// Real seconds are turned into in-game minutes: with a 1200 s day, 60 s left
 					// is 60 * 1440 / 1200 = 72 minutes.
-					float num3 = OutburstController.S.OutburstSecondsLeft * 24f * 60f / DayController.S.DayLength;
+					float gameMinutesLeft = OutburstController.S.OutburstSecondsLeft * 24f * 60f / DayController.S.DayLength;
 					this.OutburstCountdownLabel.text = string.Concat(new object[]
 					{
 						this.locale.Get("UI/HUD/TimeTillAnomalyOutburstEnd", null),
 						" ",
-						Mathf.FloorToInt(num3),
+						Mathf.FloorToInt(gameMinutesLeft),
 						" ",
 						this.locale.Get("UI/HUD/Minutes", null)
 					});
@@ -221,9 +221,9 @@ public partial class HUD : CachedMonoBehaviour
 			for (int i = this.popupMessagesList.size - 1; i >= 0; i--)
 			{
 				HUD.PopupMessageData popupMessageData = this.popupMessagesList.buffer[i];
-				Vector2 zero = Vector2.zero;
-				zero = popupMessageData.PopupLabel.CachedTransform.localPosition;
-				float value2 = popupMessageData.factorInterpolator.GetValue(0f);
+				Vector2 popupPosition = Vector2.zero;
+				popupPosition = popupMessageData.PopupLabel.CachedTransform.localPosition;
+				float animationFactor = popupMessageData.factorInterpolator.GetValue(0f);
 				switch (popupMessageData.AnimationType)
 				{
 				case HUD.PopupMessageAnimationTypes.LEARNED_RECIPE:
@@ -231,23 +231,23 @@ public partial class HUD : CachedMonoBehaviour
 				case HUD.PopupMessageAnimationTypes.FROM_CENTER_TO_TOP:
 					// These animations move only vertically, from the default position up to y =
 					// 416.
-					zero.y = this.defaultPopupLabelPos.y + (416f - this.defaultPopupLabelPos.y) * value2;
+					popupPosition.y = this.defaultPopupLabelPos.y + (416f - this.defaultPopupLabelPos.y) * animationFactor;
 					break;
 				case HUD.PopupMessageAnimationTypes.FROM_CENTER_TO_CHARACTERISTICS:
-					zero.x = this.defaultPopupLabelPos.x + (this.CharacteristicsTarget.localPosition.x - this.defaultPopupLabelPos.x) * value2;
-					zero.y = this.defaultPopupLabelPos.y + (this.CharacteristicsTarget.localPosition.y - this.defaultPopupLabelPos.y) * value2;
+					popupPosition.x = this.defaultPopupLabelPos.x + (this.CharacteristicsTarget.localPosition.x - this.defaultPopupLabelPos.x) * animationFactor;
+					popupPosition.y = this.defaultPopupLabelPos.y + (this.CharacteristicsTarget.localPosition.y - this.defaultPopupLabelPos.y) * animationFactor;
 					break;
 				case HUD.PopupMessageAnimationTypes.FROM_CENTER_TO_MENU:
-					zero.x = this.defaultPopupLabelPos.x + (this.MenuTarget.localPosition.x - this.defaultPopupLabelPos.x) * value2;
-					zero.y = this.defaultPopupLabelPos.y + (this.MenuTarget.localPosition.y - this.defaultPopupLabelPos.y) * value2;
+					popupPosition.x = this.defaultPopupLabelPos.x + (this.MenuTarget.localPosition.x - this.defaultPopupLabelPos.x) * animationFactor;
+					popupPosition.y = this.defaultPopupLabelPos.y + (this.MenuTarget.localPosition.y - this.defaultPopupLabelPos.y) * animationFactor;
 					break;
 				case HUD.PopupMessageAnimationTypes.FROM_CENTER_TO_WEAPON_SELECTOR:
-					zero.x = this.defaultPopupLabelPos.x + (this.WeaponSelectorTarget.localPosition.x - this.defaultPopupLabelPos.x) * value2;
-					zero.y = this.defaultPopupLabelPos.y + (this.WeaponSelectorTarget.localPosition.y - this.defaultPopupLabelPos.y) * value2;
+					popupPosition.x = this.defaultPopupLabelPos.x + (this.WeaponSelectorTarget.localPosition.x - this.defaultPopupLabelPos.x) * animationFactor;
+					popupPosition.y = this.defaultPopupLabelPos.y + (this.WeaponSelectorTarget.localPosition.y - this.defaultPopupLabelPos.y) * animationFactor;
 					break;
 				case HUD.PopupMessageAnimationTypes.FROM_CENTER_TO_PLACEHOLDER_MENU:
-					zero.x = this.defaultPopupLabelPos.x + (this.ConstructionMenuTarget.localPosition.x - this.defaultPopupLabelPos.x) * value2;
-					zero.y = this.defaultPopupLabelPos.y + (this.ConstructionMenuTarget.localPosition.y - this.defaultPopupLabelPos.y) * value2;
+					popupPosition.x = this.defaultPopupLabelPos.x + (this.ConstructionMenuTarget.localPosition.x - this.defaultPopupLabelPos.x) * animationFactor;
+					popupPosition.y = this.defaultPopupLabelPos.y + (this.ConstructionMenuTarget.localPosition.y - this.defaultPopupLabelPos.y) * animationFactor;
 					break;
 				}
 				// When its animation ends, a popup is hidden and its label goes back to the cache
@@ -277,7 +277,7 @@ public partial class HUD : CachedMonoBehaviour
 				}
 				else
 				{
-					Useful.RepositionXY(popupMessageData.PopupLabel.CachedTransform, zero.x, zero.y, true);
+					Useful.RepositionXY(popupMessageData.PopupLabel.CachedTransform, popupPosition.x, popupPosition.y, true);
 				}
 			}
 			if (this.bRecalculatePopupMessagesTimings)
@@ -300,10 +300,10 @@ public partial class HUD : CachedMonoBehaviour
 			{
 				for (int i = this.delayedPopupMessages.size - 1; i >= 0; i--)
 				{
-					HUD.DelayedPopupMessageData delayedPopupMessageData2 = this.delayedPopupMessages.buffer[i];
-					if (Time.time >= delayedPopupMessageData2.activationTime)
+					HUD.DelayedPopupMessageData delayedPopupMessageData = this.delayedPopupMessages.buffer[i];
+					if (Time.time >= delayedPopupMessageData.activationTime)
 					{
-						this.ShowPopupMessage(delayedPopupMessageData2.animationType, delayedPopupMessageData2.message, delayedPopupMessageData2.TTL, delayedPopupMessageData2.color, delayedPopupMessageData2.iconFolder, delayedPopupMessageData2.iconName, delayedPopupMessageData2.backgroundSpriteName, delayedPopupMessageData2.overlaySpriteName, delayedPopupMessageData2.AlignType, false);
+						this.ShowPopupMessage(delayedPopupMessageData.animationType, delayedPopupMessageData.message, delayedPopupMessageData.TTL, delayedPopupMessageData.color, delayedPopupMessageData.iconFolder, delayedPopupMessageData.iconName, delayedPopupMessageData.backgroundSpriteName, delayedPopupMessageData.overlaySpriteName, delayedPopupMessageData.AlignType, false);
 						this.delayedPopupMessages.RemoveAt(i);
 					}
 				}
@@ -328,9 +328,9 @@ public partial class HUD : CachedMonoBehaviour
 		{
 			if (this.activeTask.Type == TaskTypes.LEARN_RECIPE)
 			{
-				bool flag2 = this.activeTask != null && this.activeTask.IsProgressRequired();
-				this.ActiveTaskProgressBackground.Visible = (flag2 && !this.ActiveTaskCompletionIcon.Visible);
-				this.ActiveTaskProgressLabel.Visible = flag2;
+				bool bProgressRequired = this.activeTask != null && this.activeTask.IsProgressRequired();
+				this.ActiveTaskProgressBackground.Visible = (bProgressRequired && !this.ActiveTaskCompletionIcon.Visible);
+				this.ActiveTaskProgressLabel.Visible = bProgressRequired;
 				this.updateTaskProgress();
 			}
 			else if (this.ActiveTaskProgressLabel.Visible && this.activeTask.Type == TaskTypes.HOLD_OUT)
@@ -346,14 +346,14 @@ public partial class HUD : CachedMonoBehaviour
 			Useful.SetRotationZ(this.SaveIndicatorTexture.cachedTransform, this.saveIndicatorDegrees);
 		}
 		this.updateHUDAnimations();
-		bool flag3 = Time.timeScale == 0f || FPSPlayer.IsObserverMode;
-		if (flag3)
+		bool bShowPauseLabel = Time.timeScale == 0f || FPSPlayer.IsObserverMode;
+		if (bShowPauseLabel)
 		{
 			// The pause label does double duty: it shows pause text when time is stopped, and
 			// resurrection text in observer mode.
 			this.PauseLabel.text = this.locale.Get((Time.timeScale == 0f) ? "UI/Global/Pause" : "UI/Resurrection", null);
 		}
-		this.PauseLabel.Visible = flag3;
+		this.PauseLabel.Visible = bShowPauseLabel;
 		this.SelectedWeaponDurabilityProgressBar.Visible = !(this.WeaponButtons[0].CurrentWeapon == null);
 		if (this.SelectedWeaponDurabilityProgressBar.Visible)
 		{
@@ -386,26 +386,26 @@ public partial class HUD : CachedMonoBehaviour
 			{
 				// Completions take priority over delivery-start reports, and only the head of one
 				// queue is handled per frame.
-				bool flag4 = this.completedQuestTasksWhichNeedReporting.size > 0;
-				QuestTaskData questTask = flag4 ? this.completedQuestTasksWhichNeedReporting[0] : this.questTasksWhichNeedDeliveryStartReporting[0];
+				bool bIsCompletion = this.completedQuestTasksWhichNeedReporting.size > 0;
+				QuestTaskData questTask = bIsCompletion ? this.completedQuestTasksWhichNeedReporting[0] : this.questTasksWhichNeedDeliveryStartReporting[0];
 				QuestTaskDescriptor questDescriptor = QuestTasksSettings.S.GetQuestDescriptor(questTask.ID);
-				bool flag5 = true;
+				bool bShowReport = true;
 				// A completion waits while its sound plays; DeactivationTime holds the real time
 				// at which the sound ends.
-				if (flag4 && questTask != null && questTask.DeactivationTime > 0f && Time.realtimeSinceStartup < questTask.DeactivationTime)
+				if (bIsCompletion && questTask != null && questTask.DeactivationTime > 0f && Time.realtimeSinceStartup < questTask.DeactivationTime)
 				{
-					flag5 = false;
+					bShowReport = false;
 				}
 				// The sound plays only on the first attempt, when DeactivationTime is still 0;
 				// after that the report waits until the clip length has passed.
-				if (flag4 && questDescriptor != null && questDescriptor.CompletionSoundPath.Length > 0 && questTask.DeactivationTime == 0f)
+				if (bIsCompletion && questDescriptor != null && questDescriptor.CompletionSoundPath.Length > 0 && questTask.DeactivationTime == 0f)
 				{
 					AudioClip clip = Resources.Load<AudioClip>(questDescriptor.CompletionSoundPath);
 					if (clip != null)
 					{
 						NGUITools.PlaySound(clip, 1f);
 						questTask.DeactivationTime = Time.realtimeSinceStartup + clip.length;
-						flag5 = false;
+						bShowReport = false;
 					}
 					else
 					{
@@ -413,51 +413,51 @@ public partial class HUD : CachedMonoBehaviour
 					}
 				}
 				// Generated quests skip the info box and go to the contract window branch below.
-				if (flag5 && flag4 && questTask != null && questTask.IsGeneratedQuest)
+				if (bShowReport && bIsCompletion && questTask != null && questTask.IsGeneratedQuest)
 				{
-					flag5 = false;
+					bShowReport = false;
 				}
-				if (flag5)
+				if (bShowReport)
 				{
 					string key = string.Concat(new object[]
 					{
 						"QuestTasks/",
 						QuestTaskIdentifiers.S.GetValue(questTask.ID),
-						flag4 ? "/CompletionMessage" : "/DeliveryMessage"
+						bIsCompletion ? "/CompletionMessage" : "/DeliveryMessage"
 					});
 					// A completion with no localized message still gets its log entries and
 					// completion window, only without the info box.
 					if (this.locale.ContainsKey(key) && this.locale.Get(key, null).Length > 0)
 					{
-						if (flag4)
+						if (bIsCompletion)
 						{
 							this.player.PlayerData.RegisterLogEntry(Helper.MessageTypes.QUEST, LogEntry.EntryTypes.QUEST_TASK_DESCRIPTION, questTask.ID);
-							string key2 = "QuestTasks/" + QuestTaskIdentifiers.S.GetValue(questTask.ID) + "/DeliveryMessage";
-							if (this.locale.ContainsKey(key2) && this.locale.Get(key2, null).Length > 0)
+							string deliveryMessageKey = "QuestTasks/" + QuestTaskIdentifiers.S.GetValue(questTask.ID) + "/DeliveryMessage";
+							if (this.locale.ContainsKey(deliveryMessageKey) && this.locale.Get(deliveryMessageKey, null).Length > 0)
 							{
 								this.player.PlayerData.RegisterLogEntry(Helper.MessageTypes.QUEST, LogEntry.EntryTypes.QUEST_TASK_DELIVERY_MESSAGE, questTask.ID);
 							}
 							this.player.PlayerData.RegisterLogEntry(Helper.MessageTypes.QUEST, LogEntry.EntryTypes.QUEST_TASK_CONCLUSION, questTask.ID);
 						}
 						UIInfoBoxSettings uiinfoBoxSettings = new UIInfoBoxSettings();
-						string text2 = string.Empty;
+						string messageTitle = string.Empty;
 						if (questTask.Title.Length > 0)
 						{
-							text2 = string.Format(this.locale.Get(flag4 ? "UI/CompletedQuestMessageTitle" : "UI/QuestDeliveryMessageTitle", null), questTask.Title);
-							if (text2.Length > 0)
+							messageTitle = string.Format(this.locale.Get(bIsCompletion ? "UI/CompletedQuestMessageTitle" : "UI/QuestDeliveryMessageTitle", null), questTask.Title);
+							if (messageTitle.Length > 0)
 							{
-								text2 += "\n\n";
+								messageTitle += "\n\n";
 							}
 						}
 						uiinfoBoxSettings.MessageType = Helper.MessageTypes.QUEST;
-						uiinfoBoxSettings.BackgroundType = (flag4 ? UIInfoBox.BackgroundTypes.QUEST_COMPLETION : UIInfoBox.BackgroundTypes.QUEST_MESSAGE);
-						uiinfoBoxSettings.Message = text2 + this.locale.Get(key, null).Replace("\\n", "\n");
+						uiinfoBoxSettings.BackgroundType = (bIsCompletion ? UIInfoBox.BackgroundTypes.QUEST_COMPLETION : UIInfoBox.BackgroundTypes.QUEST_MESSAGE);
+						uiinfoBoxSettings.Message = messageTitle + this.locale.Get(key, null).Replace("\\n", "\n");
 						uiinfoBoxSettings.ButtonText = this.locale.Get("UI/Global/Ok", null);
 						if (questDescriptor != null && questDescriptor.MessageIconPath.Length > 0)
 						{
 							uiinfoBoxSettings.CustomIconPostfix = "/" + questDescriptor.MessageIconPath;
 						}
-						if (flag4)
+						if (bIsCompletion)
 						{
 							uiinfoBoxSettings.OnButtonClick = delegate()
 							{
@@ -467,11 +467,11 @@ public partial class HUD : CachedMonoBehaviour
 						}
 						UIInfoBox.Show(uiinfoBoxSettings, null);
 					}
-					else if (flag4)
+					else if (bIsCompletion)
 					{
 						this.player.PlayerData.RegisterLogEntry(Helper.MessageTypes.QUEST, LogEntry.EntryTypes.QUEST_TASK_DESCRIPTION, questTask.ID);
-						string key3 = "QuestTasks/" + QuestTaskIdentifiers.S.GetValue(questTask.ID) + "/DeliveryMessage";
-						if (this.locale.ContainsKey(key3) && this.locale.Get(key3, null).Length > 0)
+						string deliveryMessageKey = "QuestTasks/" + QuestTaskIdentifiers.S.GetValue(questTask.ID) + "/DeliveryMessage";
+						if (this.locale.ContainsKey(deliveryMessageKey) && this.locale.Get(deliveryMessageKey, null).Length > 0)
 						{
 							this.player.PlayerData.RegisterLogEntry(Helper.MessageTypes.QUEST, LogEntry.EntryTypes.QUEST_TASK_DELIVERY_MESSAGE, questTask.ID);
 						}
@@ -479,7 +479,7 @@ public partial class HUD : CachedMonoBehaviour
 					}
 					// Each entry leaves its queue only once its report has been shown, so blocked
 					// reports are retried on later frames.
-					if (flag4)
+					if (bIsCompletion)
 					{
 						this.completedQuestTasksWhichNeedReporting.RemoveAt(0);
 					}
@@ -535,22 +535,22 @@ public partial class HUD : CachedMonoBehaviour
 			// button sets the flag, so it is not shown again.
 			if (!this.globalPlayerData.HasPlayerRatedGame && this.player.PlayerData.Day == this.settings.RatingWindowDay)
 			{
-				UIInfoBoxSettings uiinfoBoxSettings2 = new UIInfoBoxSettings();
-				uiinfoBoxSettings2.Mode = UIMessageBox.Modes.YES_NO;
-				uiinfoBoxSettings2.BackgroundType = UIInfoBox.BackgroundTypes.RATING;
-				uiinfoBoxSettings2.Message = this.locale.Get("UI/GameRating/Description", null);
-				uiinfoBoxSettings2.ButtonText = this.locale.Get("UI/GameRating/Later", null);
-				uiinfoBoxSettings2.RightButtonText = this.locale.Get("UI/GameRating/Rate", null);
-				uiinfoBoxSettings2.OnButtonClick = delegate()
+				UIInfoBoxSettings ratingBoxSettings = new UIInfoBoxSettings();
+				ratingBoxSettings.Mode = UIMessageBox.Modes.YES_NO;
+				ratingBoxSettings.BackgroundType = UIInfoBox.BackgroundTypes.RATING;
+				ratingBoxSettings.Message = this.locale.Get("UI/GameRating/Description", null);
+				ratingBoxSettings.ButtonText = this.locale.Get("UI/GameRating/Later", null);
+				ratingBoxSettings.RightButtonText = this.locale.Get("UI/GameRating/Rate", null);
+				ratingBoxSettings.OnButtonClick = delegate()
 				{
 					this.globalPlayerData.HasPlayerRatedGame = true;
 				};
-				uiinfoBoxSettings2.OnRightButtonClick = delegate()
+				ratingBoxSettings.OnRightButtonClick = delegate()
 				{
 					this.globalPlayerData.HasPlayerRatedGame = true;
 					NativePlugin.SendToReviewApp(this.settings.AppID);
 				};
-				UIInfoBox.Show(uiinfoBoxSettings2, null);
+				UIInfoBox.Show(ratingBoxSettings, null);
 			}
 			else if (FPSPlayer.ReportSuccessfulIAPTransactionsRecovery)
 			{
@@ -570,19 +570,19 @@ public partial class HUD : CachedMonoBehaviour
 			}
 			else if (this.globalPlayerData.CurrentGameMode == GameModes.STORY2 && this.player.PlayerData.STORY2HouseQuestsReportTime > 0f && Time.time >= this.player.PlayerData.STORY2HouseQuestsReportTime)
 			{
-				string text3 = "UI/OptionalQuests/HouseQuestsActivated";
+				string messageKey = "UI/OptionalQuests/HouseQuestsActivated";
 				Helper.MessageTypes type = Helper.MessageTypes.LIGHTBULB;
-				UI.ShowSimpleInfoBox(this.locale.Get(text3, null), type, UIInfoBox.BackgroundTypes.QUEST_COMPLETION);
-				this.player.PlayerData.RegisterLogEntry(type, LogEntry.EntryTypes.HELPER_MESSAGE, text3);
+				UI.ShowSimpleInfoBox(this.locale.Get(messageKey, null), type, UIInfoBox.BackgroundTypes.QUEST_COMPLETION);
+				this.player.PlayerData.RegisterLogEntry(type, LogEntry.EntryTypes.HELPER_MESSAGE, messageKey);
 				// Zeroing the report time makes the house quest notice show only once.
 				this.player.PlayerData.STORY2HouseQuestsReportTime = 0f;
 			}
 			else if (this.globalPlayerData.CurrentGameMode == GameModes.STORY2 && this.player.PlayerData.STORY2SparksQuestsReportTime > 0f && Time.time >= this.player.PlayerData.STORY2SparksQuestsReportTime)
 			{
-				string text4 = "UI/OptionalQuests/SparksQuestsActivated";
-				Helper.MessageTypes type2 = Helper.MessageTypes.LIGHTBULB;
-				UI.ShowSimpleInfoBox(this.locale.Get(text4, null), type2, UIInfoBox.BackgroundTypes.QUEST_COMPLETION);
-				this.player.PlayerData.RegisterLogEntry(type2, LogEntry.EntryTypes.HELPER_MESSAGE, text4);
+				string messageKey = "UI/OptionalQuests/SparksQuestsActivated";
+				Helper.MessageTypes type = Helper.MessageTypes.LIGHTBULB;
+				UI.ShowSimpleInfoBox(this.locale.Get(messageKey, null), type, UIInfoBox.BackgroundTypes.QUEST_COMPLETION);
+				this.player.PlayerData.RegisterLogEntry(type, LogEntry.EntryTypes.HELPER_MESSAGE, messageKey);
 				this.player.PlayerData.STORY2SparksQuestsReportTime = 0f;
 			}
 			else if (this.beltItemInfoShowTime != 0f && Time.time >= this.beltItemInfoShowTime)
