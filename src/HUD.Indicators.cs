@@ -677,8 +677,8 @@ public partial class HUD : CachedMonoBehaviour
 	{
 		// States 3 and 2 are summed over both AI types. The higher state wins and shows at full
 		// alpha, while the lower one shows at half alpha.
-		bool highAlert = AI.MobStatesCounter[3] + BetterAI.MobStatesCounter[3] > 0;
-		bool lowAlert = !highAlert && AI.MobStatesCounter[2] + BetterAI.MobStatesCounter[2] > 0;
+		bool highAlert = AI.MobStatesCounter[AIAttackingState] + BetterAI.MobStatesCounter[AIAttackingState] > 0;
+		bool lowAlert = !highAlert && AI.MobStatesCounter[AILookingForPlayerState] + BetterAI.MobStatesCounter[AILookingForPlayerState] > 0;
 		if (highAlert || lowAlert)
 		{
 			if (enemyAlertNotificator == null)
