@@ -47,27 +47,27 @@ public class UIGlobalTaskItem : UIControl
       if (this.bVisible == value)
         return;
       this.bVisible = value;
-      // flag means the current task is completed; isGlobalTaskCompleted narrows that to global
+      // bIsCompleted means the current task is completed; isGlobalTaskCompleted narrows that to global
       // tasks, which swap their reward and progress widgets for the completion icon.
-      bool flag = this.curTask != null && this.curTask.State == BaseTaskData.States.COMPLETED;
-      bool isGlobalTaskCompleted = this.globalTask != null && flag;
+      bool bIsCompleted = this.curTask != null && this.curTask.State == BaseTaskData.States.COMPLETED;
+      bool isGlobalTaskCompleted = this.globalTask != null && bIsCompleted;
       this.LeftBackgroundPart.Visible = this.bVisible;
       this.RightBackgroundPart.Visible = this.bVisible && this.questTask == null && !isGlobalTaskCompleted;
       // A negative TimeLimit means the task has no countdown, so the timer background is hidden
       // for it.
-      this.TimerBackground.Visible = this.bVisible && !flag && this.questTask == null && (this.curTask == null || this.curTask.TimeLimit >= 0);
+      this.TimerBackground.Visible = this.bVisible && !bIsCompleted && this.questTask == null && (this.curTask == null || this.curTask.TimeLimit >= 0);
       this.CompletionIcon.Visible = this.bVisible && isGlobalTaskCompleted;
       this.TaskButton.Visible = this.bVisible;
       this.RefuseQuestButton.Visible = this.bVisible && this.bAllowRefuseQuestButton;
       this.RewardButton.Visible = this.bVisible && this.RewardButton.UserData != null && this.questTask == null && !isGlobalTaskCompleted;
       this.TitleLabel.Visible = this.bVisible && this.questTask != null;
       this.DescriptionLabel.Visible = this.bVisible;
-      this.TTLLabel.Visible = this.bVisible && !flag && this.questTask == null && (this.curTask == null || this.curTask.TimeLimit >= 0);
+      this.TTLLabel.Visible = this.bVisible && !bIsCompleted && this.questTask == null && (this.curTask == null || this.curTask.TimeLimit >= 0);
       this.ProgressLabel.Visible = this.bVisible && this.questTask == null && !isGlobalTaskCompleted;
       // Quest progress is shown only for countable quests: not hidden, not recipe or zone goals,
       // and with more than one target object.
       this.QuestProgressLabel.Visible = this.bVisible && this.questTask != null && (!this.questTask.IsProgressHidden && this.questTask.Type != TaskTypes.LEARN_RECIPE && (this.questTask.Type != TaskTypes.REACH_ZONE && this.questTask.TargetObjectsCount > 1));
-      this.RewardLabel.Visible = this.bVisible && !flag && this.questTask == null;
+      this.RewardLabel.Visible = this.bVisible && !bIsCompleted && this.questTask == null;
       this.BoxCollision.enabled = this.bVisible;
       this.onVisibilityChange();
     }
@@ -88,43 +88,43 @@ public class UIGlobalTaskItem : UIControl
       this.questTask = (QuestTaskData) null;
       // Reads State before any null check, so assigning null here throws; use Reset to clear the
       // row instead.
-      bool flag = this.globalTask.State == BaseTaskData.States.COMPLETED;
+      bool bIsCompleted = this.globalTask.State == BaseTaskData.States.COMPLETED;
       UI.ConfigureTaskButton(this.TaskButton, (BaseTaskData) this.globalTask, false);
       this.RefuseQuestButton.Visible = false;
       this.TitleLabel.Visible = false;
       this.DescriptionLabel.text = this.globalTask.Description;
-      this.ProgressLabel.text = Locale.Instance.Get("UI/GlobalTasks/Progress") + "\n" + (object) this.globalTask.CurrentAmount + " / " + (object) this.globalTask.TargetObjectsCount;
-      if (!flag)
+      this.ProgressLabel.text = Locale.Instance.Get("UI/GlobalTasks/Progress") + "\n" + this.globalTask.CurrentAmount + " / " + this.globalTask.TargetObjectsCount;
+      if (!bIsCompleted)
       {
         // Reward items are looked up in the shops first and in artifact descriptions as a
         // fallback; if neither knows the ID the reward button is hidden.
-        Item obj = ShopsManager.S.GetAnyShopItem(this.globalTask.RewardItemID);
-        if (obj == null)
-          obj = ArtifactsDescriptions.S.GetItemByID(this.globalTask.RewardItemID);
-        if (obj != null)
-          this.RewardButton.DynamicIcon = obj.IconName;
+        Item rewardItem = ShopsManager.S.GetAnyShopItem(this.globalTask.RewardItemID);
+        if (rewardItem == null)
+          rewardItem = ArtifactsDescriptions.S.GetItemByID(this.globalTask.RewardItemID);
+        if (rewardItem != null)
+          this.RewardButton.DynamicIcon = rewardItem.IconName;
         // An override above zero wins over the item's own amount, e.g. override 5 on an item of
         // amount 1 shows "x5"; single rewards show no count.
-        if (obj != null && (obj.Amount > 1 || this.globalTask.RewardItemAmountOverride > 1))
-          this.RewardButton.Text = "x" + ((int) this.globalTask.RewardItemAmountOverride <= 0 ? (object) obj.Amount : (object) this.globalTask.RewardItemAmountOverride);
+        if (rewardItem != null && (rewardItem.Amount > 1 || this.globalTask.RewardItemAmountOverride > 1))
+          this.RewardButton.Text = "x" + (this.globalTask.RewardItemAmountOverride <= 0 ? rewardItem.Amount : this.globalTask.RewardItemAmountOverride);
         else
           this.RewardButton.Text = string.Empty;
         // The item is kept as UserData so the click handler and the Visible setter can use it
         // later.
-        this.RewardButton.UserData = (object) obj;
-        this.RewardButton.Visible = obj != null;
+        this.RewardButton.UserData = rewardItem;
+        this.RewardButton.Visible = rewardItem != null;
       }
       else
         this.RewardButton.Visible = false;
-      this.ProgressLabel.Visible = !flag;
+      this.ProgressLabel.Visible = !bIsCompleted;
       this.QuestProgressLabel.Visible = false;
-      this.RightBackgroundPart.Visible = !flag;
-      this.CompletionIcon.Visible = flag;
-      this.LeftBackgroundPart.Phase = flag ? 1 : 0;
+      this.RightBackgroundPart.Visible = !bIsCompleted;
+      this.CompletionIcon.Visible = bIsCompleted;
+      this.LeftBackgroundPart.Phase = bIsCompleted ? 1 : 0;
       // Completed global tasks take the narrower quest-task layout and background phase 1, with
       // the description label narrowed to make room for the completion icon.
-      this.LeftBackgroundPart.width = flag ? this.QuestTaskLeftBackgroundPartWidth : this.defaultLeftBackgroundPartWidth;
-      this.DescriptionLabel.width = flag ? this.CompletedGlobalTaskDescriptionLabelWidth : this.defaultDescriptionLabelWidth;
+      this.LeftBackgroundPart.width = bIsCompleted ? this.QuestTaskLeftBackgroundPartWidth : this.defaultLeftBackgroundPartWidth;
+      this.DescriptionLabel.width = bIsCompleted ? this.CompletedGlobalTaskDescriptionLabelWidth : this.defaultDescriptionLabelWidth;
       this.DescriptionLabel.pivot = UIWidget.Pivot.Left;
       UI.RepositionY((UIWidget) this.DescriptionLabel, this.yQuestTaskDescriptionLabelPos);
       this.Refresh();
@@ -161,8 +161,8 @@ public class UIGlobalTaskItem : UIControl
       UISprite uiSprite = this.LeftBackgroundPart;
       // Background phase 1 marks a completed quest, but only while UIGameMenu exists; otherwise
       // phase 0 is used.
-      int num = !((UnityEngine.Object) UIGameMenu.Instance != (UnityEngine.Object) null) || this.questTask.State != BaseTaskData.States.COMPLETED ? 0 : 1;
-      uiSprite.Phase = num;
+      int backgroundPhase = UIGameMenu.Instance == null || this.questTask.State != BaseTaskData.States.COMPLETED ? 0 : 1;
+      uiSprite.Phase = backgroundPhase;
       this.LeftBackgroundPart.width = this.QuestTaskLeftBackgroundPartWidth;
       this.DescriptionLabel.width = this.QuestTaskDescriptionLabelWidth;
       this.DescriptionLabel.pivot = UIWidget.Pivot.Left;
@@ -207,10 +207,10 @@ public class UIGlobalTaskItem : UIControl
   /// </summary>
   public void Refresh()
   {
-    bool flag = this.curTask.State == BaseTaskData.States.COMPLETED;
-    this.RewardLabel.Visible = !flag && this.questTask == null;
-    this.TimerBackground.Visible = !flag && this.questTask == null && (this.curTask == null || this.curTask.TimeLimit >= 0);
-    this.TTLLabel.Visible = !flag && this.questTask == null && this.curTask.TimeLimit >= 0;
+    bool bIsCompleted = this.curTask.State == BaseTaskData.States.COMPLETED;
+    this.RewardLabel.Visible = !bIsCompleted && this.questTask == null;
+    this.TimerBackground.Visible = !bIsCompleted && this.questTask == null && (this.curTask == null || this.curTask.TimeLimit >= 0);
+    this.TTLLabel.Visible = !bIsCompleted && this.questTask == null && this.curTask.TimeLimit >= 0;
     if (!this.TTLLabel.Visible)
       return;
     TimeSpan timeSpan = this.curTask.ExpirationTime - ServerTime.S.DateTime;

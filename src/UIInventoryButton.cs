@@ -42,13 +42,13 @@ public class UIInventoryButton : UICheckButton
       this.TitleLabel.Visible = value;
       this.WeightLabel.Visible = value;
       this.ActionButton.Visible = value && this.bShowActionButton;
-      if ((UnityEngine.Object) this.InfoButton != (UnityEngine.Object) null)
+      if (this.InfoButton != null)
         this.InfoButton.Visible = value;
       // The "new" overlay is restored only for a single CurrentItem; stacks set their overlay in
       // their own setters.
-      bool flag = this.currentItem != null && GameClient.player.PlayerData.IsItemNew(this.currentItem.ID);
-      this.Overlay.Visible = value && this.currentItem != null && flag;
-      this.OverlayLabel.Visible = value && this.currentItem != null && flag;
+      bool bIsNew = this.currentItem != null && GameClient.player.PlayerData.IsItemNew(this.currentItem.ID);
+      this.Overlay.Visible = value && this.currentItem != null && bIsNew;
+      this.OverlayLabel.Visible = value && this.currentItem != null && bIsNew;
       this.onVisibilityChange();
     }
   }
@@ -73,71 +73,71 @@ public class UIInventoryButton : UICheckButton
       this.ForcedUpdate = false;
       // Requires a non-empty list; the first entry provides the icon, title and type for the whole
       // stack.
-      Item obj = this.itemsStack.buffer[0];
+      Item firstItem = this.itemsStack.buffer[0];
       UITexture texture = this.GetTexture(0);
-      this.DynamicIcon = obj.IconName;
-      int num = 0;
+      this.DynamicIcon = firstItem.IconName;
+      int totalAmount = 0;
       // A single entry shows its own amount and turns red when broken; several entries add up
       // their amounts, e.g. amounts 3 and 2 show "x5", and always show white.
       if (this.itemsStack.size <= 1)
       {
-        num = obj.Amount;
-        texture.color = obj.IsBroken ? Color.red : Color.white;
+        totalAmount = firstItem.Amount;
+        texture.color = firstItem.IsBroken ? Color.red : Color.white;
       }
       else
       {
         for (int index = 0; index < this.itemsStack.size; ++index)
         {
-          Item obj1 = this.itemsStack.buffer[index];
-          num += obj1.Amount;
+          Item stackItem = this.itemsStack.buffer[index];
+          totalAmount += stackItem.Amount;
         }
         texture.color = Color.white;
       }
-      this.AmountLabel.text = num > 1 ? "x" + (object) num : string.Empty;
-      this.InfoLabel.text = obj.Information;
-      if (obj.Type == Item.Types.VIP)
+      this.AmountLabel.text = totalAmount > 1 ? "x" + totalAmount : string.Empty;
+      this.InfoLabel.text = firstItem.Information;
+      if (firstItem.Type == Item.Types.VIP)
       {
-        List<Item> itemsById = GameClient.player.Inventory.GetItemsByID(obj.ID);
+        List<Item> itemsById = GameClient.player.Inventory.GetItemsByID(firstItem.ID);
         // VIP items show their remaining time instead of a weight, taken from the inventory copy
         // when one exists.
-        this.WeightLabel.text = ((VIPItem) (itemsById == null || itemsById.Count <= 0 ? obj : itemsById[0])).TimeBeforeExpiration;
+        this.WeightLabel.text = ((VIPItem) (itemsById == null || itemsById.Count <= 0 ? firstItem : itemsById[0])).TimeBeforeExpiration;
       }
       else
-        this.WeightLabel.text = obj.Type != Item.Types.SPECIAL && obj.Weight > 0 ? ((float) obj.Weight / 1000f * (float) num).ToString("0.00") + " " + Locale.Instance.Get("UI/Characteristics/Kg") : string.Empty;
-      if (obj.Title.Length > 0)
-        this.TitleLabel.text = obj.Title;
-      else if (obj.ID >= 0)
-        this.TitleLabel.text = Locale.Instance.Get("ID/" + ItemIdentifiers.S.GetValue(obj.ID));
+        this.WeightLabel.text = firstItem.Type != Item.Types.SPECIAL && firstItem.Weight > 0 ? ((float) firstItem.Weight / 1000f * (float) totalAmount).ToString("0.00") + " " + Locale.Instance.Get("UI/Characteristics/Kg") : string.Empty;
+      if (firstItem.Title.Length > 0)
+        this.TitleLabel.text = firstItem.Title;
+      else if (firstItem.ID >= 0)
+        this.TitleLabel.text = Locale.Instance.Get("ID/" + ItemIdentifiers.S.GetValue(firstItem.ID));
       else
         this.TitleLabel.text = string.Empty;
-      this.TitleLabel.color = obj.IsPremium ? UIColors.Instance.PremiumItemColor : Color.white;
+      this.TitleLabel.color = firstItem.IsPremium ? UIColors.Instance.PremiumItemColor : Color.white;
       // Flashlights and "other" equipment get no equip action.
-      this.bShowActionButton = obj.EquipmentType != Item.EquipmentTypes.FLASHLIGHT && obj.EquipmentType != Item.EquipmentTypes.OTHER;
+      this.bShowActionButton = firstItem.EquipmentType != Item.EquipmentTypes.FLASHLIGHT && firstItem.EquipmentType != Item.EquipmentTypes.OTHER;
       this.ActionButton.Visible = this.bShowActionButton;
       if (this.ActionButton.Visible)
       {
-        int num1 = 0;
-        bool flag = false;
+        int slotIndex = 0;
+        bool bIsEquipped = false;
         // The action button offers removal when any entry of the stack is equipped.
         for (int index = 0; index < this.itemsStack.size; ++index)
         {
-          Item obj1 = this.itemsStack.buffer[index];
-          if (GameClient.player.InventorySlots.IsItemEquipped(obj1, out num1))
+          Item stackItem = this.itemsStack.buffer[index];
+          if (GameClient.player.InventorySlots.IsItemEquipped(stackItem, out slotIndex))
           {
-            flag = true;
+            bIsEquipped = true;
             break;
           }
         }
-        if (obj.EquipmentType == Item.EquipmentTypes.BELT_ITEM)
-          this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/Inventory/RemoveItemFromBelt" : "UI/Inventory/AddItemToBelt");
-        else if (obj.Type == Item.Types.ARTIFACT)
-          this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/Inventory/RemoveArtifact" : "UI/Inventory/InstallArtifact");
+        if (firstItem.EquipmentType == Item.EquipmentTypes.BELT_ITEM)
+          this.ActionButton.Text = Locale.Instance.Get(bIsEquipped ? "UI/Inventory/RemoveItemFromBelt" : "UI/Inventory/AddItemToBelt");
+        else if (firstItem.Type == Item.Types.ARTIFACT)
+          this.ActionButton.Text = Locale.Instance.Get(bIsEquipped ? "UI/Inventory/RemoveArtifact" : "UI/Inventory/InstallArtifact");
         else
-          this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/Inventory/RemoveEquipmentFromSlot" : "UI/Inventory/InstallEquipmentIntoSlot");
+          this.ActionButton.Text = Locale.Instance.Get(bIsEquipped ? "UI/Inventory/RemoveEquipmentFromSlot" : "UI/Inventory/InstallEquipmentIntoSlot");
       }
-      bool flag1 = GameClient.player.PlayerData.IsItemNew(obj.ID);
-      this.Overlay.Visible = flag1;
-      this.OverlayLabel.Visible = flag1;
+      bool bIsNew = GameClient.player.PlayerData.IsItemNew(firstItem.ID);
+      this.Overlay.Visible = bIsNew;
+      this.OverlayLabel.Visible = bIsNew;
     }
   }
 
@@ -177,17 +177,17 @@ public class UIInventoryButton : UICheckButton
       if (this.ActionButton.Visible)
       {
         int slotIndex = 0;
-        bool flag = GameClient.player.InventorySlots.IsItemEquipped(this.currentItem, out slotIndex);
+        bool bIsEquipped = GameClient.player.InventorySlots.IsItemEquipped(this.currentItem, out slotIndex);
         if (this.currentItem.EquipmentType == Item.EquipmentTypes.BELT_ITEM)
-          this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/Inventory/RemoveItemFromBelt" : "UI/Inventory/AddItemToBelt");
+          this.ActionButton.Text = Locale.Instance.Get(bIsEquipped ? "UI/Inventory/RemoveItemFromBelt" : "UI/Inventory/AddItemToBelt");
         else if (this.currentItem.Type == Item.Types.ARTIFACT)
-          this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/Inventory/RemoveArtifact" : "UI/Inventory/InstallArtifact");
+          this.ActionButton.Text = Locale.Instance.Get(bIsEquipped ? "UI/Inventory/RemoveArtifact" : "UI/Inventory/InstallArtifact");
         else
-          this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/Inventory/RemoveEquipmentFromSlot" : "UI/Inventory/InstallEquipmentIntoSlot");
+          this.ActionButton.Text = Locale.Instance.Get(bIsEquipped ? "UI/Inventory/RemoveEquipmentFromSlot" : "UI/Inventory/InstallEquipmentIntoSlot");
       }
-      bool flag1 = GameClient.player.PlayerData.IsItemNew(this.currentItem.ID);
-      this.Overlay.Visible = flag1;
-      this.OverlayLabel.Visible = flag1;
+      bool bIsNew = GameClient.player.PlayerData.IsItemNew(this.currentItem.ID);
+      this.Overlay.Visible = bIsNew;
+      this.OverlayLabel.Visible = bIsNew;
     }
   }
 
@@ -206,19 +206,19 @@ public class UIInventoryButton : UICheckButton
       WeaponModifierItem stack = this.modificatorsStack.buffer[0];
       UITexture texture = this.GetTexture(0);
       this.DynamicIcon = stack.IconName;
-      int num = 0;
+      int amount = 0;
       if (this.modificatorsStack.size <= 1)
       {
-        num = stack.Amount;
+        amount = stack.Amount;
         texture.color = stack.IsBroken ? Color.red : Color.white;
       }
       else
       {
         // Unlike items, modifier stacks count entries rather than adding up their amounts.
-        num = this.modificatorsStack.size;
+        amount = this.modificatorsStack.size;
         texture.color = Color.white;
       }
-      this.AmountLabel.text = num > 1 ? "x" + (object) num : string.Empty;
+      this.AmountLabel.text = amount > 1 ? "x" + amount : string.Empty;
       this.InfoLabel.text = stack.Information;
       this.WeightLabel.text = string.Empty;
       if (stack.Title.Length > 0)
@@ -233,11 +233,11 @@ public class UIInventoryButton : UICheckButton
       // Requires WeaponInfoWindow.CurrentWeaponItem to be set; the button offers removal only when
       // that weapon holds this exact modifier.
       WeaponModifierItem modifier = WeaponInfoWindow.CurrentWeaponItem.GetModifier(this.modificatorsStack[0].ModifierType);
-      bool flag = modifier != null && modifier.ID == this.modificatorsStack[0].ID;
-      this.ActionButton.Text = Locale.Instance.Get(flag ? "UI/WeaponInfo/RemoveModifier" : "UI/WeaponInfo/InstallModifier");
-      bool flag1 = GameClient.player.PlayerData.IsItemNew(this.modificatorsStack[0].ID);
-      this.Overlay.Visible = flag1;
-      this.OverlayLabel.Visible = flag1;
+      bool bIsInstalled = modifier != null && modifier.ID == this.modificatorsStack[0].ID;
+      this.ActionButton.Text = Locale.Instance.Get(bIsInstalled ? "UI/WeaponInfo/RemoveModifier" : "UI/WeaponInfo/InstallModifier");
+      bool bIsNew = GameClient.player.PlayerData.IsItemNew(this.modificatorsStack[0].ID);
+      this.Overlay.Visible = bIsNew;
+      this.OverlayLabel.Visible = bIsNew;
     }
   }
 
@@ -246,9 +246,9 @@ public class UIInventoryButton : UICheckButton
     base.Awake();
     this.ActionButton.Text = string.Empty;
     this.ActionButton.onClickAction = new Action<UICustomButton>(this.onActionButtonClick);
-    if ((UnityEngine.Object) this.InfoButton != (UnityEngine.Object) null)
+    if (this.InfoButton != null)
       this.InfoButton.onClickAction = new Action<UICustomButton>(this.onInfoButtonClick);
-    if ((UnityEngine.Object) this.InfoButton != (UnityEngine.Object) null)
+    if (this.InfoButton != null)
       this.InfoButton.Text = Locale.Instance.Get("UI/Inventory/Info");
     this.OverlayLabel.text = Locale.Instance.Get("UI/Inventory/NewItem");
     this.DynamicIconSubFolder = "Items";
@@ -279,13 +279,13 @@ public class UIInventoryButton : UICheckButton
     InventoryWindow inventoryWindow = UIWindowsManager.GetOpenedWindow<InventoryWindow>();
     // The laboratory window is looked up only when no inventory window is open, so at most one of
     // them is refreshed.
-    LaboratoryWindow laboratoryWindow = (UnityEngine.Object) inventoryWindow == (UnityEngine.Object) null ? UIWindowsManager.GetOpenedWindow<LaboratoryWindow>() : (LaboratoryWindow) null;
+    LaboratoryWindow laboratoryWindow = inventoryWindow == null ? UIWindowsManager.GetOpenedWindow<LaboratoryWindow>() : (LaboratoryWindow) null;
     Action onViewed = (Action) (() =>
     {
       GameClient.player.PlayerData.MarkItemAsViewed(currentItem.ID);
-      if ((UnityEngine.Object) inventoryWindow != (UnityEngine.Object) null)
+      if (inventoryWindow != null)
         inventoryWindow.RefreshItem(currentItem);
-      else if ((UnityEngine.Object) laboratoryWindow != (UnityEngine.Object) null)
+      else if (laboratoryWindow != null)
         laboratoryWindow.RefreshItem(currentItem);
     });
     // The item is marked as viewed, and its row refreshed, only when the info or book window is
