@@ -29,8 +29,8 @@ public class UIIndicator : CachedMonoBehaviour
       this.Background.Visible = this.bVisible;
       this.Circle.Visible = this.bVisible;
       // The dynamic texture is shown only once a texture has actually been loaded into it.
-      this.DynamicTexture.Visible = this.bVisible && (UnityEngine.Object) this.DynamicTexture.mainTexture != (UnityEngine.Object) null;
-      if (!((UnityEngine.Object) this.CollisionControl != (UnityEngine.Object) null))
+      this.DynamicTexture.Visible = this.bVisible && this.DynamicTexture.mainTexture != null;
+      if (this.CollisionControl == null)
         return;
       this.CollisionControl.BoxCollision.enabled = this.bVisible;
     }
@@ -45,7 +45,7 @@ public class UIIndicator : CachedMonoBehaviour
 
   private void OnDestroy()
   {
-    if (!((UnityEngine.Object) this.DynamicTexture != (UnityEngine.Object) null))
+    if (this.DynamicTexture == null)
       return;
     UITexturesManager.Unload(this.DynamicTexture);
   }
@@ -56,7 +56,7 @@ public class UIIndicator : CachedMonoBehaviour
     this.scaleSprite(this.Background, widthScaleFactor, heightScaleFactor);
     this.scaleSprite(this.Circle, widthScaleFactor, heightScaleFactor);
     UI.ScaleWidget((UIWidget) this.DynamicTexture, widthScaleFactor, heightScaleFactor);
-    if (!((UnityEngine.Object) this.CollisionControl != (UnityEngine.Object) null) || !((UnityEngine.Object) this.CollisionControl.BoxCollision != (UnityEngine.Object) null))
+    if (this.CollisionControl == null || this.CollisionControl.BoxCollision == null)
       return;
     Vector2 size = this.CollisionControl.BoxCollision.size;
     size.x *= widthScaleFactor;

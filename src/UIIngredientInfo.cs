@@ -35,7 +35,7 @@ public class UIIngredientInfo : UIControl
 
   protected override void OnDestroy()
   {
-    if (!((UnityEngine.Object) this.DynamicTexture != (UnityEngine.Object) null))
+    if (this.DynamicTexture == null)
       return;
     UITexturesManager.Unload(this.DynamicTexture);
   }

@@ -16,15 +16,15 @@ public class UIIngredientSlotButton : UICheckButton
 
   public void Refresh()
   {
-    Item obj = (Item) null;
+    Item ingredientItem = (Item) null;
     if (this.ItemID >= 0)
     {
-      obj = ShopsManager.S.GetAnyShopItem(this.ItemID);
-      if (obj == null)
-        obj = ArtifactsDescriptions.S.GetItemByID(this.ItemID);
+      ingredientItem = ShopsManager.S.GetAnyShopItem(this.ItemID);
+      if (ingredientItem == null)
+        ingredientItem = ArtifactsDescriptions.S.GetItemByID(this.ItemID);
     }
     // An empty icon name is treated the same as a missing item and clears the icon.
-    this.DynamicIcon = obj == null || obj.IconName.Length <= 0 ? (string) null : obj.IconName;
+    this.DynamicIcon = ingredientItem == null || ingredientItem.IconName.Length <= 0 ? (string) null : ingredientItem.IconName;
   }
 
   public override void onDrag(GameObject draggedObject, Vector2 delta)

@@ -14,7 +14,7 @@ public class UILabelLinkedBackground : MonoBehaviour
 
     private void Awake()
     {
-        if ((UnityEngine.Object) this.Label != (UnityEngine.Object) null)
+        if (this.Label != null)
         {
             this.Label.OnTextChanged = (Action) (() => this.onTextChanged());
             // Stores the padding around the text, so the background keeps that margin as the text
@@ -26,14 +26,14 @@ public class UILabelLinkedBackground : MonoBehaviour
 
     private void onTextChanged()
     {
-        int num = Mathf.RoundToInt(this.defaultBackgroundWidth + this.Label.printedSize.x);
+        int backgroundWidth = Mathf.RoundToInt(this.defaultBackgroundWidth + this.Label.printedSize.x);
         // Odd widths are rounded up to even, e.g. 131 becomes 132, presumably so the centred
         // sprite lands on whole pixels.
-        if ((num & 1) == 1)
-            ++num;
-        this.Background.width = num;
+        if ((backgroundWidth & 1) == 1)
+            ++backgroundWidth;
+        this.Background.width = backgroundWidth;
         // The collider is refitted only when present and the object is active.
-        if (!((UnityEngine.Object) this.blockingCollision != (UnityEngine.Object) null) || !NGUITools.GetActive((MonoBehaviour) this))
+        if (this.blockingCollision == null || !NGUITools.GetActive((MonoBehaviour) this))
             return;
         NGUITools.UpdateWidgetCollider(this.blockingCollision, true);
     }
