@@ -709,19 +709,18 @@ public class BetterAI : CachedMonoBehaviour
     public float CheckRotation(Vector3 position)
     {
         Vector3 dif = position - myTransform.position;
-        // This is yaw in degrees, measured from +Z toward +X; 57.29578 converts radians to
-        // degrees.
-        float angle = Mathf.Atan2(dif.x, dif.z) * 57.29578f;
-        float myAngle = Mathf.Atan2(myTransform.forward.x, myTransform.forward.z) * 57.29578f;
+        // This is yaw in degrees, measured from +Z toward +X.
+        float angle = Mathf.Atan2(dif.x, dif.z) * Mathf.Rad2Deg;
+        float myAngle = Mathf.Atan2(myTransform.forward.x, myTransform.forward.z) * Mathf.Rad2Deg;
         // DeltaAngle gives the signed shortest turn in -180..180. LastDiff keeps it before the 3°
         // dead zone is applied.
-        float num = Mathf.DeltaAngle(myAngle, angle);
-        this.LastDiff = num;
-        if (Mathf.Abs(num) <= 3f)
+        float angleDiff = Mathf.DeltaAngle(myAngle, angle);
+        this.LastDiff = angleDiff;
+        if (Mathf.Abs(angleDiff) <= 3f)
         {
             return 0f;
         }
-        return num;
+        return angleDiff;
     }
 
     private void SetRotation(float trg)
@@ -774,7 +773,7 @@ public class BetterAI : CachedMonoBehaviour
         else
         {
             // Cosine falloff: 60° gives 0.5; 90° or more gives 0, so the mob turns in place.
-            return Mathf.Clamp01(Mathf.Cos(angle * 0.017453292f));
+            return Mathf.Clamp01(Mathf.Cos(angle * Mathf.Deg2Rad));
         }
     }
 

@@ -80,8 +80,8 @@ public class UIIndicator : CachedMonoBehaviour
   /// </summary>
   public void Rotate(float angle, float radius)
   {
-    float x = this.DefaultArrowIndicatorPosition.x + radius * Mathf.Sin(angle * 0.017453292f);
-    float y = this.DefaultArrowIndicatorPosition.y + radius * Mathf.Cos(angle * 0.017453292f);
+    float x = this.DefaultArrowIndicatorPosition.x + radius * Mathf.Sin(angle * Mathf.Deg2Rad);
+    float y = this.DefaultArrowIndicatorPosition.y + radius * Mathf.Cos(angle * Mathf.Deg2Rad);
     UI.RepositionXY((UIWidget) this.ArrowIndicator, x, y);
   }
 }
