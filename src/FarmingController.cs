@@ -122,11 +122,7 @@ public class FarmingController: EntityController
             dropsCount = 0;
 
         // The reset deadline is not stored, so an exhausted counter gets a new one on restore.
-        if (dropsCount >= DropsCountOnHit && MinDropsCounterResetGameHours > 0)
-        {
-            int hours = MinDropsCounterResetGameHours == MaxDropsCounterResetGameHours ? MinDropsCounterResetGameHours : Random.Range(MinDropsCounterResetGameHours, MaxDropsCounterResetGameHours + 1);
-            dropsCountResetTime = Time.time + DayController.GHoursToRSeconds(hours);
-        }
+        ScheduleDropsCountReset();
 
         // A restored object must not finish a vanish left over from before caching.
         vanishingTime = 0;
@@ -268,17 +264,21 @@ public class FarmingController: EntityController
         if (isItemsAdded)
         {
             dropsCount++;
+            ScheduleDropsCountReset();
+        }
+    }
 
-            // The reset is only scheduled when the limit is reached and a positive minimum is set.
-            // Otherwise drops stay exhausted.
-            if (dropsCount >= DropsCountOnHit &&
-                MinDropsCounterResetGameHours > 0)
-            {
-                // Random.Range on ints excludes the upper bound, hence the +1. For example, Min 2
-                // and Max 4 give 2, 3 or 4 game hours.
-                int hours = MinDropsCounterResetGameHours == MaxDropsCounterResetGameHours ? MinDropsCounterResetGameHours : Random.Range(MinDropsCounterResetGameHours, MaxDropsCounterResetGameHours + 1);
-                dropsCountResetTime = Time.time + DayController.GHoursToRSeconds(hours);
-            }
+    private void ScheduleDropsCountReset()
+    {
+        // The reset is only scheduled when the limit is reached and a positive minimum is set.
+        // Otherwise drops stay exhausted.
+        if (dropsCount >= DropsCountOnHit &&
+            MinDropsCounterResetGameHours > 0)
+        {
+            // Random.Range on ints excludes the upper bound, hence the +1. For example, Min 2
+            // and Max 4 give 2, 3 or 4 game hours.
+            int hours = MinDropsCounterResetGameHours == MaxDropsCounterResetGameHours ? MinDropsCounterResetGameHours : Random.Range(MinDropsCounterResetGameHours, MaxDropsCounterResetGameHours + 1);
+            dropsCountResetTime = Time.time + DayController.GHoursToRSeconds(hours);
         }
     }
 
