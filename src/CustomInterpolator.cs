@@ -94,8 +94,6 @@ public class CustomInterpolator
 		{
 			UnityEngine.Debug.LogError( "Invalid animation curve - invalid target value! It should be in range [0, 1]!" );
 		}
-
-		curveDuration = Duration;
 	}
 
 	private bool isValidFactorValue( float value )
@@ -215,7 +213,6 @@ public class CustomInterpolator
 	}
 
 	private AnimationCurve curve;
-	private float curveDuration = 1.0f;
 	private float startTime = float.MinValue;
 	private DateTime StartTime = DateTime.MinValue;
 	private bool bUseRealTime = true;
