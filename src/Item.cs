@@ -238,7 +238,8 @@ public abstract class Item : ISerializable
 				}
 				else
 				{
-					durabilityRest = CurrentDurabilityFactor;
+					// An expiring item not yet activated has no expiration time and keeps its full value.
+					durabilityRest = bActivated ? CurrentDurabilityFactor : 1f;
 				}
 				return Mathf.Max(Mathf.RoundToInt(BaseCost * durabilityRest), 1);
 			}
